@@ -1,0 +1,49 @@
+namespace Microsoft.ZenvoVel.Seadragon {
+    using System.Runtime.InteropServices;
+    using global::Seadragon;
+
+    /// <summary>
+    /// A drawable that wraps an ICollectionItemDrawable.
+    /// </summary>
+    public class CollectionItemDrawable : Drawable
+    {
+        readonly CollectionItemDrawableHandle m_InterfaceCID;
+
+        void ReleaseManagedResources() {
+            ReleaseUnmanagedResources();
+        }
+
+        unsafe void ReleaseUnmanagedResources() {
+	        m_InterfaceCID.op_Assign((global::Seadragon.ICollectionItemDrawable *)0);
+        }
+
+        /// <summary>
+        /// The release order is the interface, then the base, then the handle, each guarded by
+        /// finally.
+        /// </summary>
+        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool a) {	
+	        if(a) {		
+		        try {
+                    ReleaseManagedResources();
+        	    }
+		        finally {
+			        try {
+                        base.Dispose(true);
+        	        }
+    		        finally {
+                        m_InterfaceCID.Dispose();
+        	        }
+                }
+            }
+	        else {
+		        // The finalizer clears the pointer but does not dispose the handle.
+		        try {
+                    ReleaseUnmanagedResources();
+		        }
+		        finally {
+                    base.Dispose(false);
+                }
+	        }
+        }
+    }
+}

@@ -1,0 +1,82 @@
+namespace Microsoft.ZenvoVel.Seadragon {
+    using System;
+    using System.Threading;
+    using System.Runtime.InteropServices;
+    using System.Runtime.CompilerServices;
+    using global::Seadragon;
+
+	/// <summary>
+	/// Owns one ICollectionItemDrawable pointer, on the same pattern as the other handles.
+	/// </summary>
+	public class CollectionItemDrawableHandle : IDisposable {
+		unsafe protected global::Seadragon.ICollectionItemDrawable * m_Interface;
+		protected int m_CreatingThread;
+		protected bool m_CreatedByUs;
+
+		unsafe public CollectionItemDrawableHandle()  {
+			m_Interface = (global::Seadragon.ICollectionItemDrawable *)0;
+			m_CreatingThread = Thread.CurrentThread.ManagedThreadId;
+			m_CreatedByUs = true;
+		}
+
+		unsafe void ReleaseInterface() {
+			Release();
+			m_Interface = (global::Seadragon.ICollectionItemDrawable *)0;
+		}
+
+		[SpecialName]
+		unsafe public global::Seadragon.ICollectionItemDrawable * op_MemberSelection() {
+		    global::Seadragon.ICollectionItemDrawable * local;
+
+			local = m_Interface;
+			return local;
+		}
+
+		[SpecialName]
+		unsafe public void op_Assign(global::Seadragon.ICollectionItemDrawable * rhs) {
+			// The old reference is released first, so reassigning never holds two references.
+			Release();
+			m_Interface = rhs;
+			// The factory refcount grows only for non-null pointers this handle created.
+			if ((m_Interface != null) && (m_CreatedByUs)) {
+				Module1.IncrementFactoryRefCount(Module1.FactoryLoader);
+			}
+		}
+
+		[SpecialName]
+		[return: MarshalAs(UnmanagedType.U1)]
+		unsafe public bool op_Equality(global::Seadragon.ICollectionItemDrawable * rhs) {
+		    bool local;
+
+			if (m_Interface == rhs) {
+				local = true;
+			}
+			else {
+				local = false;
+			}
+			return local;
+		}
+
+		[SpecialName]
+		unsafe public IntPtr op_Implicit() {
+		    IntPtr local;
+
+			local = (IntPtr)m_Interface;
+			return local;
+		}
+
+		/// <summary>
+		/// The pointer is released on explicit dispose only.
+		/// </summary>
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool a) {	
+			if(a) {
+				ReleaseInterface();
+			}
+		}
+		
+		public void Dispose() {
+			Dispose(true);
+			System.GC.SuppressFinalize(this);
+        }
+	}
+}

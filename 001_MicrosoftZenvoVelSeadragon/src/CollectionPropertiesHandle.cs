@@ -1,0 +1,82 @@
+namespace Microsoft.ZenvoVel.Seadragon {
+    using System;
+    using System.Threading;
+    using System.Runtime.InteropServices;
+    using System.Runtime.CompilerServices;
+    using global::Seadragon;
+
+	/// <summary>
+	/// Owns one ICollectionProperties pointer and bumps the factory refcount for pointers it
+	/// created.
+	/// </summary>
+	public class CollectionPropertiesHandle : IDisposable {
+		unsafe protected global::Seadragon.ICollectionProperties * m_Interface;
+		protected int m_CreatingThread;
+		protected bool m_CreatedByUs;
+
+		unsafe public CollectionPropertiesHandle()  {
+			m_Interface = (global::Seadragon.ICollectionProperties *)0;
+			m_CreatingThread = Thread.CurrentThread.ManagedThreadId;
+			m_CreatedByUs = true;
+		}
+
+		unsafe void ReleaseInterface() {
+			Release();
+			m_Interface = (global::Seadragon.ICollectionProperties *)0;
+		}
+
+		[SpecialName]
+		unsafe public global::Seadragon.ICollectionProperties * op_MemberSelection() {
+		    global::Seadragon.ICollectionProperties * local;
+
+			local = m_Interface;
+			return local;
+		}
+
+		[SpecialName]
+		unsafe public void op_Assign(global::Seadragon.ICollectionProperties * rhs) {
+			// The previous pointer is released before the new one is stored.
+			Release();
+			m_Interface = rhs;
+			if ((m_Interface != null) && (m_CreatedByUs)) {
+				Module1.IncrementFactoryRefCount(Module1.FactoryLoader);
+			}
+		}
+
+		[SpecialName]
+		[return: MarshalAs(UnmanagedType.U1)]
+		unsafe public bool op_Equality(global::Seadragon.ICollectionProperties * rhs) {
+		    bool local;
+
+			if (m_Interface == rhs) {
+				local = true;
+			}
+			else {
+				local = false;
+			}
+			return local;
+		}
+
+		[SpecialName]
+		unsafe public IntPtr op_Implicit() {
+		    IntPtr local;
+
+			local = (IntPtr)m_Interface;
+			return local;
+		}
+
+		/// <summary>
+		/// The pointer is released only on explicit dispose.
+		/// </summary>
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool a) {	
+			if(a) {
+				ReleaseInterface();
+			}
+		}
+		
+		public void Dispose() {
+			Dispose(true);
+			System.GC.SuppressFinalize(this);
+        }
+	}
+}

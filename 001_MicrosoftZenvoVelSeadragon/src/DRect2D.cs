@@ -1,0 +1,312 @@
+namespace Microsoft.ZenvoVel.Seadragon
+{
+    using global::Seadragon;
+    using System;
+    using System.Drawing;
+    using System.Runtime.CompilerServices;
+    using System.Runtime.InteropServices;
+
+    /// <summary>
+    /// Double rectangle stored as two corners (X0, Y0) and (X1, Y1).
+    /// </summary>
+    public class DoubleRect2DBase
+    {
+        public double X0;
+        public double Y0;
+        public double X1;
+        public double Y1;
+
+        public DoubleRect2DBase(double x0, double y0, double x1, double y1)
+        {
+            X0 = x0;
+            Y0 = y0;
+            X1 = x1;
+            Y1 = y1;
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public bool IsPositive()
+        {
+            bool ret = ((X1 > X0) && (Y1 > Y0));
+            return ret;
+        }
+
+        public double Width()
+        {
+            double ret = X1 - X0;
+            return ret;
+        }
+
+        public double Height()
+        {
+            double ret = Y1 - Y0;
+            return ret;
+        }
+    }
+
+    public class DRect2D : DoubleRect2DBase
+    {
+        public DRect2D(double x0, double y0, double x1, double y1)
+            : base(x0, y0, x1, y1)
+        {
+        }
+
+        public unsafe DRect2D(DRect* drect)
+            : this(((double)((DRect*)drect)[0].x0), ((double)((DRect*)drect)[0].y0), ((double)((DRect*)drect)[0].x1), ((double)((DRect*)drect)[0].y1))
+        {
+        }
+
+        /// <summary>
+        /// Hides the base method with a property of the same name, so callers through a
+        /// DoubleRect2DBase reference still get the method.
+        /// </summary>
+        public new bool IsPositive
+        {
+            [return: MarshalAs(UnmanagedType.U1)]
+            get
+            {
+                bool ret = ((bool)(base.IsPositive()));
+                return ret;
+            }
+        }
+
+        public new double Width
+        {
+            get
+            {
+                double ret = ((double)(base.Width()));
+                return ret;
+            }
+        }
+
+        public new double Height
+        {
+            get
+            {
+                double ret = ((double)(base.Height()));
+                return ret;
+            }
+        }
+
+        public DPoint2D Size
+        {
+            get
+            {
+                // Same values as Width and Height, packed as a point; negative for inverted
+                // rectangles.
+                DPoint2D ret = new DPoint2D(X1 - X0, Y1 - Y0);
+                return ret;
+            }
+        }
+
+        /// <summary>
+        /// V names the corner by index: first digit picks X0 or X1, second Y0 or Y1.
+        /// </summary>
+        public DPoint2D V00
+        {
+            get
+            {
+                DPoint2D ret = new DPoint2D(X0, Y0);
+                return ret;
+            }
+        }
+
+        public DPoint2D V01
+        {
+            get
+            {
+                DPoint2D ret = new DPoint2D(X0, Y1);
+                return ret;
+            }
+        }
+
+        public DPoint2D V10
+        {
+            get
+            {
+                DPoint2D ret = new DPoint2D(X1, Y0);
+                return ret;
+            }
+        }
+
+        public DPoint2D V11
+        {
+            get
+            {
+                DPoint2D ret = new DPoint2D(X1, Y1);
+                return ret;
+            }
+        }
+
+        public DPoint2D Center
+        {
+            get
+            {
+                // Computed as start plus half the extent, e.g. 2 to 10 gives 6.
+                DPoint2D ret = new DPoint2D(((double)(((double)(X0 + (X1 - X0) / 2))))
+                            , ((double)(((double)(Y0 + (Y1 - Y0) / 2)))));
+                return ret;
+            }
+        }
+
+        public double MinSide
+        {
+            get
+            {
+                double ret;
+                // On a tie Height is returned, which equals Width then anyway.
+                if (Width >= Height)
+                {
+                    ret = Height;
+                }
+                else
+                {
+                    ret = Width;
+                }
+
+                return ret;
+            }
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public bool Contains(DPoint2D p)
+        {
+            // Half-open test: the low edges count as inside, the high edges do not, so adjacent
+            // rectangles never both contain a point.
+            bool ret = ((((bool)((((X0 <= p.X) 
+                        && (((double)p.X) < X1)) 
+                        && (Y0 <= p.Y))))
+                        && (((double)p.Y) < Y1)));
+            return ret;
+        }
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public bool Contains(Point p)
+        {
+            bool ret = ((((bool)((((X0 <= p.X) 
+                        && (((double)p.X) < X1)) 
+                        && (Y0 <= p.Y))))
+                        && (((double)p.Y) < Y1)));
+            return ret;
+        }
+
+        /// <summary>
+        /// Shrinks each side by the margin; a margin over half the size makes the rectangle
+        /// inverted, not empty-clamped.
+        /// </summary>
+        public DRect2D SubRectFromMargin(double xmargin, double ymargin)
+        {
+            DRect2D ret = new DRect2D(((double)(((double)(X0 + xmargin))))
+                        , ((double)(((double)(Y0 + ymargin))))
+                        , ((double)(((double)(X1 - xmargin))))
+                        , ((double)(((double)(Y1 - ymargin)))));
+            return ret;
+        }
+
+        public DRect2D SubRectFromMargin(double margin)
+        {
+            DRect2D ret = new DRect2D(((double)(((double)(X0 + margin))))
+                        , ((double)(((double)(Y0 + margin))))
+                        , ((double)(((double)(X1 - margin))))
+                        , ((double)(((double)(Y1 - margin)))));
+            return ret;
+        }
+
+        public DRect2D SubRectFromMarginPercent(double xmarginPercent, double ymarginPercent)
+        {
+            // Percent of the full side applied to each side, so 10 percent of width 100 removes 10
+            // from left and 10 from right, leaving 80.
+            double xmargin = ((double)(Width * xmarginPercent / 100));
+            double ymargin = ((double)(Height * ymarginPercent / 100));
+            DRect2D ret = new DRect2D(((double)(((double)(X0 + xmargin))))
+                        , ((double)(((double)(Y0 + ymargin))))
+                        , ((double)(((double)(X1 - xmargin))))
+                        , ((double)(((double)(Y1 - ymargin)))));
+            return ret;
+        }
+
+        public DRect2D SubRectFromMarginPercent(double marginPercent)
+        {
+            var xmargin = ((double)(Width * marginPercent / 100));
+            var ymargin = ((double)(Height * marginPercent / 100));
+            DRect2D ret = new DRect2D(((double)(((double)(X0 + xmargin))))
+                        , ((double)(((double)(Y0 + ymargin))))
+                        , ((double)(((double)(X1 - xmargin))))
+                        , ((double)(((double)(Y1 - ymargin)))));
+            return ret;
+        }
+
+        /// <summary>
+        /// Quadrants are numbered 0 top-left, 1 top-right, 2 bottom-left, 3 bottom-right, taking y
+        /// to grow downward; any other index throws.
+        /// </summary>
+        public DRect2D QuadrantSubRect(int i)
+        {
+            DPoint2D p = null;
+            p = new DPoint2D(((double)(((double)(X0 + (X1 - X0) / 2))))
+                        , ((double)(((double)(Y0 + (Y1 - Y0) / 2)))));
+            DRect2D ret;
+            if (i == 0)
+            {
+                ret = new DRect2D(X0, Y0, p.X, p.Y);
+            }
+            else
+            {
+                if (i == 1)
+                {
+                    ret = new DRect2D(p.X, Y0, X1, p.Y);
+                }
+                else
+                {
+                    if (i == 2)
+                    {
+                        ret = new DRect2D(X0, p.Y, p.X, Y1);
+                    }
+                    else
+                    {
+                        if (i == 3)
+                        {
+                            ret = new DRect2D(p.X, p.Y, X1, Y1);
+                        }
+                        else
+                        {
+                            throw new ArgumentException();
+                        }
+                    }
+                }
+            }
+
+            return ret;
+        }
+
+        /// <summary>
+        /// Anchored at the top-right corner (X1, Y0), growing left and down.
+        /// </summary>
+        public DRect2D SubRectFromTopRight(double width, double height)
+        {
+            DRect2D ret = new DRect2D(((double)(X1 - width)), Y0, X1, ((double)(Y0 + height)));
+            return ret;
+        }
+
+        public DRect2D SubRectFromTopRightPercent(double pct)
+        {
+            DRect2D ret = this.SubRectFromTopRightPercent(pct, pct);
+            return ret;
+        }
+
+        /// <summary>
+        /// Percent of the full width and height, e.g. 50 percent of a 100 by 40 rectangle gives a
+        /// 50 by 20 piece at the top-right.
+        /// </summary>
+        public DRect2D SubRectFromTopRightPercent(double widthPct, double heightPct)
+        {
+            DPoint2D p = null;
+            DRect2D ret;
+            var width = ((double)(Width * widthPct / 100));
+            var height = ((double)(Height * heightPct / 100));
+            p = new DPoint2D(X1, Y0);
+            ret = p.ToRectFromTopRight(width, height);
+            return ret;
+        }
+    }
+}

@@ -1,0 +1,82 @@
+namespace Microsoft.ZenvoVel.Seadragon {
+    using System;
+    using System.Threading;
+    using System.Runtime.InteropServices;
+    using System.Runtime.CompilerServices;
+    using global::Seadragon;
+
+	/// <summary>
+	/// Owns one IDebugSettings pointer, following the shared handle pattern.
+	/// </summary>
+	public class DebugSettingsHandle : IDisposable {
+		unsafe protected global::Seadragon.IDebugSettings * m_Interface;
+		protected int m_CreatingThread;
+		protected bool m_CreatedByUs;
+
+		unsafe public DebugSettingsHandle()  {
+			m_Interface = (global::Seadragon.IDebugSettings *)0;
+			m_CreatingThread = Thread.CurrentThread.ManagedThreadId;
+			m_CreatedByUs = true;
+		}
+
+		unsafe void ReleaseInterface() {
+			Release();
+			m_Interface = (global::Seadragon.IDebugSettings *)0;
+		}
+
+		[SpecialName]
+		unsafe public global::Seadragon.IDebugSettings * op_MemberSelection() {
+		    global::Seadragon.IDebugSettings * local;
+
+			local = m_Interface;
+			return local;
+		}
+
+		[SpecialName]
+		unsafe public void op_Assign(global::Seadragon.IDebugSettings * rhs) {
+			// The previous pointer is released before it is overwritten.
+			Release();
+			m_Interface = rhs;
+			// The factory refcount is bumped only for non-null pointers this handle created.
+			if ((m_Interface != null) && (m_CreatedByUs)) {
+				Module1.IncrementFactoryRefCount(Module1.FactoryLoader);
+			}
+		}
+
+		[SpecialName]
+		[return: MarshalAs(UnmanagedType.U1)]
+		unsafe public bool op_Equality(global::Seadragon.IDebugSettings * rhs) {
+		    bool local;
+
+			if (m_Interface == rhs) {
+				local = true;
+			}
+			else {
+				local = false;
+			}
+			return local;
+		}
+
+		[SpecialName]
+		unsafe public IntPtr op_Implicit() {
+		    IntPtr local;
+
+			local = (IntPtr)m_Interface;
+			return local;
+		}
+
+		/// <summary>
+		/// The pointer is released on explicit dispose only.
+		/// </summary>
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool a) {	
+			if(a) {
+				ReleaseInterface();
+			}
+		}
+		
+		public void Dispose() {
+			Dispose(true);
+			System.GC.SuppressFinalize(this);
+        }
+	}
+}

@@ -1,0 +1,93 @@
+namespace Microsoft.ZenvoVel.Seadragon
+{
+    using System;
+    using global::Seadragon;
+    
+	public unsafe partial class DrawableHandle : IDisposable
+	{
+		/// <summary>
+		/// This handle owns at most one IDrawable reference. The constructor leaves it null, and
+		/// every assignment releases the previous pointer first.
+		/// </summary>
+		protected IDrawable* m_Interface;
+		protected Int32 m_CreatingThread;
+		protected Boolean m_CreatedByUs;
+
+		/// <summary>
+		/// Records the creating thread. Because m_CreatedByUs is true, each non-null assignment
+		/// adds a factory reference.
+		/// </summary>
+		public DrawableHandle()
+		{
+			this.m_Interface = (((IDrawable*)0));
+			this.m_CreatingThread = System.Threading.Thread.CurrentThread.ManagedThreadId;
+			this.m_CreatedByUs = true;
+		}
+        
+		void DisposeUnmanagedResources()
+		{
+			Release();
+			m_Interface = (((IDrawable*)0));
+		}
+
+        public  IDrawable* op_MemberSelection() 
+		{
+			IDrawable* returnValue = this.m_Interface;
+			return returnValue;
+		}
+
+        public  IDrawable* op_Implicit() 
+		{
+			IDrawable* returnValue = this.m_Interface;
+			return returnValue;
+		}
+
+        /// <summary>
+        /// Releases the current pointer before storing rhs, so repeated assignment does not leak.
+        /// Assigning null releases the reference and adds nothing to the factory count.
+        /// </summary>
+        public  void op_Assign(IDrawable* rhs) 
+		{
+			Release();
+			m_Interface = rhs;
+			if ((((m_Interface != null) && m_CreatedByUs)))
+			{
+				Module1.IncrementFactoryRefCount(Module1.FactoryLoader);
+			}
+		}
+
+        public  Boolean op_Equality(IDrawable* rhs) 
+		{
+			Boolean returnValue = this.m_Interface == rhs;
+			return returnValue;
+		}
+
+        /// <summary>
+        /// Exposes the raw pointer without AddRef. A caller that keeps it must take its own
+        /// reference.
+        /// </summary>
+        public static implicit operator System.IntPtr(DrawableHandle handle)
+        {
+            System.IntPtr returnValue = (IntPtr)handle.m_Interface;
+            return returnValue;
+        }
+
+		/// <summary>
+		/// The pointer is released only on explicit disposal. After release the field is null, so a
+		/// second Dispose is harmless.
+		/// </summary>
+		protected virtual void Dispose(Boolean a) 
+		{
+			if ((a != false))
+			{
+				DisposeUnmanagedResources();
+			}
+		}
+
+		public void Dispose() 
+		{
+			Dispose(true);
+			GC.SuppressFinalize(this);
+		}
+	}
+}

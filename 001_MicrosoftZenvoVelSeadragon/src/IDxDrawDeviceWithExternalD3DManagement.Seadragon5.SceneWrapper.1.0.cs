@@ -1,0 +1,77 @@
+namespace Microsoft.ZenvoVel.Seadragon
+{
+    using System;
+    using global::Seadragon;
+    
+	public unsafe partial class DxExternalD3DHandle : IDisposable
+	{
+		/// <summary>
+		/// This handle owns at most one native reference. The constructor leaves it null, and every
+		/// assignment releases the previous pointer first.
+		/// </summary>
+		protected IDxDrawDeviceWithExternalD3DManagement* m_Interface;
+		protected Int32 m_CreatingThread;
+		protected Boolean m_CreatedByUs;
+
+		/// <summary>
+		/// Records the creating thread. Because m_CreatedByUs is true, each non-null assignment
+		/// adds a factory reference.
+		/// </summary>
+		public DxExternalD3DHandle()
+		{
+			this.m_Interface = (((IDxDrawDeviceWithExternalD3DManagement*)0));
+			this.m_CreatingThread = System.Threading.Thread.CurrentThread.ManagedThreadId;
+			this.m_CreatedByUs = true;
+		}
+        
+		void DisposeUnmanagedResources()
+		{
+			Release();
+			m_Interface = (((IDxDrawDeviceWithExternalD3DManagement*)0));
+		}
+
+        public IDxDrawDeviceWithExternalD3DManagement* op_MemberSelection() 
+		{
+			IDxDrawDeviceWithExternalD3DManagement* returnValue = this.m_Interface;
+			return returnValue;
+		}
+
+        /// <summary>
+        /// Releases the current pointer before storing rhs, so repeated assignment does not leak.
+        /// Assigning null releases the reference and adds nothing to the factory count.
+        /// </summary>
+        public void op_Assign(IDxDrawDeviceWithExternalD3DManagement* rhs) 
+		{
+			Release();
+			m_Interface = rhs;
+			if ((((m_Interface != null) && m_CreatedByUs)))
+			{
+				Module1.IncrementFactoryRefCount(Module1.FactoryLoader);
+			}
+		}
+
+        public  Boolean op_Equality(IDxDrawDeviceWithExternalD3DManagement* rhs) 
+		{
+			Boolean returnValue = this.m_Interface == rhs;
+			return returnValue;
+		}
+
+		/// <summary>
+		/// The pointer is released only on explicit disposal, and the finalizer path leaves it to
+		/// the owning device. After release the field is null, so a second Dispose is harmless.
+		/// </summary>
+		protected virtual void Dispose(Boolean a) 
+		{
+			if ((a != false))
+			{
+				DisposeUnmanagedResources();
+			}
+		}
+
+		public void Dispose() 
+		{
+			Dispose(true);
+			GC.SuppressFinalize(this);
+		}
+	}
+}

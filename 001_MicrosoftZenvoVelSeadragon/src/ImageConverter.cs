@@ -1,0 +1,377 @@
+using Seadragon;
+using System;
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using System.Threading;
+namespace Microsoft.ZenvoVel.Seadragon
+{
+    public partial class ConvertFileCompletedEventArgs : AsyncCompletedEventArgs
+    {
+        private String NewPath;
+
+        /// <summary>
+        /// Null when the conversion failed, since the path is only read on success.
+        /// </summary>
+        public virtual string ConvertedFilePath
+        {
+            get
+            {
+                string ret = NewPath;
+                return ret;
+            }
+        }
+    }
+
+    public partial class ImageConverterWrapper : IDisposable
+    {
+        /// <summary>
+        /// Wraps a raw native interface pointer; holding one adds a factory reference when created
+        /// here.
+        /// </summary>
+        protected unsafe global::Seadragon.IImageConverter* m_Interface;
+        protected int m_CreatingThread;
+        protected bool m_CreatedByUs;
+
+        public unsafe ImageConverterWrapper()
+        {
+            m_Interface = null;
+            m_CreatingThread = (Thread.CurrentThread.ManagedThreadId);
+            m_CreatedByUs = true;
+        }
+
+        private unsafe void IDisposable_Dispose()
+        {
+            this.Release();
+            m_Interface = null;
+        }
+
+        [SpecialName]
+        public unsafe global::Seadragon.IImageConverter* op_MemberSelection()
+        {
+            global::Seadragon.IImageConverter* ret = m_Interface;
+            return ret;
+        }
+
+        [SpecialName]
+        public unsafe global::Seadragon.IImageConverter* op_Implicit()
+        {
+            global::Seadragon.IImageConverter* ret = m_Interface;
+            return ret;
+        }
+
+        [SpecialName]
+        public unsafe void op_Assign(global::Seadragon.IImageConverter* rhs)
+        {
+            // Releases the old pointer before taking the new one, so assigning null just releases.
+            this.Release();
+            m_Interface = rhs;
+            if ((m_Interface != null) && m_CreatedByUs)
+            {
+                // Each non-null assignment adds a factory reference, which the matching release
+                // must undo.
+                Module1.IncrementFactoryRefCount(Module1.FactoryLoader);
+            }
+        }
+
+        [SpecialName]
+        [return: MarshalAs(UnmanagedType.U1)]
+        public unsafe bool op_Equality(global::Seadragon.IImageConverter* rhs)
+        {
+            int ret;
+            // Compares pointer identity only, not the objects behind them.
+            if (m_Interface == rhs)
+            {
+                ret = 1;
+            }
+            else
+            {
+                ret = 0;
+            }
+
+            bool ret2 = ((bool)(ret != 0));
+            return ret2;
+        }
+
+        [SpecialName]
+        public unsafe IntPtr ToIntPtr()
+        {
+            IntPtr ret = ((IntPtr)((void*)m_Interface));
+            return ret;
+        }
+
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool a)
+        {
+            if (a)
+            {
+                this.IDisposable_Dispose();
+            }
+        }
+
+        /// <summary>
+        /// Dispose plus SuppressFinalize; the native release happens only on the explicit path.
+        /// </summary>
+        public void Dispose()
+        {
+            this.Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+    }
+
+    public partial class ComObjectBase : IDisposable
+    {
+        protected unsafe ISdUnknown* m_pUnk;
+        protected readonly ImageConverterWrapper m_Interface;
+        protected int m_CreatingThread;
+        protected bool m_ExternallyCreated;
+
+        /// <summary>
+        /// Builds the exception from the native interface so native error detail can go with it.
+        /// </summary>
+        protected unsafe void ThrowException(string sMsg, int r)
+        {
+            throw Module1.CreateException(((ISdUnknown*)m_Interface.op_Implicit()), sMsg, r);
+        }
+
+        private void DisposeManaged()
+        {
+            this.ReleaseNative();
+        }
+
+        private unsafe void ReleaseNative()
+        {
+            // The interface wrapper is cleared before the base unknown is released.
+            m_Interface.op_Assign(null);
+            if (m_pUnk != null)
+            {
+                Release(m_pUnk);
+                m_pUnk = null;
+            }
+        }
+
+        [EditorBrowsable(EditorBrowsableState.Advanced)]
+        public virtual IntPtr NativeInterface
+        {
+            get;
+        }
+
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool a)
+        {
+            if (a)
+            {
+                // The finally disposes the wrapper even if releasing the native objects throws.
+                try
+                {
+                    this.DisposeManaged();
+                }
+                finally
+                {
+                    ((IDisposable)m_Interface).Dispose();
+                }
+            }
+            else
+            {
+                // The finalizer path skips disposing the managed wrapper, which may already be
+                // finalized.
+                this.ReleaseNative();
+            }
+        }
+
+        public void Dispose()
+        {
+            this.Dispose(true);
+            GC.SuppressFinalize(this);
+        }
+    }
+
+    public partial class ImageConverter : ComObjectBase
+    {
+        private ConvertFileCompletedEventHandler m_ConvertFileCompleted;
+        private ConvertMemoryCompletedEventHandler m_ConvertMemoryCompleted;
+        public ImageConverter(IntPtr native)
+            : base(native)
+        {
+        }
+
+        public unsafe ImageConverter()
+            : base("ImageConverter")
+        {
+            // If the interface query fails, the base object is disposed so the native unknown does
+            // not leak.
+            bool suppressReleaseOnCreationException = false;
+            try
+            {
+                m_Interface.op_Assign(Module1.GetImageConverterFromUnknown(m_pUnk));
+                if (!m_Interface.op_Equality(null))
+                {
+                    suppressReleaseOnCreationException = true;
+                }
+                else
+                {
+                    // The HRESULT for a missing interface, raised when the query returns null.
+                    int hr = unchecked(((int)2147500034));
+                    throw new COMException("QueryInterface for IImageConverter failed on the Image Converter component"
+                                , hr);
+                }
+            }
+            finally
+            {
+                if (!suppressReleaseOnCreationException)
+                {
+                    base.Dispose(true);
+                }
+            }
+        }
+
+        public virtual string ConvertFile(string path, string basename)
+        {
+            // Synchronous form with no user state.
+            string ret = this.ConvertFile(path, basename, false, null);
+            return ret;
+        }
+
+        public event ConvertFileCompletedEventHandler ConvertFileCompleted
+        {
+            // Synchronized accessors lock the instance so concurrent subscribe and unsubscribe
+            // don't lose handlers.
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            add
+            {
+                m_ConvertFileCompleted = ((ConvertFileCompletedEventHandler)(Delegate.Combine(m_ConvertFileCompleted, value)));
+            }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            remove
+            {
+                m_ConvertFileCompleted = ((ConvertFileCompletedEventHandler)(Delegate.Remove(m_ConvertFileCompleted, value)));
+            }
+        }
+
+        [SpecialName]
+        protected void raise_ConvertFileCompleted(object value0, ConvertFileCompletedEventArgs value1)
+        {
+            ConvertFileCompletedEventHandler evtHandler = null;
+            // Copies the delegate first so an unsubscribe from another thread between check and
+            // call can't cause a null call.
+            evtHandler = m_ConvertFileCompleted;
+            if (evtHandler != null)
+            {
+                evtHandler(value0, value1);
+            }
+        }
+
+        public event ConvertMemoryCompletedEventHandler ConvertMemoryCompleted
+        {
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            add
+            {
+                m_ConvertMemoryCompleted = ((ConvertMemoryCompletedEventHandler)(Delegate.Combine(m_ConvertMemoryCompleted, value)));
+            }
+            [MethodImpl(MethodImplOptions.Synchronized)]
+            remove
+            {
+                m_ConvertMemoryCompleted = ((ConvertMemoryCompletedEventHandler)(Delegate.Remove(m_ConvertMemoryCompleted, value)));
+            }
+        }
+
+        [SpecialName]
+        protected void raise_ConvertMemoryCompleted(object value0, ConvertMemoryCompletedEventArgs value1)
+        {
+            ConvertMemoryCompletedEventHandler evtHandler = null;
+            evtHandler = m_ConvertMemoryCompleted;
+            if (evtHandler != null)
+            {
+                evtHandler(value0, value1);
+            }
+        }
+
+        public void ConvertFileAsync(string path, string basename, object userstate)
+        {
+            this.ConvertFile(path, basename, true, userstate);
+        }
+
+        public void ConvertFileAsync(string path, string basename)
+        {
+            // Passes the converter itself as state; the callback maps it back to null for the
+            // event.
+            this.ConvertFile(path, basename, true, this);
+        }
+
+        public void ConvertMemory(byte[] pixels, IRect2D size, PixelFormat srcPixelFormat, PixelFormat dstPixelFormat, string path)
+        {
+            // Passes this as state so the completion event reports null user state.
+            this.ConvertMemory(false, pixels, size, srcPixelFormat, dstPixelFormat, path, this);
+        }
+
+        public void ConvertMemoryAsync(byte[] pixels, IRect2D size, PixelFormat srcPixelFormat, PixelFormat dstPixelFormat, string path, object userstate)
+        {
+            this.ConvertMemory(true, pixels, size, srcPixelFormat, dstPixelFormat, path, userstate);
+        }
+
+        public void ConvertMemoryAsync(byte[] pixels, IRect2D size, PixelFormat srcPixelFormat, PixelFormat dstPixelFormat, string path)
+        {
+            this.ConvertMemory(true, pixels, size, srcPixelFormat, dstPixelFormat, path, this);
+        }
+
+        /// <summary>
+        /// Called from native code on completion; r zero means success and only then is the path
+        /// read.
+        /// </summary>
+        private unsafe void ConvertFileCompletedCallbackFromUnmanaged(int r, std.FileConversionResult* sNewFilePath
+                    , IUnknown* state)
+        {
+            object unmanagedState = null;
+            object convertState2 = null;
+            ConvertFileCompletedEventArgs evt = null;
+            string NewPath = null;
+            unmanagedState = null;
+            evt = null;
+            if (r == 0)
+            {
+                NewPath = Marshal.PtrToStringUni(((IntPtr)((void*)Module1.op_CWideStrPtr(sNewFilePath))));
+            }
+
+            IntPtr statePtr = new IntPtr(((void*)state));
+            // Maps the native state back to the managed object that was passed in.
+            unmanagedState = Marshal.GetObjectForIUnknown(statePtr);
+            // The converter itself stands for no user state, so handlers get null rather than the
+            // sender.
+            if (unmanagedState == this)
+            {
+                convertState2 = null;
+            }
+            else
+            {
+                convertState2 = unmanagedState;
+            }
+
+            evt = new ConvertFileCompletedEventArgs(((ISdUnknown*)m_Interface.op_Implicit()), r, NewPath, false
+                            , convertState2);
+            raise_ConvertFileCompleted(this, evt);
+        }
+
+        /// <summary>
+        /// Completion path for memory conversion; no output path is reported.
+        /// </summary>
+        private unsafe void ConvertMemoryCompletedCallbackFromUnmanaged(int r, IUnknown* state)
+        {
+            object unmanagedState = null;
+            unmanagedState = null;
+            object convertState2 = null;
+            ConvertMemoryCompletedEventArgs evt = null;
+            IntPtr statePtr = new IntPtr(((void*)state));
+            unmanagedState = Marshal.GetObjectForIUnknown(statePtr);
+            if (unmanagedState == this)
+            {
+                convertState2 = null;
+            }
+            else
+            {
+                convertState2 = unmanagedState;
+            }
+
+            evt = new ConvertMemoryCompletedEventArgs(((ISdUnknown*)m_Interface.op_Implicit()), r, false
+                            , convertState2);
+            raise_ConvertMemoryCompleted(this, evt);
+        }
+    }
+}

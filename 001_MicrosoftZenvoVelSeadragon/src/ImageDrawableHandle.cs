@@ -1,0 +1,85 @@
+namespace Microsoft.ZenvoVel.Seadragon {
+    using System;
+    using System.Threading;
+    using System.Runtime.InteropServices;
+    using System.Runtime.CompilerServices;
+    using global::Seadragon;
+
+	/// <summary>
+	/// Owns one IImageDrawable pointer and remembers the thread that created the handle.
+	/// </summary>
+	public class ImageDrawableHandle : IDisposable {
+		unsafe protected global::Seadragon.IImageDrawable * m_Interface;
+		protected int m_CreatingThread;
+		protected bool m_CreatedByUs;
+
+		unsafe public ImageDrawableHandle()  {
+			m_Interface = (global::Seadragon.IImageDrawable *)0;
+			m_CreatingThread = Thread.CurrentThread.ManagedThreadId;
+			m_CreatedByUs = true;
+		}
+
+		unsafe void ReleaseInterface() {
+			Release();
+			m_Interface = (global::Seadragon.IImageDrawable *)0;
+		}
+
+		[SpecialName]
+		unsafe public global::Seadragon.IImageDrawable * op_MemberSelection() {
+		    global::Seadragon.IImageDrawable * local;
+
+			local = m_Interface;
+			return local;
+		}
+
+		[SpecialName]
+		unsafe public void op_Assign(global::Seadragon.IImageDrawable * rhs) {
+			// The previous pointer is released before it is overwritten, so reassigning does not
+			// leak a reference.
+			Release();
+			m_Interface = rhs;
+			// The factory refcount is bumped only for a non-null pointer and only when this handle
+			// created it.
+			if ((m_Interface != null) && (m_CreatedByUs)) {
+				Module1.IncrementFactoryRefCount(Module1.FactoryLoader);
+			}
+		}
+
+		[SpecialName]
+		[return: MarshalAs(UnmanagedType.U1)]
+		unsafe public bool op_Equality(global::Seadragon.IImageDrawable * rhs) {
+		    bool local;
+
+			if (m_Interface == rhs) {
+				local = true;
+			}
+			else {
+				local = false;
+			}
+			return local;
+		}
+
+		[SpecialName]
+		unsafe public IntPtr op_Implicit() {
+		    IntPtr local;
+
+			local = (IntPtr)m_Interface;
+			return local;
+		}
+
+		/// <summary>
+		/// The pointer is released only on explicit dispose. The finalizer path leaves it
+		/// untouched.
+		/// </summary>
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool a) {	
+			if(a) {
+				ReleaseInterface();
+			}
+		}
+		
+		public void Dispose() {
+			Dispose(true);
+			System.GC.SuppressFinalize(this);
+        }
+	}
+}

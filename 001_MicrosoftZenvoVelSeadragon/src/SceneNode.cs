@@ -1,0 +1,1521 @@
+namespace Microsoft.ZenvoVel.Seadragon
+{
+    public partial class SceneNode : SceneNodeComponent
+    {
+        private SceneNode.SceneNodePropertyChangedDelegate highestLodNeededChanged;
+        private SceneNode.SceneNodePropertyChangedDelegate highestLodPresentChanged;
+        /// <summary>
+        /// These delegates are kept as fields so they stay reachable while the native proxy can
+        /// still call back into them. If they were only locals, the garbage collector could reclaim
+        /// them while native code still holds their thunks.
+        /// </summary>
+        private SceneNode.ReceiveEventFromProxy HighestLodNeededChangedDelegate;
+        private SceneNode.ReceiveEventFromProxy HighestLodPresentChangedDelegate;
+        private unsafe UMEventSubscriberProxy* eventSubscriberProxy_;
+        private bool subscribed_;
+        
+        /// <summary>
+        /// Same rollback pattern as every other wrapper constructor: if Init throws, the base
+        /// component is disposed before the exception leaves, because the caller never gets an
+        /// object it could dispose.
+        /// </summary>
+        public SceneNode(string componentName) : 
+                base(componentName)
+        {
+            // Starts out unsubscribed from native LOD events. Disposal looks at this state when it
+            // tears down the event proxy.
+            this.subscribed_ = false;
+            bool flag = false;
+            try
+            {
+                this.Init();
+                flag = true;
+            }
+            finally
+            {
+                if (!flag)
+                {
+                    base.Dispose(true);
+                }
+            }
+        }
+        
+        public SceneNode() : 
+                base("SceneNode")
+        {
+            this.subscribed_ = false;
+            bool flag = false;
+            try
+            {
+                this.Init();
+                flag = true;
+            }
+            finally
+            {
+                if (!flag)
+                {
+                    base.Dispose(true);
+                }
+            }
+        }
+        
+        private void DisposeManaged()
+        {
+            this.bjh();
+        }
+        
+        /// <summary>
+        /// The add and remove accessors are synchronized on this instance, so adding and removing
+        /// handlers from several threads does not lose updates.
+        /// </summary>
+        public event SceneNode.SceneNodePropertyChangedDelegate HighestLodNeededChanged
+        {
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
+            add
+            {
+                this.highestLodNeededChanged = ((SceneNode.SceneNodePropertyChangedDelegate)(System.Delegate.Combine(this.highestLodNeededChanged, value)));
+            }
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
+            remove
+            {
+                this.highestLodNeededChanged = ((SceneNode.SceneNodePropertyChangedDelegate)(System.Delegate.Remove(this.highestLodNeededChanged, value)));
+            }
+        }
+        
+        [System.Runtime.CompilerServices.SpecialName]
+        protected void raise_HighestLodNeededChanged(SceneNode value0)
+        {
+            // The delegate is copied to a local before the null check, so a handler removed on
+            // another thread in between cannot cause a null invoke.
+            SceneNode.SceneNodePropertyChangedDelegate handler = null;
+            handler = this.highestLodNeededChanged;
+            if ((handler != null))
+            {
+                handler.Invoke(value0);
+            }
+        }
+        
+        public event SceneNode.SceneNodePropertyChangedDelegate HighestLodPresentChanged
+        {
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
+            add
+            {
+                this.highestLodPresentChanged = ((SceneNode.SceneNodePropertyChangedDelegate)(System.Delegate.Combine(this.highestLodPresentChanged, value)));
+            }
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
+            remove
+            {
+                this.highestLodPresentChanged = ((SceneNode.SceneNodePropertyChangedDelegate)(System.Delegate.Remove(this.highestLodPresentChanged, value)));
+            }
+        }
+        
+        [System.Runtime.CompilerServices.SpecialName]
+        protected void raise_HighestLodPresentChanged(SceneNode value0)
+        {
+            SceneNode.SceneNodePropertyChangedDelegate handler = null;
+            handler = this.highestLodPresentChanged;
+            if ((handler != null))
+            {
+                handler.Invoke(value0);
+            }
+        }
+        
+        /// <summary>
+        /// Called by the native event proxy. The event data pointer is wrapped in a new SceneNode
+        /// through the IntPtr constructor, and that new SceneNode is what handlers receive, not
+        /// this instance. Each raise makes a separate wrapper, so handlers should not compare it
+        /// with the sender by reference.
+        /// </summary>
+        private unsafe void HighestLodNeededChangedCallback(IUnknown* eventData)
+        {
+            System.IntPtr ptr = new System.IntPtr(((void*)eventData));
+            this.raise_HighestLodNeededChanged(new SceneNode(ptr));
+        }
+        
+        private unsafe void HighestLodPresentChangedCallback(IUnknown* eventData)
+        {
+            System.IntPtr ptr = new System.IntPtr(((void*)eventData));
+            this.raise_HighestLodPresentChanged(new SceneNode(ptr));
+        }
+        
+        /// <summary>
+        /// Both paths run bjh and then let the base dispose, so the native subscription is torn
+        /// down before the component it refers to goes away. The finally block makes sure the base
+        /// still releases its references if that teardown throws.
+        /// </summary>
+        protected override void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
+        {
+            if (disposing)
+            {
+                try
+                {
+                    this.DisposeManaged();
+                }
+                finally
+                {
+                    base.Dispose(true);
+                }
+            }
+            else
+            {
+                try
+                {
+                    this.bjh();
+                }
+                finally
+                {
+                    base.Dispose(false);
+                }
+            }
+        }
+        
+        /// <summary>
+        /// This is the signature the native proxy calls with the raw event-data unknown.
+        /// </summary>
+        private unsafe delegate void ReceiveEventFromProxy(IUnknown* eventData);
+        
+        public delegate void SceneNodePropertyChangedDelegate(SceneNode sceneNode);
+    }
+    
+    public partial class EventPublisherWrapper : System.IDisposable
+    {
+        
+        protected unsafe global::Seadragon.IEventPublisher* m_Interface;
+        
+        protected int m_CreatingThread;
+        
+        protected bool m_CreatedByUs;
+        
+        /// <summary>
+        /// The pointer is nulled after release, so a repeated Dispose cannot release it a second
+        /// time.
+        /// </summary>
+        private unsafe void ReleaseInterface()
+        {
+            this.Release();
+            this.m_Interface = null;
+        }
+        
+        [System.Runtime.CompilerServices.SpecialName]
+        public unsafe global::Seadragon.IEventPublisher* op_MemberSelection()
+        {
+            global::Seadragon.IEventPublisher* tmpRet = this.m_Interface;
+            return tmpRet;
+        }
+        
+        protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
+        {
+            if (disposing)
+            {
+                this.ReleaseInterface();
+            }
+        }
+        
+        /// <summary>
+        /// SuppressFinalize follows the full dispose, because nothing native is left for the
+        /// finalizer to free.
+        /// </summary>
+        public void Dispose()
+        {
+            this.Dispose(true);
+            System.GC.SuppressFinalize(this);
+        }
+    }
+    
+    public partial class DrawingHandle : System.IDisposable
+    {
+        
+        protected unsafe global::Seadragon.IDrawing* m_Interface;
+        
+        protected int m_CreatingThread;
+        
+        protected bool m_CreatedByUs;
+        
+        /// <summary>
+        /// A handle starts empty. It records the managed thread that made it and marks itself as
+        /// created by this wrapper, which is what makes op_Assign count factory references.
+        /// </summary>
+        public unsafe DrawingHandle()
+        {
+            this.m_Interface = null;
+            this.m_CreatingThread = System.Threading.Thread.CurrentThread.ManagedThreadId;
+            this.m_CreatedByUs = true;
+        }
+        
+        /// <summary>
+        /// Clears the pointer after releasing it, so a later Dispose or op_Assign does not release
+        /// the same interface a second time.
+        /// </summary>
+        private unsafe void ReleaseInterface()
+        {
+            this.Release();
+            this.m_Interface = null;
+        }
+        
+        [System.Runtime.CompilerServices.SpecialName]
+        public unsafe global::Seadragon.IDrawing* op_MemberSelection()
+        {
+            global::Seadragon.IDrawing* tmpRet = this.m_Interface;
+            return tmpRet;
+        }
+        
+        [System.Runtime.CompilerServices.SpecialName]
+        public unsafe global::Seadragon.IDrawing* op_Implicit()
+        {
+            global::Seadragon.IDrawing* tmpRet = this.m_Interface;
+            return tmpRet;
+        }
+        
+        /// <summary>
+        /// Releases whatever pointer is currently held before taking rhs, so reassigning never
+        /// leaks a reference. rhs is stored without an AddRef, so the caller hands over its
+        /// reference. For handles this class created, each non-null pointer also raises the factory
+        /// reference count, and Release is expected to balance it.
+        /// </summary>
+        [System.Runtime.CompilerServices.SpecialName]
+        public unsafe void op_Assign(global::Seadragon.IDrawing* rhs)
+        {
+            this.Release();
+            this.m_Interface = rhs;
+            if (((this.m_Interface != null) 
+                        && this.m_CreatedByUs))
+            {
+                Module1.IncrementFactoryRefCount(Module1.abp);
+            }
+        }
+        
+        /// <summary>
+        /// This compares pointers only. op_Equality(null) is how the callers check whether
+        /// QueryInterface produced the typed interface.
+        /// </summary>
+        [System.Runtime.CompilerServices.SpecialName]
+        [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+        public unsafe bool op_Equality(global::Seadragon.IDrawing* rhs)
+        {
+            int tmpRet ;
+            if ((this.m_Interface == rhs))
+            {
+                tmpRet = 1;
+            }
+            else
+            {
+                tmpRet = 0;
+            }
+            bool retVal = (tmpRet != 0);
+            return retVal;
+        }
+        
+        /// <summary>
+        /// Gives the raw interface pointer with no AddRef. It is only valid while this handle still
+        /// holds it, and it is IntPtr.Zero once the handle has been disposed or assigned null.
+        /// </summary>
+        public static unsafe implicit operator System.IntPtr(DrawingHandle handle)
+        {
+            System.IntPtr tmpRet = ((System.IntPtr)(((void*)handle.m_Interface)));
+            return tmpRet;
+        }
+        
+        protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
+        {
+            if (disposing)
+            {
+                this.ReleaseInterface();
+            }
+        }
+        
+        public void Dispose()
+        {
+            this.Dispose(true);
+            System.GC.SuppressFinalize(this);
+        }
+    }
+    
+    public partial class DrawingBase : System.IDisposable
+    {
+        
+        protected unsafe ISdUnknown* m_pUnk;
+        
+        protected readonly DrawingHandle m_Interface;
+        
+        protected int m_CreatingThread;
+        
+        protected bool m_ExternallyCreated;
+        
+        /// <summary>
+        /// Builds the error from the typed interface, so the native component can add its own error
+        /// details. Call this only while m_Interface is non-null. The call always throws and never
+        /// returns.
+        /// </summary>
+        protected unsafe void ThrowException(string sMsg, int r)
+        {
+            throw Module1.arn(((ISdUnknown*)(this.m_Interface.op_Implicit())), sMsg, r);
+        }
+        
+        private void DisposeManaged()
+        {
+            this.ReleaseNative();
+        }
+        
+        /// <summary>
+        /// The typed interface is dropped before m_pUnk, so no live typed pointer is left behind
+        /// once the component's base unknown reference is gone. Calling this twice does no harm,
+        /// because m_pUnk is nulled and op_Assign(null) only releases what is still held.
+        /// </summary>
+        private unsafe void ReleaseNative()
+        {
+            // Assigning null releases the held typed interface through the handle and leaves it
+            // empty. It does not bump the factory count, because op_Assign only counts non-null
+            // pointers.
+            this.m_Interface.op_Assign(null);
+            if ((this.m_pUnk != null))
+            {
+                // m_pUnk is checked for null first, because the failing-constructor path and a
+                // repeated Dispose can both get here with it already cleared.
+                Release(this.m_pUnk);
+                this.m_pUnk = null;
+            }
+        }
+        
+        /// <summary>
+        /// With disposing, the handle object is disposed in the finally block even if releasing the
+        /// native references throws. From the finalizer only ReleaseNative runs, because
+        /// m_Interface is another managed object that may already have been finalized.
+        /// </summary>
+        protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
+        {
+            if (disposing)
+            {
+                try
+                {
+                    this.DisposeManaged();
+                }
+                finally
+                {
+                    ((System.IDisposable)(this.m_Interface)).Dispose();
+                }
+            }
+            else
+            {
+                this.ReleaseNative();
+            }
+        }
+        
+        public void Dispose()
+        {
+            this.Dispose(true);
+            System.GC.SuppressFinalize(this);
+        }
+    }
+    
+    public class Drawing : DrawingBase
+    {
+        
+        public Drawing(System.IntPtr native) : 
+                base(native)
+        {
+        }
+        
+        /// <summary>
+        /// Creates a new Drawing component and queries it for IDrawing. If the query gives null, a
+        /// COMException with E_NOINTERFACE (-2147467262) is thrown. The finally block then disposes
+        /// the base so the component's unknown is not leaked by a half-built object.
+        /// </summary>
+        public unsafe Drawing() : 
+                base("Drawing")
+        {
+            // flag is set only after every step succeeds, so the finally block can tell a failed
+            // construction from a good one without catching and rethrowing.
+            bool flag = false;
+            try
+            {
+                this.m_Interface.op_Assign(Module1.GetDrawingFromUnknown(this.m_pUnk));
+                if ((this.m_Interface.op_Equality(null) == false))
+                {
+                    flag = true;
+                }
+                else
+                {
+                    throw new System.Runtime.InteropServices.COMException("QueryInterface for IDrawing failed on the Drawing component", -2147467262);
+                }
+            }
+            finally
+            {
+                if ((flag == false))
+                {
+                    base.Dispose(true);
+                }
+            }
+        }
+    }
+    
+    public partial class SceneGraphHandle : System.IDisposable
+    {
+        
+        protected unsafe global::Seadragon.ISceneGraph* m_Interface;
+        
+        protected int m_CreatingThread;
+        
+        protected bool m_CreatedByUs;
+        
+        public unsafe SceneGraphHandle()
+        {
+            this.m_Interface = null;
+            this.m_CreatingThread = System.Threading.Thread.CurrentThread.ManagedThreadId;
+            this.m_CreatedByUs = true;
+        }
+        
+        private unsafe void ReleaseInterface()
+        {
+            this.Release();
+            this.m_Interface = null;
+        }
+        
+        [System.Runtime.CompilerServices.SpecialName]
+        public unsafe global::Seadragon.ISceneGraph* op_MemberSelection()
+        {
+            global::Seadragon.ISceneGraph* tmpRet = this.m_Interface;
+            return tmpRet;
+        }
+        
+        [System.Runtime.CompilerServices.SpecialName]
+        public unsafe global::Seadragon.ISceneGraph* op_Implicit()
+        {
+            global::Seadragon.ISceneGraph* tmpRet = this.m_Interface;
+            return tmpRet;
+        }
+        
+        [System.Runtime.CompilerServices.SpecialName]
+        public unsafe void op_Assign(global::Seadragon.ISceneGraph* rhs)
+        {
+            this.Release();
+            this.m_Interface = rhs;
+            if (((this.m_Interface != null) 
+                        && this.m_CreatedByUs))
+            {
+                Module1.IncrementFactoryRefCount(Module1.abp);
+            }
+        }
+        
+        [System.Runtime.CompilerServices.SpecialName]
+        [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+        public unsafe bool op_Equality(global::Seadragon.ISceneGraph* rhs)
+        {
+            int tmpRet ;
+            if ((this.m_Interface == rhs))
+            {
+                tmpRet = 1;
+            }
+            else
+            {
+                tmpRet = 0;
+            }
+            bool retVal = (tmpRet != 0);
+            return retVal;
+        }
+        
+        public static unsafe implicit operator System.IntPtr(SceneGraphHandle handle)
+        {
+            System.IntPtr tmpRet = ((System.IntPtr)(((void*)handle.m_Interface)));
+            return tmpRet;
+        }
+        
+        protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
+        {
+            if (disposing)
+            {
+                this.ReleaseInterface();
+            }
+        }
+        
+        public void Dispose()
+        {
+            this.Dispose(true);
+            System.GC.SuppressFinalize(this);
+        }
+    }
+    
+    public partial class SceneGraphBase : System.IDisposable
+    {
+        
+        protected unsafe ISdUnknown* m_pUnk;
+        
+        protected readonly SceneGraphHandle m_Interface;
+        
+        protected int m_CreatingThread;
+        
+        protected bool m_ExternallyCreated;
+        
+        protected unsafe void ThrowException(string sMsg, int r)
+        {
+            throw Module1.arn(((ISdUnknown*)(this.m_Interface.op_Implicit())), sMsg, r);
+        }
+        
+        private void DisposeManaged()
+        {
+            this.ReleaseNative();
+        }
+        
+        private unsafe void ReleaseNative()
+        {
+            this.m_Interface.op_Assign(null);
+            if ((this.m_pUnk != null))
+            {
+                Release(this.m_pUnk);
+                this.m_pUnk = null;
+            }
+        }
+        
+        protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
+        {
+            if (disposing)
+            {
+                try
+                {
+                    this.DisposeManaged();
+                }
+                finally
+                {
+                    ((System.IDisposable)(this.m_Interface)).Dispose();
+                }
+            }
+            else
+            {
+                this.ReleaseNative();
+            }
+        }
+        
+        public void Dispose()
+        {
+            this.Dispose(true);
+            System.GC.SuppressFinalize(this);
+        }
+    }
+    
+    public partial class SceneGraph : SceneGraphBase, IPropertySet
+    {
+        
+        public SceneGraph(System.IntPtr native) : 
+                base(native)
+        {
+        }
+        
+        public SceneGraph(string componentName) : 
+                base(componentName)
+        {
+            bool flag = false;
+            try
+            {
+                this.Init();
+                flag = true;
+            }
+            finally
+            {
+                if ((flag == false))
+                {
+                    base.Dispose(true);
+                }
+            }
+        }
+        
+        public SceneGraph() : 
+                base("SceneGraph")
+        {
+            bool flag = false;
+            try
+            {
+                this.Init();
+                flag = true;
+            }
+            finally
+            {
+                if ((flag == false))
+                {
+                    base.Dispose(true);
+                }
+            }
+        }
+        
+        /// <summary>
+        /// A null result from the query means the component does not support ISceneGraph. That is
+        /// reported as E_NOINTERFACE, and the calling constructor then disposes the base.
+        /// </summary>
+        private unsafe void Init()
+        {
+            this.m_Interface.op_Assign(Module1.GetSceneGraphFromUnknown(this.m_pUnk));
+            if ((this.m_Interface.op_Equality(null) != false))
+            {
+                throw new System.Runtime.InteropServices.COMException("QueryInterface for ISceneGraph failed on the Scene Graph component", -2147467262);
+            }
+        }
+    }
+    
+    public partial class DrawerHandle : System.IDisposable
+    {
+        
+        protected unsafe global::Seadragon.IDrawer* m_Interface;
+        
+        protected int m_CreatingThread;
+        
+        protected bool m_CreatedByUs;
+        
+        public unsafe DrawerHandle()
+        {
+            this.m_Interface = null;
+            this.m_CreatingThread = System.Threading.Thread.CurrentThread.ManagedThreadId;
+            this.m_CreatedByUs = true;
+        }
+        
+        private unsafe void ReleaseInterface()
+        {
+            this.Release();
+            this.m_Interface = null;
+        }
+        
+        [System.Runtime.CompilerServices.SpecialName]
+        public unsafe global::Seadragon.IDrawer* op_MemberSelection()
+        {
+            global::Seadragon.IDrawer* tmpRet = this.m_Interface;
+            return tmpRet;
+        }
+        
+        [System.Runtime.CompilerServices.SpecialName]
+        public unsafe global::Seadragon.IDrawer* op_Implicit()
+        {
+            global::Seadragon.IDrawer* tmpRet = this.m_Interface;
+            return tmpRet;
+        }
+        
+        [System.Runtime.CompilerServices.SpecialName]
+        public unsafe void op_Assign(global::Seadragon.IDrawer* rhs)
+        {
+            this.Release();
+            this.m_Interface = rhs;
+            if (((this.m_Interface != null) 
+                        && this.m_CreatedByUs))
+            {
+                Module1.IncrementFactoryRefCount(Module1.abp);
+            }
+        }
+        
+        [System.Runtime.CompilerServices.SpecialName]
+        [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+        public unsafe bool op_Equality(global::Seadragon.IDrawer* rhs)
+        {
+            int tmpRet ;
+            if ((this.m_Interface == rhs))
+            {
+                tmpRet = 1;
+            }
+            else
+            {
+                tmpRet = 0;
+            }
+            bool retVal = (tmpRet != 0);
+            return retVal;
+        }
+        
+        public static unsafe implicit operator System.IntPtr(DrawerHandle handle)
+        {
+            System.IntPtr tmpRet = ((System.IntPtr)(((void*)handle.m_Interface)));
+            return tmpRet;
+        }
+        
+        protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
+        {
+            if (disposing)
+            {
+                this.ReleaseInterface();
+            }
+        }
+        
+        public void Dispose()
+        {
+            this.Dispose(true);
+            System.GC.SuppressFinalize(this);
+        }
+    }
+    
+    public partial class DrawerBase : System.IDisposable
+    {
+        
+        protected unsafe ISdUnknown* m_pUnk;
+        
+        protected readonly DrawerHandle m_Interface;
+        
+        protected int m_CreatingThread;
+        
+        protected bool m_ExternallyCreated;
+        
+        protected unsafe void ThrowException(string sMsg, int r)
+        {
+            throw Module1.arn(((ISdUnknown*)(this.m_Interface.op_Implicit())), sMsg, r);
+        }
+        
+        private void DisposeManaged()
+        {
+            this.ReleaseNative();
+        }
+        
+        private unsafe void ReleaseNative()
+        {
+            this.m_Interface.op_Assign(null);
+            if ((this.m_pUnk != null))
+            {
+                Release(this.m_pUnk);
+                this.m_pUnk = null;
+            }
+        }
+        
+        protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
+        {
+            if (disposing)
+            {
+                try
+                {
+                    this.DisposeManaged();
+                }
+                finally
+                {
+                    ((System.IDisposable)(this.m_Interface)).Dispose();
+                }
+            }
+            else
+            {
+                this.ReleaseNative();
+            }
+        }
+        
+        public void Dispose()
+        {
+            this.Dispose(true);
+            System.GC.SuppressFinalize(this);
+        }
+    }
+    
+    public partial class Drawer : DrawerBase, IHeadsUpDisplay
+    {
+        
+        public Drawer(System.IntPtr native) : 
+                base(native)
+        {
+        }
+        
+        /// <summary>
+        /// The device is passed to Init. If Init throws, the base is disposed so the native drawer
+        /// component is not leaked.
+        /// </summary>
+        public Drawer(DrawDevice device, string componentName) : 
+                base(componentName)
+        {
+            bool flag = false;
+            try
+            {
+                this.Init(device);
+                flag = true;
+            }
+            finally
+            {
+                if ((flag == false))
+                {
+                    base.Dispose(true);
+                }
+            }
+        }
+        
+        public Drawer(DrawDevice device) : 
+                base("Drawer")
+        {
+            bool flag = false;
+            try
+            {
+                this.Init(device);
+                flag = true;
+            }
+            finally
+            {
+                if ((flag == false))
+                {
+                    base.Dispose(true);
+                }
+            }
+        }
+    }
+    
+    public partial class WidgetHandle : System.IDisposable
+    {
+        
+        protected unsafe global::Seadragon.IWidget* m_Interface;
+        
+        protected int m_CreatingThread;
+        
+        protected bool m_CreatedByUs;
+        
+        public unsafe WidgetHandle()
+        {
+            this.m_Interface = null;
+            this.m_CreatingThread = System.Threading.Thread.CurrentThread.ManagedThreadId;
+            this.m_CreatedByUs = true;
+        }
+        
+        private unsafe void ReleaseInterface()
+        {
+            this.Release();
+            this.m_Interface = null;
+        }
+        
+        [System.Runtime.CompilerServices.SpecialName]
+        public unsafe global::Seadragon.IWidget* op_MemberSelection()
+        {
+            global::Seadragon.IWidget* tmpRet = this.m_Interface;
+            return tmpRet;
+        }
+        
+        [System.Runtime.CompilerServices.SpecialName]
+        public unsafe global::Seadragon.IWidget* op_Implicit()
+        {
+            global::Seadragon.IWidget* tmpRet = this.m_Interface;
+            return tmpRet;
+        }
+        
+        [System.Runtime.CompilerServices.SpecialName]
+        public unsafe void op_Assign(global::Seadragon.IWidget* rhs)
+        {
+            this.Release();
+            this.m_Interface = rhs;
+            if (((this.m_Interface != null) 
+                        && this.m_CreatedByUs))
+            {
+                Module1.IncrementFactoryRefCount(Module1.abp);
+            }
+        }
+        
+        [System.Runtime.CompilerServices.SpecialName]
+        [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+        public unsafe bool op_Equality(global::Seadragon.IWidget* rhs)
+        {
+            int tmpRet ;
+            if ((this.m_Interface == rhs))
+            {
+                tmpRet = 1;
+            }
+            else
+            {
+                tmpRet = 0;
+            }
+            bool retVal = (tmpRet != 0);
+            return retVal;
+        }
+        
+        public static unsafe implicit operator System.IntPtr(WidgetHandle handle)
+        {
+            System.IntPtr tmpRet = ((System.IntPtr)(((void*)handle.m_Interface)));
+            return tmpRet;
+        }
+        
+        protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
+        {
+            if (disposing)
+            {
+                this.ReleaseInterface();
+            }
+        }
+        
+        public void Dispose()
+        {
+            this.Dispose(true);
+            System.GC.SuppressFinalize(this);
+        }
+    }
+    
+    public partial class WidgetBase : System.IDisposable
+    {
+        
+        protected unsafe ISdUnknown* m_pUnk;
+        
+        protected readonly WidgetHandle m_Interface;
+        
+        protected int m_CreatingThread;
+        
+        protected bool m_ExternallyCreated;
+        
+        protected unsafe void ThrowException(string sMsg, int r)
+        {
+            throw Module1.arn(((ISdUnknown*)(this.m_Interface.op_Implicit())), sMsg, r);
+        }
+        
+        private void DisposeManaged()
+        {
+            this.ReleaseNative();
+        }
+        
+        private unsafe void ReleaseNative()
+        {
+            this.m_Interface.op_Assign(null);
+            if ((this.m_pUnk != null))
+            {
+                Release(this.m_pUnk);
+                this.m_pUnk = null;
+            }
+        }
+        
+        protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
+        {
+            if (disposing)
+            {
+                try
+                {
+                    this.DisposeManaged();
+                }
+                finally
+                {
+                    ((System.IDisposable)(this.m_Interface)).Dispose();
+                }
+            }
+            else
+            {
+                this.ReleaseNative();
+            }
+        }
+        
+        public void Dispose()
+        {
+            this.Dispose(true);
+            System.GC.SuppressFinalize(this);
+        }
+    }
+    
+    public class Widget : WidgetBase
+    {
+        
+        public Widget(System.IntPtr native) : 
+                base(native)
+        {
+        }
+    }
+    
+    public partial class BitmapDrawableHandle : System.IDisposable
+    {
+        
+        protected unsafe global::Seadragon.IBitmapDrawable* m_Interface;
+        
+        protected int m_CreatingThread;
+        
+        protected bool m_CreatedByUs;
+        
+        public unsafe BitmapDrawableHandle()
+        {
+            this.m_Interface = null;
+            this.m_CreatingThread = System.Threading.Thread.CurrentThread.ManagedThreadId;
+            this.m_CreatedByUs = true;
+        }
+        
+        private unsafe void ReleaseInterface()
+        {
+            this.Release();
+            this.m_Interface = null;
+        }
+        
+        [System.Runtime.CompilerServices.SpecialName]
+        public unsafe global::Seadragon.IBitmapDrawable* op_MemberSelection()
+        {
+            global::Seadragon.IBitmapDrawable* tmpRet = this.m_Interface;
+            return tmpRet;
+        }
+        
+        [System.Runtime.CompilerServices.SpecialName]
+        public unsafe void op_Assign(global::Seadragon.IBitmapDrawable* rhs)
+        {
+            this.Release();
+            this.m_Interface = rhs;
+            if (((this.m_Interface != null) 
+                        && this.m_CreatedByUs))
+            {
+                Module1.IncrementFactoryRefCount(Module1.abp);
+            }
+        }
+        
+        [System.Runtime.CompilerServices.SpecialName]
+        [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+        public unsafe bool op_Equality(global::Seadragon.IBitmapDrawable* rhs)
+        {
+            int tmpRet ;
+            if ((this.m_Interface == rhs))
+            {
+                tmpRet = 1;
+            }
+            else
+            {
+                tmpRet = 0;
+            }
+            bool retVal = (tmpRet != 0);
+            return retVal;
+        }
+        
+        /// <summary>
+        /// Unlike the other handles, this one exposes its pointer only as an IntPtr. No typed
+        /// pointer conversion is offered.
+        /// </summary>
+        [System.Runtime.CompilerServices.SpecialName]
+        public unsafe System.IntPtr op_Implicit()
+        {
+            System.IntPtr tmpRet = ((System.IntPtr)(((void*)this.m_Interface)));
+            return tmpRet;
+        }
+        
+        protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
+        {
+            if (disposing)
+            {
+                this.ReleaseInterface();
+            }
+        }
+        
+        public void Dispose()
+        {
+            this.Dispose(true);
+            System.GC.SuppressFinalize(this);
+        }
+    }
+    
+    public class BitmapDrawable : Drawable
+    {
+        
+        private readonly BitmapDrawableHandle m_InterfaceBD;
+        
+        [System.Runtime.InteropServices.DllImport("gdi32.dll")]
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.ForwardRef)]
+        private static extern bool DeleteObject(System.IntPtr hObject) ;
+        
+        private void DisposeBitmapManaged()
+        {
+            this.ReleaseBitmapInterface();
+        }
+        
+        private unsafe void ReleaseBitmapInterface()
+        {
+            // Assigning null releases the IBitmapDrawable reference and leaves the handle empty,
+            // which makes a second release a no-op.
+            this.m_InterfaceBD.op_Assign(null);
+        }
+        
+        /// <summary>
+        /// The bitmap's typed interface is released before the base Drawable drops its own
+        /// references. The handle object is disposed last, in a nested finally, so each stage still
+        /// runs if an earlier one throws. The finalizer path skips the handle's own Dispose because
+        /// that object may already have been finalized.
+        /// </summary>
+        protected override void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
+        {
+            if (disposing)
+            {
+                try
+                {
+                    this.DisposeBitmapManaged();
+                }
+                finally
+                {
+                    try
+                    {
+                        base.Dispose(true);
+                    }
+                    finally
+                    {
+                        ((System.IDisposable)(this.m_InterfaceBD)).Dispose();
+                    }
+                }
+            }
+            else
+            {
+                try
+                {
+                    this.ReleaseBitmapInterface();
+                }
+                finally
+                {
+                    base.Dispose(false);
+                }
+            }
+        }
+        
+        public enum SdResults
+        {
+            
+            /// <summary>
+            /// This is the HRESULT the native engine reports for an invalid image, kept here so
+            /// callers can match it against the error code of a COMException.
+            /// </summary>
+            ImageNotValid= -2048260352,
+        }
+    }
+    
+    public partial class GenericSourceHandle : System.IDisposable
+    {
+        
+        protected unsafe global::Seadragon.IGenericSource* m_Interface;
+        
+        protected int m_CreatingThread;
+        
+        protected bool m_CreatedByUs;
+        
+        public unsafe GenericSourceHandle()
+        {
+            this.m_Interface = null;
+            this.m_CreatingThread = System.Threading.Thread.CurrentThread.ManagedThreadId;
+            this.m_CreatedByUs = true;
+        }
+        
+        private unsafe void ReleaseInterface()
+        {
+            this.Release();
+            this.m_Interface = null;
+        }
+        
+        [System.Runtime.CompilerServices.SpecialName]
+        public unsafe global::Seadragon.IGenericSource* op_MemberSelection()
+        {
+            global::Seadragon.IGenericSource* tmpRet = this.m_Interface;
+            return tmpRet;
+        }
+        
+        [System.Runtime.CompilerServices.SpecialName]
+        public unsafe global::Seadragon.IGenericSource* op_Implicit()
+        {
+            global::Seadragon.IGenericSource* tmpRet = this.m_Interface;
+            return tmpRet;
+        }
+        
+        [System.Runtime.CompilerServices.SpecialName]
+        public unsafe void op_Assign(global::Seadragon.IGenericSource* rhs)
+        {
+            this.Release();
+            this.m_Interface = rhs;
+            if (((this.m_Interface != null) 
+                        && this.m_CreatedByUs))
+            {
+                Module1.IncrementFactoryRefCount(Module1.abp);
+            }
+        }
+        
+        [System.Runtime.CompilerServices.SpecialName]
+        [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+        public unsafe bool op_Equality(global::Seadragon.IGenericSource* rhs)
+        {
+            int tmpRet ;
+            if ((this.m_Interface == rhs))
+            {
+                tmpRet = 1;
+            }
+            else
+            {
+                tmpRet = 0;
+            }
+            bool retVal = (tmpRet != 0);
+            return retVal;
+        }
+        
+        public static unsafe implicit operator System.IntPtr(GenericSourceHandle handle)
+        {
+            System.IntPtr tmpRet = ((System.IntPtr)(((void*)handle.m_Interface)));
+            return tmpRet;
+        }
+        
+        protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
+        {
+            if (disposing)
+            {
+                this.ReleaseInterface();
+            }
+        }
+        
+        public void Dispose()
+        {
+            this.Dispose(true);
+            System.GC.SuppressFinalize(this);
+        }
+    }
+    
+    public partial class GenericSourceBase : System.IDisposable
+    {
+        
+        protected unsafe ISdUnknown* m_pUnk;
+        
+        protected readonly GenericSourceHandle m_Interface;
+        
+        protected int m_CreatingThread;
+        
+        protected bool m_ExternallyCreated;
+        
+        protected unsafe void ThrowException(string sMsg, int r)
+        {
+            throw Module1.arn(((ISdUnknown*)(this.m_Interface.op_Implicit())), sMsg, r);
+        }
+        
+        private void DisposeManaged()
+        {
+            this.ReleaseNative();
+        }
+        
+        private unsafe void ReleaseNative()
+        {
+            this.m_Interface.op_Assign(null);
+            if ((this.m_pUnk != null))
+            {
+                Release(this.m_pUnk);
+                this.m_pUnk = null;
+            }
+        }
+        
+        protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
+        {
+            if (disposing)
+            {
+                try
+                {
+                    this.DisposeManaged();
+                }
+                finally
+                {
+                    ((System.IDisposable)(this.m_Interface)).Dispose();
+                }
+            }
+            else
+            {
+                this.ReleaseNative();
+            }
+        }
+        
+        public void Dispose()
+        {
+            this.Dispose(true);
+            System.GC.SuppressFinalize(this);
+        }
+    }
+    
+    public partial class GenericSource : GenericSourceBase
+    {
+        
+        private OpenCompletedEventHandler openCompleted;
+        
+        public GenericSource(System.IntPtr native) : 
+                base(native)
+        {
+        }
+        
+        /// <summary>
+        /// Queries the new component for IGenericSource, then opens path synchronously. A failed
+        /// query or a failed Open disposes the base before the exception leaves.
+        /// </summary>
+        protected unsafe GenericSource(string ComponentName, string path) : 
+                base(ComponentName)
+        {
+            string msg = null;
+            bool flag = false;
+            try
+            {
+                this.m_Interface.op_Assign(Module1.GetGenericSourceFromUnknown(this.m_pUnk));
+                if ((this.m_Interface.op_Equality(null) != false))
+                {
+                    // The component name is put into the message, because one constructor serves
+                    // every derived source type.
+                    msg = (("QueryInterface for IGenericSource failed on the " + ComponentName) 
+                                + " component");
+                    throw new System.Runtime.InteropServices.COMException(msg, -2147467262);
+                }
+                this.Open(path, false);
+                flag = true;
+            }
+            finally
+            {
+                if ((flag == false))
+                {
+                    base.Dispose(true);
+                }
+            }
+        }
+        
+        /// <summary>
+        /// The completion handler is subscribed before Open starts. An asynchronous open that
+        /// finishes at once then still finds a handler. If the order were swapped, a fast
+        /// completion could be raised with no subscriber.
+        /// </summary>
+        protected unsafe GenericSource(string ComponentName, string path, OpenCompletedEventHandler asyncOpenCompletion) : 
+                base(ComponentName)
+        {
+            string msg = null;
+            bool flag = false;
+            try
+            {
+                this.m_Interface.op_Assign(Module1.GetGenericSourceFromUnknown(this.m_pUnk));
+                if ((this.m_Interface.op_Equality(null) != false))
+                {
+                    msg = (("QueryInterface for IGenericSource failed on the " + ComponentName) 
+                                + " component");
+                    throw new System.Runtime.InteropServices.COMException(msg, -2147467262);
+                }
+                this.OpenCompleted += asyncOpenCompletion;
+                this.Open(path, true);
+                flag = true;
+            }
+            finally
+            {
+                if ((flag == false))
+                {
+                    base.Dispose(true);
+                }
+            }
+        }
+        
+        public event OpenCompletedEventHandler OpenCompleted
+        {
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
+            add
+            {
+                this.openCompleted = ((OpenCompletedEventHandler)(System.Delegate.Combine(this.openCompleted, value)));
+            }
+            [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
+            remove
+            {
+                this.openCompleted = ((OpenCompletedEventHandler)(System.Delegate.Remove(this.openCompleted, value)));
+            }
+        }
+        
+        /// <summary>
+        /// Same copy-then-check pattern as the LOD events, so a handler removed during the raise
+        /// does not cause a null invoke.
+        /// </summary>
+        [System.Runtime.CompilerServices.SpecialName]
+        protected void raise_OpenCompleted(object value0, OpenCompletedEventArgs value1)
+        {
+            OpenCompletedEventHandler handler = null;
+            handler = this.openCompleted;
+            if ((handler != null))
+            {
+                handler.Invoke(value0, value1);
+            }
+        }
+        
+        /// <summary>
+        /// Native completion callback. r is the result HRESULT passed on to the event args. The
+        /// event is raised with this source as sender on whatever thread the native side calls back
+        /// from, so handlers that touch UI must marshal to the UI thread.
+        /// </summary>
+        private unsafe void OpenCompletedCallbackFromUnmanaged(int r)
+        {
+            OpenCompletedEventArgs ev = null;
+            ev = new OpenCompletedEventArgs(((ISdUnknown*)(this.m_Interface.op_Implicit())), r, false, null);
+            this.raise_OpenCompleted(this, ev);
+        }
+    }
+    
+    public partial class GetPixelsCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs
+    {
+        
+        private byte[] m_Pixels;
+        
+        private global::Seadragon.ImagePixelFormat m_pixelFormat;
+        
+        public virtual byte[] Pixels
+        {
+            get
+            {
+                byte[] tmpRet = this.m_Pixels;
+                return tmpRet;
+            }
+        }
+        
+        public virtual PixelFormat PixelFormat
+        {
+            get
+            {
+                // This is a direct cast of the native enum into the managed PixelFormat, so the
+                // two enums must keep the same numeric values.
+                PixelFormat tmpRet = ((PixelFormat)(this.m_pixelFormat));
+                return tmpRet;
+            }
+        }
+    }
+    
+    public partial class PixelSourceHandle : System.IDisposable
+    {
+        
+        protected unsafe global::Seadragon.IPixelSource* m_Interface;
+        
+        protected int m_CreatingThread;
+        
+        protected bool m_CreatedByUs;
+        
+        public unsafe PixelSourceHandle()
+        {
+            this.m_Interface = null;
+            this.m_CreatingThread = System.Threading.Thread.CurrentThread.ManagedThreadId;
+            this.m_CreatedByUs = true;
+        }
+        
+        private unsafe void ReleaseInterface()
+        {
+            this.Release();
+            this.m_Interface = null;
+        }
+        
+        [System.Runtime.CompilerServices.SpecialName]
+        public unsafe global::Seadragon.IPixelSource* op_MemberSelection()
+        {
+            global::Seadragon.IPixelSource* tmpRet = this.m_Interface;
+            return tmpRet;
+        }
+        
+        [System.Runtime.CompilerServices.SpecialName]
+        public unsafe global::Seadragon.IPixelSource* op_Implicit()
+        {
+            global::Seadragon.IPixelSource* tmpRet = this.m_Interface;
+            return tmpRet;
+        }
+        
+        /// <summary>
+        /// Same ownership rule as the other handles: the old pointer is released, the new one is
+        /// adopted without an AddRef, and the factory count goes up for each non-null pointer.
+        /// </summary>
+        [System.Runtime.CompilerServices.SpecialName]
+        public unsafe void op_Assign(global::Seadragon.IPixelSource* rhs)
+        {
+            this.Release();
+            this.m_Interface = rhs;
+            if (((this.m_Interface != null) 
+                        && this.m_CreatedByUs))
+            {
+                Module1.IncrementFactoryRefCount(Module1.abp);
+            }
+        }
+        
+        [System.Runtime.CompilerServices.SpecialName]
+        [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+        public unsafe bool op_Equality(global::Seadragon.IPixelSource* rhs)
+        {
+            int tmpRet ;
+            if ((this.m_Interface == rhs))
+            {
+                tmpRet = 1;
+            }
+            else
+            {
+                tmpRet = 0;
+            }
+            bool retVal = (tmpRet != 0);
+            return retVal;
+        }
+        
+        protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
+        {
+            if (disposing)
+            {
+                this.ReleaseInterface();
+            }
+        }
+        
+        public void Dispose()
+        {
+            this.Dispose(true);
+            System.GC.SuppressFinalize(this);
+        }
+    }
+}

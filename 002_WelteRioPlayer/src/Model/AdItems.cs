@@ -1,0 +1,10 @@
+using System.Windows;
+using WelteRio.Player.Platform;
+
+namespace WelteRio.Player.Model
+{
+	/// <summary>
+	/// XAML-friendly list of ad items.
+	/// </summary>
+	public sealed class AdItems : XamlCollection<AdItem> { }
+}

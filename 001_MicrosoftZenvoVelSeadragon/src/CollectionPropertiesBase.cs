@@ -14,6 +14,48 @@ namespace Microsoft.ZenvoVel.Seadragon {
 		protected int m_CreatingThread;
 		protected bool m_ExternallyCreated;
 
+		/// <summary>
+		/// Wraps an existing native object: takes a reference on it and queries ICollectionProperties, giving the
+		/// reference back if the query fails.
+		/// </summary>
+		unsafe protected CollectionPropertiesBase(IntPtr native) {
+			m_Interface = new CollectionPropertiesHandle();
+			m_CreatingThread = System.Threading.Thread.CurrentThread.ManagedThreadId;
+			m_ExternallyCreated = true;
+			m_pUnk = (ISdUnknown *)native;
+			m_pUnk->AddRef();
+			NativeInterface = native;
+			bool succeeded = false;
+			try {
+				m_Interface.op_Assign(Module1.GetCollectionPropertiesFromUnknown(m_pUnk));
+				if (m_Interface.op_Equality(null)) {
+					throw new COMException("QueryInterface for ICollectionProperties failed.", -2147467262);
+				}
+				succeeded = true;
+			}
+			finally {
+				if (!succeeded) {
+					ReleaseUnmanagedResources();
+				}
+			}
+		}
+
+		/// <summary>
+		/// Creates the named component through the factory. The derived class queries its typed
+		/// interface.
+		/// </summary>
+		unsafe protected CollectionPropertiesBase(string componentName) {
+			m_Interface = new CollectionPropertiesHandle();
+			m_CreatingThread = System.Threading.Thread.CurrentThread.ManagedThreadId;
+			m_ExternallyCreated = false;
+			m_pUnk = Module1.CreateComponent(Module1.FactoryLoader, componentName);
+			NativeInterface = (IntPtr)m_pUnk;
+		}
+
+		unsafe protected void Release(ISdUnknown * pUnk) {
+			pUnk->Release();
+		}
+
 		void ReleaseManagedResources() {
 			ReleaseUnmanagedResources();
 		}

@@ -24,6 +24,11 @@ namespace Microsoft.ZenvoVel.Seadragon
             m_CreatedByUs = true;
         }
 
+        unsafe void Release()
+        {
+            Module1.ReleaseInterface((ISdUnknown*)m_Interface, m_CreatedByUs);
+        }
+
         private unsafe void IDisposable_Dispose()
         {
             this.Release();
@@ -107,11 +112,43 @@ namespace Microsoft.ZenvoVel.Seadragon
         protected bool m_ExternallyCreated;
 
         /// <summary>
+        /// Wraps an existing native object and takes a reference on it; the derived container
+        /// queries its interfaces.
+        /// </summary>
+        protected unsafe ContainerReaderComBase(IntPtr native)
+        {
+            m_Interface = new ContainerReaderWrapper();
+            m_CreatingThread = Thread.CurrentThread.ManagedThreadId;
+            m_ExternallyCreated = true;
+            m_pUnk = (ISdUnknown*)native;
+            m_pUnk->AddRef();
+            NativeInterface = native;
+        }
+
+        /// <summary>
+        /// Creates the named component through the factory. The derived class queries its typed
+        /// interface.
+        /// </summary>
+        protected unsafe ContainerReaderComBase(string componentName)
+        {
+            m_Interface = new ContainerReaderWrapper();
+            m_CreatingThread = Thread.CurrentThread.ManagedThreadId;
+            m_ExternallyCreated = false;
+            m_pUnk = Module1.CreateComponent(Module1.FactoryLoader, componentName);
+            NativeInterface = (IntPtr)m_pUnk;
+        }
+
+        protected unsafe void Release(ISdUnknown* pUnk)
+        {
+            pUnk->Release();
+        }
+
+        /// <summary>
         /// Error detail comes from the native reader interface.
         /// </summary>
         protected unsafe void ThrowException(string sMsg, int r)
         {
-            throw Module1.CreateException(((ISdUnknown*)m_Interface.op_Implicit()), sMsg, r);
+            throw Module1.CreateExceptionFromHResult(((ISdUnknown*)m_Interface.op_Implicit()), sMsg, r);
         }
 
         private void DisposeManaged()
@@ -201,6 +238,11 @@ namespace Microsoft.ZenvoVel.Seadragon
             m_Interface = null;
             m_CreatingThread = (Thread.CurrentThread.ManagedThreadId);
             m_CreatedByUs = true;
+        }
+
+        unsafe void Release()
+        {
+            Module1.ReleaseInterface((ISdUnknown*)m_Interface, m_CreatedByUs);
         }
 
         private unsafe void IDisposable_Dispose()

@@ -14,6 +14,22 @@ namespace Microsoft.ZenvoVel.Seadragon {
 		protected int m_CreatingThread;
 		protected bool m_ExternallyCreated;
 
+		/// <summary>
+		/// Creates the named component through the factory. The derived class queries its typed
+		/// interface.
+		/// </summary>
+		unsafe protected DebugSettingsBase(string componentName) {
+			m_Interface = new DebugSettingsHandle();
+			m_CreatingThread = System.Threading.Thread.CurrentThread.ManagedThreadId;
+			m_ExternallyCreated = false;
+			m_pUnk = Module1.CreateComponent(Module1.FactoryLoader, componentName);
+			NativeInterface = (IntPtr)m_pUnk;
+		}
+
+		unsafe protected void Release(ISdUnknown * pUnk) {
+			pUnk->Release();
+		}
+
 		void ReleaseManagedResources() {
 			ReleaseUnmanagedResources();
 		}

@@ -19,6 +19,10 @@ namespace Microsoft.ZenvoVel.Seadragon {
 			m_CreatedByUs = true;
 		}
 
+		unsafe void Release() {
+			Module1.ReleaseInterface((ISdUnknown*)m_Interface, m_CreatedByUs);
+		}
+
 		unsafe void ReleaseInterface() {
 			Release();
 			m_Interface = (global::Seadragon.IDebugSettings *)0;

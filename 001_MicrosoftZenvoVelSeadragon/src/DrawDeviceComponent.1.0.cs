@@ -14,6 +14,55 @@ namespace Microsoft.ZenvoVel.Seadragon
 		protected Int32 m_CreatingThread;
 		protected Boolean m_ExternallyCreated;
 
+		/// <summary>
+		/// Wraps an existing native object: takes a reference on it and queries IDrawDevice, giving the
+		/// reference back if the query fails.
+		/// </summary>
+		protected DrawDeviceComponent(IntPtr native)
+		{
+			m_Interface = new DrawDeviceHandle();
+			m_CreatingThread = System.Threading.Thread.CurrentThread.ManagedThreadId;
+			m_ExternallyCreated = true;
+			m_pUnk = (ISdUnknown*)native;
+			m_pUnk->AddRef();
+			NativeInterface = native;
+			Boolean success = false;
+			try
+			{
+				m_Interface.op_Assign(Module1.GetDrawDeviceFromUnknown(m_pUnk));
+				if (m_Interface.op_Equality(null))
+				{
+					throw new System.Runtime.InteropServices.COMException("QueryInterface for IDrawDevice failed.", unchecked((int)0x80004002));
+				}
+				success = true;
+			}
+			finally
+			{
+				if (! success)
+				{
+					DisposeUnmanagedResources();
+				}
+			}
+		}
+
+		/// <summary>
+		/// Creates the named component through the factory. The derived class queries its typed
+		/// interface.
+		/// </summary>
+		protected DrawDeviceComponent(String componentName)
+		{
+			m_Interface = new DrawDeviceHandle();
+			m_CreatingThread = System.Threading.Thread.CurrentThread.ManagedThreadId;
+			m_ExternallyCreated = false;
+			m_pUnk = Module1.CreateComponent(Module1.FactoryLoader, componentName);
+			NativeInterface = (IntPtr)m_pUnk;
+		}
+
+		protected void Release(ISdUnknown* pUnk)
+		{
+			pUnk->Release();
+		}
+
 		protected void ThrowException(String sMsg, Int32 r)
 		{
 			throw Module1.CreateExceptionFromHResult((ISdUnknown*)m_Interface.op_Implicit(), sMsg, r);

@@ -20,6 +20,11 @@ namespace Microsoft.ZenvoVel.Seadragon
 			this.m_CreatedByUs = true;
 		}
         
+		void Release()
+		{
+			Module1.ReleaseInterface((ISdUnknown*)m_Interface, m_CreatedByUs);
+		}
+
 		void DisposeUnmanagedResources()
 		{
 			Release();

@@ -14,6 +14,42 @@ namespace Microsoft.ZenvoVel.Seadragon
 		protected Int32 m_CreatingThread;
 		protected Boolean m_ExternallyCreated;
 
+		/// <summary>
+		/// Wraps an existing native object: takes a reference on it and queries IDrawable, giving the
+		/// reference back if the query fails.
+		/// </summary>
+		protected DrawableComponent(IntPtr native)
+		{
+			m_Interface = new DrawableHandle();
+			m_CreatingThread = System.Threading.Thread.CurrentThread.ManagedThreadId;
+			m_ExternallyCreated = true;
+			m_pUnk = (ISdUnknown*)native;
+			m_pUnk->AddRef();
+			NativeInterface = native;
+			Boolean success = false;
+			try
+			{
+				m_Interface.op_Assign(Module1.QueryInterface<global::Seadragon.IDrawable>(m_pUnk));
+				if (m_Interface.op_Equality(null))
+				{
+					throw new System.Runtime.InteropServices.COMException("QueryInterface for IDrawable failed.", unchecked((int)0x80004002));
+				}
+				success = true;
+			}
+			finally
+			{
+				if (! success)
+				{
+					DisposeUnmanagedResources();
+				}
+			}
+		}
+
+		protected void Release(ISdUnknown* pUnk)
+		{
+			pUnk->Release();
+		}
+
 		protected void ThrowException(String sMsg, Int32 r)
 		{
 			throw Module1.CreateExceptionFromHResult((ISdUnknown*)m_Interface.op_Implicit(), sMsg, r);

@@ -40,6 +40,11 @@ namespace Microsoft.ZenvoVel.Seadragon
             m_CreatedByUs = true;
         }
 
+        unsafe void Release()
+        {
+            Module1.ReleaseInterface((ISdUnknown*)m_Interface, m_CreatedByUs);
+        }
+
         private unsafe void IDisposable_Dispose()
         {
             this.Release();
@@ -126,11 +131,60 @@ namespace Microsoft.ZenvoVel.Seadragon
         protected bool m_ExternallyCreated;
 
         /// <summary>
+        /// Wraps an existing native object: takes a reference on it and queries IImageConverter, giving the
+        /// reference back if the query fails.
+        /// </summary>
+        protected unsafe ComObjectBase(IntPtr native)
+        {
+            m_Interface = new ImageConverterWrapper();
+            m_CreatingThread = Thread.CurrentThread.ManagedThreadId;
+            m_ExternallyCreated = true;
+            m_pUnk = (ISdUnknown*)native;
+            m_pUnk->AddRef();
+            NativeInterface = native;
+            bool success = false;
+            try
+            {
+                m_Interface.op_Assign(Module1.GetImageConverterFromUnknown(m_pUnk));
+                if (m_Interface.op_Equality(null))
+                {
+                    throw new COMException("QueryInterface for IImageConverter failed.", unchecked((int)0x80004002));
+                }
+                success = true;
+            }
+            finally
+            {
+                if (!success)
+                {
+                    this.ReleaseNative();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Creates the named component through the factory. The derived class queries its typed
+        /// interface.
+        /// </summary>
+        protected unsafe ComObjectBase(string componentName)
+        {
+            m_Interface = new ImageConverterWrapper();
+            m_CreatingThread = Thread.CurrentThread.ManagedThreadId;
+            m_ExternallyCreated = false;
+            m_pUnk = Module1.CreateComponent(Module1.FactoryLoader, componentName);
+            NativeInterface = (IntPtr)m_pUnk;
+        }
+
+        protected unsafe void Release(ISdUnknown* pUnk)
+        {
+            pUnk->Release();
+        }
+
+        /// <summary>
         /// Builds the exception from the native interface so native error detail can go with it.
         /// </summary>
         protected unsafe void ThrowException(string sMsg, int r)
         {
-            throw Module1.CreateException(((ISdUnknown*)m_Interface.op_Implicit()), sMsg, r);
+            throw Module1.CreateExceptionFromHResult(((ISdUnknown*)m_Interface.op_Implicit()), sMsg, r);
         }
 
         private void DisposeManaged()

@@ -186,6 +186,11 @@ namespace Microsoft.ZenvoVel.Seadragon
         
         protected bool m_CreatedByUs;
         
+        unsafe void Release()
+        {
+            Module1.ReleaseInterface((ISdUnknown*)m_Interface, m_CreatedByUs);
+        }
+
         /// <summary>
         /// The pointer is nulled after release, so a repeated Dispose cannot release it a second
         /// time.
@@ -242,6 +247,11 @@ namespace Microsoft.ZenvoVel.Seadragon
             this.m_CreatedByUs = true;
         }
         
+        unsafe void Release()
+        {
+            Module1.ReleaseInterface((ISdUnknown*)m_Interface, m_CreatedByUs);
+        }
+
         /// <summary>
         /// Clears the pointer after releasing it, so a later Dispose or op_Assign does not release
         /// the same interface a second time.
@@ -280,7 +290,7 @@ namespace Microsoft.ZenvoVel.Seadragon
             if (((this.m_Interface != null) 
                         && this.m_CreatedByUs))
             {
-                Module1.IncrementFactoryRefCount(Module1.abp);
+                Module1.IncrementFactoryRefCount(Module1.FactoryLoader);
             }
         }
         
@@ -340,6 +350,55 @@ namespace Microsoft.ZenvoVel.Seadragon
         protected int m_CreatingThread;
         
         protected bool m_ExternallyCreated;
+
+        /// <summary>
+        /// Wraps an existing native object: takes a reference on it and queries IDrawing, giving the
+        /// reference back if the query fails.
+        /// </summary>
+        protected unsafe DrawingBase(System.IntPtr native)
+        {
+            this.m_Interface = new DrawingHandle();
+            this.m_CreatingThread = System.Threading.Thread.CurrentThread.ManagedThreadId;
+            this.m_ExternallyCreated = true;
+            this.m_pUnk = ((ISdUnknown*)(native));
+            this.m_pUnk->AddRef();
+            this.NativeInterface = native;
+            bool flag = false;
+            try
+            {
+                this.m_Interface.op_Assign(Module1.GetDrawingFromUnknown(this.m_pUnk));
+                if ((this.m_Interface.op_Equality(null) != false))
+                {
+                    throw new System.Runtime.InteropServices.COMException("QueryInterface for IDrawing failed.", -2147467262);
+                }
+                flag = true;
+            }
+            finally
+            {
+                if ((flag == false))
+                {
+                    this.ReleaseNative();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Creates the named component through the factory. The derived class queries its typed
+        /// interface.
+        /// </summary>
+        protected unsafe DrawingBase(string componentName)
+        {
+            this.m_Interface = new DrawingHandle();
+            this.m_CreatingThread = System.Threading.Thread.CurrentThread.ManagedThreadId;
+            this.m_ExternallyCreated = false;
+            this.m_pUnk = Module1.CreateComponent(Module1.FactoryLoader, componentName);
+            this.NativeInterface = ((System.IntPtr)(this.m_pUnk));
+        }
+
+        protected unsafe void Release(ISdUnknown* pUnk)
+        {
+            pUnk->Release();
+        }
         
         /// <summary>
         /// Builds the error from the typed interface, so the native component can add its own error
@@ -348,7 +407,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         /// </summary>
         protected unsafe void ThrowException(string sMsg, int r)
         {
-            throw Module1.arn(((ISdUnknown*)(this.m_Interface.op_Implicit())), sMsg, r);
+            throw Module1.CreateExceptionFromHResult(((ISdUnknown*)(this.m_Interface.op_Implicit())), sMsg, r);
         }
         
         private void DisposeManaged()
@@ -464,6 +523,11 @@ namespace Microsoft.ZenvoVel.Seadragon
             this.m_CreatedByUs = true;
         }
         
+        unsafe void Release()
+        {
+            Module1.ReleaseInterface((ISdUnknown*)m_Interface, m_CreatedByUs);
+        }
+
         private unsafe void ReleaseInterface()
         {
             this.Release();
@@ -492,7 +556,7 @@ namespace Microsoft.ZenvoVel.Seadragon
             if (((this.m_Interface != null) 
                         && this.m_CreatedByUs))
             {
-                Module1.IncrementFactoryRefCount(Module1.abp);
+                Module1.IncrementFactoryRefCount(Module1.FactoryLoader);
             }
         }
         
@@ -544,10 +608,59 @@ namespace Microsoft.ZenvoVel.Seadragon
         protected int m_CreatingThread;
         
         protected bool m_ExternallyCreated;
+
+        /// <summary>
+        /// Wraps an existing native object: takes a reference on it and queries ISceneGraph, giving the
+        /// reference back if the query fails.
+        /// </summary>
+        protected unsafe SceneGraphBase(System.IntPtr native)
+        {
+            this.m_Interface = new SceneGraphHandle();
+            this.m_CreatingThread = System.Threading.Thread.CurrentThread.ManagedThreadId;
+            this.m_ExternallyCreated = true;
+            this.m_pUnk = ((ISdUnknown*)(native));
+            this.m_pUnk->AddRef();
+            this.NativeInterface = native;
+            bool flag = false;
+            try
+            {
+                this.m_Interface.op_Assign(Module1.GetSceneGraphFromUnknown(this.m_pUnk));
+                if ((this.m_Interface.op_Equality(null) != false))
+                {
+                    throw new System.Runtime.InteropServices.COMException("QueryInterface for ISceneGraph failed.", -2147467262);
+                }
+                flag = true;
+            }
+            finally
+            {
+                if ((flag == false))
+                {
+                    this.ReleaseNative();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Creates the named component through the factory. The derived class queries its typed
+        /// interface.
+        /// </summary>
+        protected unsafe SceneGraphBase(string componentName)
+        {
+            this.m_Interface = new SceneGraphHandle();
+            this.m_CreatingThread = System.Threading.Thread.CurrentThread.ManagedThreadId;
+            this.m_ExternallyCreated = false;
+            this.m_pUnk = Module1.CreateComponent(Module1.FactoryLoader, componentName);
+            this.NativeInterface = ((System.IntPtr)(this.m_pUnk));
+        }
+
+        protected unsafe void Release(ISdUnknown* pUnk)
+        {
+            pUnk->Release();
+        }
         
         protected unsafe void ThrowException(string sMsg, int r)
         {
-            throw Module1.arn(((ISdUnknown*)(this.m_Interface.op_Implicit())), sMsg, r);
+            throw Module1.CreateExceptionFromHResult(((ISdUnknown*)(this.m_Interface.op_Implicit())), sMsg, r);
         }
         
         private void DisposeManaged()
@@ -665,6 +778,11 @@ namespace Microsoft.ZenvoVel.Seadragon
             this.m_CreatedByUs = true;
         }
         
+        unsafe void Release()
+        {
+            Module1.ReleaseInterface((ISdUnknown*)m_Interface, m_CreatedByUs);
+        }
+
         private unsafe void ReleaseInterface()
         {
             this.Release();
@@ -693,7 +811,7 @@ namespace Microsoft.ZenvoVel.Seadragon
             if (((this.m_Interface != null) 
                         && this.m_CreatedByUs))
             {
-                Module1.IncrementFactoryRefCount(Module1.abp);
+                Module1.IncrementFactoryRefCount(Module1.FactoryLoader);
             }
         }
         
@@ -745,10 +863,59 @@ namespace Microsoft.ZenvoVel.Seadragon
         protected int m_CreatingThread;
         
         protected bool m_ExternallyCreated;
+
+        /// <summary>
+        /// Wraps an existing native object: takes a reference on it and queries IDrawer, giving the
+        /// reference back if the query fails.
+        /// </summary>
+        protected unsafe DrawerBase(System.IntPtr native)
+        {
+            this.m_Interface = new DrawerHandle();
+            this.m_CreatingThread = System.Threading.Thread.CurrentThread.ManagedThreadId;
+            this.m_ExternallyCreated = true;
+            this.m_pUnk = ((ISdUnknown*)(native));
+            this.m_pUnk->AddRef();
+            this.NativeInterface = native;
+            bool flag = false;
+            try
+            {
+                this.m_Interface.op_Assign(Module1.QueryInterface<global::Seadragon.IDrawer>(this.m_pUnk));
+                if ((this.m_Interface.op_Equality(null) != false))
+                {
+                    throw new System.Runtime.InteropServices.COMException("QueryInterface for IDrawer failed.", -2147467262);
+                }
+                flag = true;
+            }
+            finally
+            {
+                if ((flag == false))
+                {
+                    this.ReleaseNative();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Creates the named component through the factory. The derived class queries its typed
+        /// interface.
+        /// </summary>
+        protected unsafe DrawerBase(string componentName)
+        {
+            this.m_Interface = new DrawerHandle();
+            this.m_CreatingThread = System.Threading.Thread.CurrentThread.ManagedThreadId;
+            this.m_ExternallyCreated = false;
+            this.m_pUnk = Module1.CreateComponent(Module1.FactoryLoader, componentName);
+            this.NativeInterface = ((System.IntPtr)(this.m_pUnk));
+        }
+
+        protected unsafe void Release(ISdUnknown* pUnk)
+        {
+            pUnk->Release();
+        }
         
         protected unsafe void ThrowException(string sMsg, int r)
         {
-            throw Module1.arn(((ISdUnknown*)(this.m_Interface.op_Implicit())), sMsg, r);
+            throw Module1.CreateExceptionFromHResult(((ISdUnknown*)(this.m_Interface.op_Implicit())), sMsg, r);
         }
         
         private void DisposeManaged()
@@ -857,6 +1024,11 @@ namespace Microsoft.ZenvoVel.Seadragon
             this.m_CreatedByUs = true;
         }
         
+        unsafe void Release()
+        {
+            Module1.ReleaseInterface((ISdUnknown*)m_Interface, m_CreatedByUs);
+        }
+
         private unsafe void ReleaseInterface()
         {
             this.Release();
@@ -885,7 +1057,7 @@ namespace Microsoft.ZenvoVel.Seadragon
             if (((this.m_Interface != null) 
                         && this.m_CreatedByUs))
             {
-                Module1.IncrementFactoryRefCount(Module1.abp);
+                Module1.IncrementFactoryRefCount(Module1.FactoryLoader);
             }
         }
         
@@ -937,10 +1109,46 @@ namespace Microsoft.ZenvoVel.Seadragon
         protected int m_CreatingThread;
         
         protected bool m_ExternallyCreated;
+
+        /// <summary>
+        /// Wraps an existing native object: takes a reference on it and queries IWidget, giving the
+        /// reference back if the query fails.
+        /// </summary>
+        protected unsafe WidgetBase(System.IntPtr native)
+        {
+            this.m_Interface = new WidgetHandle();
+            this.m_CreatingThread = System.Threading.Thread.CurrentThread.ManagedThreadId;
+            this.m_ExternallyCreated = true;
+            this.m_pUnk = ((ISdUnknown*)(native));
+            this.m_pUnk->AddRef();
+            this.NativeInterface = native;
+            bool flag = false;
+            try
+            {
+                this.m_Interface.op_Assign(Module1.QueryInterface<global::Seadragon.IWidget>(this.m_pUnk));
+                if ((this.m_Interface.op_Equality(null) != false))
+                {
+                    throw new System.Runtime.InteropServices.COMException("QueryInterface for IWidget failed.", -2147467262);
+                }
+                flag = true;
+            }
+            finally
+            {
+                if ((flag == false))
+                {
+                    this.ReleaseNative();
+                }
+            }
+        }
+
+        protected unsafe void Release(ISdUnknown* pUnk)
+        {
+            pUnk->Release();
+        }
         
         protected unsafe void ThrowException(string sMsg, int r)
         {
-            throw Module1.arn(((ISdUnknown*)(this.m_Interface.op_Implicit())), sMsg, r);
+            throw Module1.CreateExceptionFromHResult(((ISdUnknown*)(this.m_Interface.op_Implicit())), sMsg, r);
         }
         
         private void DisposeManaged()
@@ -1009,6 +1217,11 @@ namespace Microsoft.ZenvoVel.Seadragon
             this.m_CreatedByUs = true;
         }
         
+        unsafe void Release()
+        {
+            Module1.ReleaseInterface((ISdUnknown*)m_Interface, m_CreatedByUs);
+        }
+
         private unsafe void ReleaseInterface()
         {
             this.Release();
@@ -1030,7 +1243,7 @@ namespace Microsoft.ZenvoVel.Seadragon
             if (((this.m_Interface != null) 
                         && this.m_CreatedByUs))
             {
-                Module1.IncrementFactoryRefCount(Module1.abp);
+                Module1.IncrementFactoryRefCount(Module1.FactoryLoader);
             }
         }
         
@@ -1164,6 +1377,11 @@ namespace Microsoft.ZenvoVel.Seadragon
             this.m_CreatedByUs = true;
         }
         
+        unsafe void Release()
+        {
+            Module1.ReleaseInterface((ISdUnknown*)m_Interface, m_CreatedByUs);
+        }
+
         private unsafe void ReleaseInterface()
         {
             this.Release();
@@ -1192,7 +1410,7 @@ namespace Microsoft.ZenvoVel.Seadragon
             if (((this.m_Interface != null) 
                         && this.m_CreatedByUs))
             {
-                Module1.IncrementFactoryRefCount(Module1.abp);
+                Module1.IncrementFactoryRefCount(Module1.FactoryLoader);
             }
         }
         
@@ -1244,10 +1462,59 @@ namespace Microsoft.ZenvoVel.Seadragon
         protected int m_CreatingThread;
         
         protected bool m_ExternallyCreated;
+
+        /// <summary>
+        /// Wraps an existing native object: takes a reference on it and queries IGenericSource, giving the
+        /// reference back if the query fails.
+        /// </summary>
+        protected unsafe GenericSourceBase(System.IntPtr native)
+        {
+            this.m_Interface = new GenericSourceHandle();
+            this.m_CreatingThread = System.Threading.Thread.CurrentThread.ManagedThreadId;
+            this.m_ExternallyCreated = true;
+            this.m_pUnk = ((ISdUnknown*)(native));
+            this.m_pUnk->AddRef();
+            this.NativeInterface = native;
+            bool flag = false;
+            try
+            {
+                this.m_Interface.op_Assign(Module1.GetGenericSourceFromUnknown(this.m_pUnk));
+                if ((this.m_Interface.op_Equality(null) != false))
+                {
+                    throw new System.Runtime.InteropServices.COMException("QueryInterface for IGenericSource failed.", -2147467262);
+                }
+                flag = true;
+            }
+            finally
+            {
+                if ((flag == false))
+                {
+                    this.ReleaseNative();
+                }
+            }
+        }
+
+        /// <summary>
+        /// Creates the named component through the factory. The derived class queries its typed
+        /// interface.
+        /// </summary>
+        protected unsafe GenericSourceBase(string componentName)
+        {
+            this.m_Interface = new GenericSourceHandle();
+            this.m_CreatingThread = System.Threading.Thread.CurrentThread.ManagedThreadId;
+            this.m_ExternallyCreated = false;
+            this.m_pUnk = Module1.CreateComponent(Module1.FactoryLoader, componentName);
+            this.NativeInterface = ((System.IntPtr)(this.m_pUnk));
+        }
+
+        protected unsafe void Release(ISdUnknown* pUnk)
+        {
+            pUnk->Release();
+        }
         
         protected unsafe void ThrowException(string sMsg, int r)
         {
-            throw Module1.arn(((ISdUnknown*)(this.m_Interface.op_Implicit())), sMsg, r);
+            throw Module1.CreateExceptionFromHResult(((ISdUnknown*)(this.m_Interface.op_Implicit())), sMsg, r);
         }
         
         private void DisposeManaged()
@@ -1451,6 +1718,11 @@ namespace Microsoft.ZenvoVel.Seadragon
             this.m_CreatedByUs = true;
         }
         
+        unsafe void Release()
+        {
+            Module1.ReleaseInterface((ISdUnknown*)m_Interface, m_CreatedByUs);
+        }
+
         private unsafe void ReleaseInterface()
         {
             this.Release();
@@ -1483,7 +1755,7 @@ namespace Microsoft.ZenvoVel.Seadragon
             if (((this.m_Interface != null) 
                         && this.m_CreatedByUs))
             {
-                Module1.IncrementFactoryRefCount(Module1.abp);
+                Module1.IncrementFactoryRefCount(Module1.FactoryLoader);
             }
         }
         

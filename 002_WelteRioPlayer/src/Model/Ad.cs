@@ -1,6 +1,9 @@
 using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
 using System.Windows.Markup;
 using System;
+using WelteRio.Player.Platform;
 using WelteRio.Player.Model.Configuration;
 
 namespace WelteRio.Player.Model
@@ -30,11 +33,42 @@ namespace WelteRio.Player.Model
 
 
         /// <summary>
-        /// Currently always returns null.
+        /// Parses the XAML into an ad, initializes its actions, registers the init params by key and
+        /// runs the configured actions whenever one of its items is clicked.
         /// </summary>
         public static Ad FromXaml(string xaml, IDictionary<string, string> initParams)
         {
-	        return null;
+            var ad = (Ad)XamlReader.Parse(xaml);
+            ConfigObjects.RunDeferredInit();
+            if (initParams != null)
+            {
+                foreach (var pair in initParams)
+                {
+                    Ref.Register(pair.Key, pair.Value);
+                }
+            }
+            foreach (var item in ad.AdItems)
+            {
+                item.Clicked += ad.OnItemClicked;
+            }
+            return ad;
+        }
+
+        /// <summary>
+        /// The actions share one context, so the last one to set Result decides whether the item
+        /// navigates.
+        /// </summary>
+        private void OnItemClicked(object sender, RoutedEventArgs e)
+        {
+            var context = new ActionContext(e as ActionEventArgs);
+            foreach (var action in Configuration.OfType<Configuration.Action>())
+            {
+                action.Execute(context);
+            }
+            if (context.Result == ActionEventResult.ActiveAction && !context.Simulate)
+            {
+                ((AdItem)sender).FireBeforeNavigateEvent(e);
+            }
         }
     }
 }

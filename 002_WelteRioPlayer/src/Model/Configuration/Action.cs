@@ -7,6 +7,12 @@ using System.Windows.Markup;
 
 namespace WelteRio.Player.Model.Configuration
 {
+    public enum ActionEventResult
+    {
+        None,
+        ActiveAction
+    }
+
     class ActionEventArgs : System.Windows.RoutedEventArgs
     {
         public bool Simulate { get; set; }

@@ -4,6 +4,12 @@ using System.Windows.Media.Animation;
 
 namespace WelteRio.Player.Model.Configuration
 {
+	public enum StoryboardAction
+	{
+		Start,
+		Stop
+	}
+
 	/// <summary>
 	/// Starts or stops a storyboard; with no storyboard set it does nothing.
 	/// </summary>

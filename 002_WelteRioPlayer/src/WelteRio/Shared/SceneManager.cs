@@ -183,12 +183,45 @@ namespace WelteRio.Shared
 	        }
         }
 
+        /// <summary>
+        /// Writes the items depth-first, parents before children; numbers use the current culture,
+        /// as the XmlExtensions readers expect.
+        /// </summary>
         public void Serialize(XDocument doc)
         {
+            XElement scene = new XElement("Scene");
+            foreach (AdItem item in ToList())
+            {
+                scene.Add(new XElement("Item",
+                                       new XAttribute("Title", item.Title),
+                                       new XAttribute("ZOrder", item.ZOrder),
+                                       new XElement("FilePath", item.FilePath),
+                                       new XElement("X", item.X.ToString("R")),
+                                       new XElement("Y", item.Y.ToString("R")),
+                                       new XElement("Width", item.Width.ToString("R")),
+                                       new XElement("Height", item.Height.ToString("R"))));
+            }
+            doc.Add(scene);
         }
 
+        /// <summary>
+        /// Adding the items back in the written order nests them again by their boxes.
+        /// </summary>
         public void Deserialize(XDocument doc)
         {
+            Clear();
+            foreach (XElement element in doc.Root.Elements("Item"))
+            {
+                AdItem item = new AdItem();
+                item.Title = element.SafeAttributeValue("Title", item.Title);
+                item.ZOrder = element.SafeIntAttributeValue("ZOrder", item.ZOrder);
+                item.FilePath = element.SafeReadValue("FilePath", item.FilePath);
+                item.X = element.SafeReadValue("X", item.X);
+                item.Y = element.SafeReadValue("Y", item.Y);
+                item.Width = element.SafeReadValue("Width", item.Width);
+                item.Height = element.SafeReadValue("Height", item.Height);
+                AddItem(item);
+            }
         }
 
         /// <summary>

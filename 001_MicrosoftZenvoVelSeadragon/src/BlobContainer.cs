@@ -20,6 +20,41 @@ namespace Microsoft.ZenvoVel.Seadragon
         /// </summary>
         private Collection<object> m_PendingAsyncOperations;
 
+        public BlobContainer(IntPtr native)
+            : base(native)
+        {
+            m_InterfaceDBC = new ContainerWriterWrapper();
+            Init();
+        }
+
+        protected BlobContainer(string componentName)
+            : base(componentName)
+        {
+            m_InterfaceDBC = new ContainerWriterWrapper();
+            Init();
+        }
+
+        /// <summary>
+        /// If either query fails, the base is disposed before the exception leaves.
+        /// </summary>
+        private void Init()
+        {
+            bool succeeded = false;
+            try
+            {
+                CreateManagedResources();
+                CreateUnmanagedResources();
+                succeeded = true;
+            }
+            finally
+            {
+                if (!succeeded)
+                {
+                    base.Dispose(true);
+                }
+            }
+        }
+
         protected void CreateManagedResources()
         {
             m_PendingAsyncOperations = new Collection<object>();
@@ -65,6 +100,34 @@ namespace Microsoft.ZenvoVel.Seadragon
         public virtual void Save()
         {
             Save(false, null);
+        }
+
+        /// <summary>
+        /// The async form lists the state as pending and hands it to the native save as an
+        /// IUnknown; SaveCompleted reports the result.
+        /// </summary>
+        private unsafe void Save(bool async, object state)
+        {
+            int r;
+            if (async)
+            {
+                m_PendingAsyncOperations.Add(state);
+                IUnknown* pState = (IUnknown*)Marshal.GetIUnknownForObject(state);
+                r = m_InterfaceDBC.op_MemberSelection()->Save(new SaveCompletedFromUnmanaged(SaveCompletedCallbackFromUnmanaged), pState);
+                if (r < 0)
+                {
+                    m_PendingAsyncOperations.Remove(state);
+                    Marshal.Release((IntPtr)pState);
+                }
+            }
+            else
+            {
+                r = m_InterfaceDBC.op_MemberSelection()->Save(null, null);
+            }
+            if (r < 0)
+            {
+                ThrowException("IContainerWriter::Save failed", r);
+            }
         }
 
         public event SaveCompletedEventHandler SaveCompleted;
@@ -134,7 +197,7 @@ namespace Microsoft.ZenvoVel.Seadragon
             {
                 error = Module1.CreateExceptionFromHResult(
                     (ISdUnknown*)m_InterfaceDBC.op_Implicit(),
-                    "ICollection::AddItemAsync(Path) failed",
+                    "IContainerWriter::Save failed",
                     r);
             }
             else
@@ -163,6 +226,22 @@ namespace Microsoft.ZenvoVel.Seadragon
             System.Array.Resize(ref data, (int)file.Length);
             file.Read(data, 0, (int)file.Length);
             Write(path, compression, data, overwrite);
+        }
+
+        /// <summary>
+        /// Writing to a path already written fails unless overwrite is set.
+        /// </summary>
+        public virtual unsafe void Write(string path, Compression compression, byte[] data, bool overwrite)
+        {
+            int r;
+            fixed (byte* pData = data)
+            {
+                r = m_InterfaceDBC.op_MemberSelection()->Write(path, compression, pData, data.Length, overwrite);
+            }
+            if (r < 0)
+            {
+                ThrowException("IContainerWriter::Write failed", r);
+            }
         }
 
         /// <summary>

@@ -18,6 +18,33 @@ namespace Microsoft.ZenvoVel.Seadragon {
         AddItemCompletedEventHandler m_AddItemCompleted;
         Collection<Object> m_PendingAsyncOperations;
 
+        public Collection(IntPtr native) : base(native) {
+            m_InterfaceC = new CollectionHandle();
+            Init();
+        }
+
+        public Collection() : base("Collection") {
+            m_InterfaceC = new CollectionHandle();
+            Init();
+        }
+
+        /// <summary>
+        /// If the query fails, the base is disposed before the exception leaves.
+        /// </summary>
+        void Init() {
+            bool succeeded = false;
+            try {
+                CreateManagedResources();
+                CreateUnmanagedResources();
+                succeeded = true;
+            }
+            finally {
+                if (!succeeded) {
+                    base.Dispose(true);
+                }
+            }
+        }
+
         unsafe void CreateUnmanagedResources() {
             // A null result means the component lacks ICollection. The same failed-QueryInterface
             // HRESULT is thrown as in PixelSource.
@@ -90,6 +117,33 @@ namespace Microsoft.ZenvoVel.Seadragon {
 				event0(value0, value1);
 			}
 		}
+
+        /// <summary>
+        /// The synchronous form returns the new item's id. The async form returns 0; the state is
+        /// listed as pending and handed to the native call as an IUnknown, and the id comes with
+        /// AddItemCompleted.
+        /// </summary>
+        unsafe int AddItem(string initString, bool isPath, string componenttype, bool async, Object state) {
+            int itemId = 0;
+            int r;
+            if (async) {
+                m_PendingAsyncOperations.Add(state);
+                IUnknown * pState = (IUnknown *)Marshal.GetIUnknownForObject(state);
+                r = m_InterfaceC.op_MemberSelection()->AddItem(initString, isPath, componenttype,
+                    new AddItemCompletedFromUnmanaged(AddItemCompletedCallbackFromUnmanaged), pState, null);
+                if (r < 0) {
+                    m_PendingAsyncOperations.Remove(state);
+                    Marshal.Release((IntPtr)pState);
+                }
+            }
+            else {
+                r = m_InterfaceC.op_MemberSelection()->AddItem(initString, isPath, componenttype, null, null, &itemId);
+            }
+            if (r < 0) {
+                ThrowException("ICollection::AddItem failed", r);
+            }
+            return itemId;
+        }
 
         public virtual void AddItemAsync(string initString, [MarshalAs(UnmanagedType.U1)] bool isPath, string componenttype, Object userstate)
         {

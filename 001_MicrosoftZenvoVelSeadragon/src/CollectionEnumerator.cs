@@ -13,9 +13,40 @@ namespace Microsoft.ZenvoVel.Seadragon {
         CollectionItem m_Current;
 
         unsafe global::Seadragon.ICollectionItemIterator * m_Iterator;
+
+        /// <summary>
+        /// Takes a native iterator over the collection's items as they are now.
+        /// </summary>
+        unsafe public CollectionEnumerator(global::Seadragon.ICollection * collection) {
+            global::Seadragon.ICollectionItemIterator * iterator = null;
+            int r = collection->GetIterator(&iterator);
+            if (r < 0) {
+                throw Module1.CreateExceptionFromHResult((ISdUnknown *)collection, "ICollection::GetIterator failed", r);
+            }
+            m_Iterator = iterator;
+            m_Valid = true;
+        }
         
         void ReleaseManagedResources() {
             ReleaseUnmanagedResources();
+        }
+
+        unsafe void ReleaseUnmanagedResources() {
+            if (m_Iterator != null) {
+                ((ISdUnknown *)m_Iterator)->Release();
+                m_Iterator = null;
+            }
+        }
+
+        unsafe public virtual bool MoveNext() {
+            string initString;
+            string componentType;
+            int id;
+            if (m_Iterator->Next(out initString, out componentType, out id) != 0) {
+                return false;
+            }
+            m_Current = new CollectionItem(initString, componentType, id);
+            return true;
         }
 
         public void Invalidate() {

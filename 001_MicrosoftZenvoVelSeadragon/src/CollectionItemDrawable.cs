@@ -1,4 +1,5 @@
 namespace Microsoft.ZenvoVel.Seadragon {
+    using System;
     using System.Runtime.InteropServices;
     using global::Seadragon;
 
@@ -8,6 +9,23 @@ namespace Microsoft.ZenvoVel.Seadragon {
     public class CollectionItemDrawable : Drawable
     {
         readonly CollectionItemDrawableHandle m_InterfaceCID;
+
+        unsafe public CollectionItemDrawable(IntPtr native) : base(native) {
+            m_InterfaceCID = new CollectionItemDrawableHandle();
+            bool succeeded = false;
+            try {
+                m_InterfaceCID.op_Assign(Module1.QueryInterface<global::Seadragon.ICollectionItemDrawable>(m_pUnk));
+                if (m_InterfaceCID.op_Equality(null)) {
+                    throw new COMException("QueryInterface for ICollectionItemDrawable failed on the CollectionItemDrawable component", -2147467262);
+                }
+                succeeded = true;
+            }
+            finally {
+                if (!succeeded) {
+                    base.Dispose(true);
+                }
+            }
+        }
 
         void ReleaseManagedResources() {
             ReleaseUnmanagedResources();

@@ -10,6 +10,46 @@ namespace Microsoft.ZenvoVel.Seadragon
 		/// </summary>
 		readonly DxOffscreenHandle m_InterfaceDDWOR;
 
+		public Dx9DrawDeviceWithImplicitD3DManagement(IntPtr native) : 
+				base(native)
+		{
+			m_InterfaceDDWOR = new DxOffscreenHandle();
+			QueryOffscreenInterface();
+		}
+
+		public Dx9DrawDeviceWithImplicitD3DManagement() : 
+				base("Dx9DrawDeviceWithImplicitD3DManagement")
+		{
+			m_InterfaceDDWOR = new DxOffscreenHandle();
+			QueryOffscreenInterface();
+		}
+
+		/// <summary>
+		/// Queries IDxDrawDeviceWithOffscreenRendering. On any failure, the base is disposed so that the references it holds
+		/// are not leaked.
+		/// </summary>
+		void QueryOffscreenInterface()
+		{
+			Boolean success = false;
+			try
+			{
+				m_InterfaceDDWOR.op_Assign(Module1.QueryInterface<global::Seadragon.IDxDrawDeviceWithOffscreenRendering>(m_pUnk));
+				if (! m_InterfaceDDWOR.op_Equality(null))
+				{
+					success = true;
+					return ;
+				}
+				throw new System.Runtime.InteropServices.COMException("QueryInterface for IDxDrawDeviceWithOffscreenRendering failed.", unchecked((int)0x80004002));
+			}
+			finally
+			{
+				if (! success)
+				{
+					base.Dispose(true);
+				}
+			}
+		}
+
 		void DisposeManagedResources()
 		{
 			DisposeUnmanagedResources();

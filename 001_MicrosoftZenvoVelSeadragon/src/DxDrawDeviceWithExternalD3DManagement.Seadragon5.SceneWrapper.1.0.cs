@@ -9,6 +9,46 @@ namespace Microsoft.ZenvoVel.Seadragon
 		/// </summary>
 		readonly DxExternalD3DHandle m_InterfaceI;
 
+		public DxDrawDeviceWithExternalD3DManagement(IntPtr native) : 
+				base(native)
+		{
+			m_InterfaceI = new DxExternalD3DHandle();
+			QueryDxInterface();
+		}
+
+		protected DxDrawDeviceWithExternalD3DManagement(String ComponentName) : 
+				base(ComponentName, false)
+		{
+			m_InterfaceI = new DxExternalD3DHandle();
+			QueryDxInterface();
+		}
+
+		/// <summary>
+		/// Queries IDxDrawDeviceWithExternalD3DManagement. On any failure, the base is disposed so that the references it holds
+		/// are not leaked.
+		/// </summary>
+		void QueryDxInterface()
+		{
+			Boolean success = false;
+			try
+			{
+				m_InterfaceI.op_Assign(Module1.QueryInterface<global::Seadragon.IDxDrawDeviceWithExternalD3DManagement>(m_pUnk));
+				if (! m_InterfaceI.op_Equality(null))
+				{
+					success = true;
+					return ;
+				}
+				throw new System.Runtime.InteropServices.COMException("QueryInterface for IDxDrawDeviceWithExternalD3DManagement failed.", unchecked((int)0x80004002));
+			}
+			finally
+			{
+				if (! success)
+				{
+					base.Dispose(true);
+				}
+			}
+		}
+
 		void DisposeManagedResources()
 		{
 			DisposeUnmanagedResources();

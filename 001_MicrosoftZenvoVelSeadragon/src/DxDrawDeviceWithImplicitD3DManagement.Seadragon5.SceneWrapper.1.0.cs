@@ -11,6 +11,46 @@ namespace Microsoft.ZenvoVel.Seadragon
 		readonly DxImplicitD3DHandle m_InterfaceI;
 		Boolean m_DeferQI;
 
+		public DxDrawDeviceWithImplicitD3DManagement(IntPtr native) : 
+				base(native)
+		{
+			m_InterfaceI = new DxImplicitD3DHandle();
+			QueryDxInterface();
+		}
+
+		protected DxDrawDeviceWithImplicitD3DManagement(String ComponentName) : 
+				base(ComponentName, false)
+		{
+			m_InterfaceI = new DxImplicitD3DHandle();
+			QueryDxInterface();
+		}
+
+		/// <summary>
+		/// Queries IDxDrawDeviceWithImplicitD3DManagement. On any failure, the base is disposed so that the references it holds
+		/// are not leaked.
+		/// </summary>
+		void QueryDxInterface()
+		{
+			Boolean success = false;
+			try
+			{
+				m_InterfaceI.op_Assign(Module1.QueryInterface<global::Seadragon.IDxDrawDeviceWithImplicitD3DManagement>(m_pUnk));
+				if (! m_InterfaceI.op_Equality(null))
+				{
+					success = true;
+					return ;
+				}
+				throw new System.Runtime.InteropServices.COMException("QueryInterface for IDxDrawDeviceWithImplicitD3DManagement failed.", unchecked((int)0x80004002));
+			}
+			finally
+			{
+				if (! success)
+				{
+					base.Dispose(true);
+				}
+			}
+		}
+
 		void DisposeManagedResources()
 		{
 			DisposeUnmanagedResources();

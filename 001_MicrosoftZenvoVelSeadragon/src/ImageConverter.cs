@@ -10,6 +10,12 @@ namespace Microsoft.ZenvoVel.Seadragon
     {
         private String NewPath;
 
+        public unsafe ConvertFileCompletedEventArgs(ISdUnknown* pUnk, int r, string path, bool cancelled, object state)
+            : base((r < 0) ? Module1.CreateExceptionFromHResult(pUnk, "IImageConverter::ConvertFile failed", r) : null, cancelled, state)
+        {
+            NewPath = path;
+        }
+
         /// <summary>
         /// Null when the conversion failed, since the path is only read on success.
         /// </summary>
@@ -20,6 +26,17 @@ namespace Microsoft.ZenvoVel.Seadragon
                 string ret = NewPath;
                 return ret;
             }
+        }
+    }
+
+    /// <summary>
+    /// Memory conversion reports no data beyond the error and the user state.
+    /// </summary>
+    public class ConvertMemoryCompletedEventArgs : AsyncCompletedEventArgs
+    {
+        public unsafe ConvertMemoryCompletedEventArgs(ISdUnknown* pUnk, int r, bool cancelled, object state)
+            : base((r < 0) ? Module1.CreateExceptionFromHResult(pUnk, "IImageConverter::ConvertMemory failed", r) : null, cancelled, state)
+        {
         }
     }
 
@@ -364,6 +381,61 @@ namespace Microsoft.ZenvoVel.Seadragon
         public void ConvertMemoryAsync(byte[] pixels, IRect2D size, PixelFormat srcPixelFormat, PixelFormat dstPixelFormat, string path)
         {
             this.ConvertMemory(true, pixels, size, srcPixelFormat, dstPixelFormat, path, this);
+        }
+
+        /// <summary>
+        /// The synchronous form returns the converted file's path. The async form returns null and
+        /// hands the state to the native converter as an IUnknown, which keeps it alive until the
+        /// callback.
+        /// </summary>
+        private unsafe string ConvertFile(string path, string basename, bool async, object state)
+        {
+            int r;
+            if (async)
+            {
+                IUnknown* pState = (IUnknown*)Marshal.GetIUnknownForObject(state);
+                r = m_Interface.op_MemberSelection()->ConvertFile(path, basename,
+                    new ConvertFileCompletedFromUnmanaged(ConvertFileCompletedCallbackFromUnmanaged), pState, null);
+                if (r < 0)
+                {
+                    Marshal.Release((IntPtr)pState);
+                    ThrowException("IImageConverter::ConvertFile failed", r);
+                }
+                return null;
+            }
+
+            std.FileConversionResult result;
+            r = m_Interface.op_MemberSelection()->ConvertFile(path, basename, null, null, &result);
+            if (r < 0)
+            {
+                ThrowException("IImageConverter::ConvertFile failed", r);
+            }
+            return Marshal.PtrToStringUni(((IntPtr)((void*)Module1.op_CWideStrPtr(&result))));
+        }
+
+        /// <summary>
+        /// Both forms complete through ConvertMemoryCompletedCallbackFromUnmanaged; the synchronous
+        /// one also throws when the conversion fails.
+        /// </summary>
+        private unsafe void ConvertMemory(bool async, byte[] pixels, IRect2D size, PixelFormat srcPixelFormat, PixelFormat dstPixelFormat, string path, object state)
+        {
+            IRect rect;
+            rect.x0 = size.X0;
+            rect.y0 = size.Y0;
+            rect.x1 = size.X1;
+            rect.y1 = size.Y1;
+            IUnknown* pState = (IUnknown*)Marshal.GetIUnknownForObject(state);
+            int r;
+            fixed (byte* pPixels = pixels)
+            {
+                r = m_Interface.op_MemberSelection()->ConvertMemory(pPixels, pixels.Length, &rect,
+                    (ImagePixelFormat)srcPixelFormat, (ImagePixelFormat)dstPixelFormat, path, async,
+                    new ConvertMemoryCompletedFromUnmanaged(ConvertMemoryCompletedCallbackFromUnmanaged), pState);
+            }
+            if (r < 0)
+            {
+                ThrowException("IImageConverter::ConvertMemory failed", r);
+            }
         }
 
         /// <summary>

@@ -1,4 +1,5 @@
 namespace Microsoft.ZenvoVel.Seadragon {
+    using System;
     using System.Runtime.InteropServices;
     using global::Seadragon;
 
@@ -7,6 +8,23 @@ namespace Microsoft.ZenvoVel.Seadragon {
     /// </summary>
     public class ImageDrawable : Drawable {
         readonly ImageDrawableHandle m_InterfaceID;
+
+        unsafe public ImageDrawable(IntPtr native) : base(native) {
+            m_InterfaceID = new ImageDrawableHandle();
+            bool succeeded = false;
+            try {
+                m_InterfaceID.op_Assign(Module1.QueryInterface<global::Seadragon.IImageDrawable>(m_pUnk));
+                if (m_InterfaceID.op_Equality(null)) {
+                    throw new COMException("QueryInterface for IImageDrawable failed on the ImageDrawable component", -2147467262);
+                }
+                succeeded = true;
+            }
+            finally {
+                if (!succeeded) {
+                    base.Dispose(true);
+                }
+            }
+        }
 
         void ReleaseManagedResources() {
             ReleaseUnmanagedResources();

@@ -10,12 +10,76 @@ namespace Microsoft.ZenvoVel.Seadragon {
 		/// Holds the native pixel-source interface. It is set in GetInterfaces and cleared to null
 		/// on dispose, and is never reassigned as an object because it is readonly.
 		/// </summary>
-		readonly PixelSourceHandle m_InterfacePS;
+		readonly PixelSourceHandle m_InterfacePS = new PixelSourceHandle();
 		int m_FirstStoredLevel;
 		IPoint2D[] m_LevelSizes;
         OpenCompletedEventHandler m_asyncOpenCompletion;
-        Collection<Object> m_PendingAsyncOperations;
+        Collection<Object> m_PendingAsyncOperations = new Collection<Object>();
         GetPixelsCompletedEventHandler m_GetPixelsCompleted;
+
+        public PixelSource(IntPtr native) : base(native) {
+            Init();
+        }
+
+        protected PixelSource(string componentName, string path) : base(componentName, path) {
+            Init();
+        }
+
+        /// <summary>
+        /// The handle and the pending list are made by their initializers, before the base starts
+        /// the open, because the open can complete on another thread before this body runs.
+        /// </summary>
+        protected PixelSource(string componentName, string path, OpenCompletedEventHandler asyncOpenCompletion)
+            : base(componentName, path, OpenCompletion(asyncOpenCompletion)) {
+        }
+
+        /// <summary>
+        /// The source's own OpenCompleted, which then calls the caller's handler.
+        /// </summary>
+        static OpenCompletedEventHandler OpenCompletion(OpenCompletedEventHandler asyncOpenCompletion) {
+            return delegate(object sender, OpenCompletedEventArgs e) {
+                PixelSource source = (PixelSource)sender;
+                source.m_asyncOpenCompletion = asyncOpenCompletion;
+                source.OpenCompleted(sender, e);
+            };
+        }
+
+        void Init() {
+            bool succeeded = false;
+            try {
+                CreateUnmanagedResources();
+                succeeded = true;
+            }
+            finally {
+                if (!succeeded) {
+                    base.Dispose(true);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Queries the pixel source and reads its first stored level and the size of every level.
+        /// </summary>
+        unsafe void CreateUnmanagedResources() {
+            GetInterfaces();
+            int first;
+            int count;
+            int r = m_InterfacePS.op_MemberSelection()->GetLevels(&first, &count);
+            if (r < 0) {
+                ThrowException("IPixelSource::GetLevels failed", r);
+            }
+            IPoint2D[] sizes = new IPoint2D[count];
+            for (int level = 0; level < count; level++) {
+                IPoint size;
+                r = m_InterfacePS.op_MemberSelection()->GetLevelSize(level, &size);
+                if (r < 0) {
+                    ThrowException("IPixelSource::GetLevelSize failed", r);
+                }
+                sizes[level] = new IPoint2D(&size);
+            }
+            m_FirstStoredLevel = first;
+            m_LevelSizes = sizes;
+        }
 
         /// <summary>
         /// Native resources are created before the caller's handler runs, so the handler can use
@@ -117,6 +181,60 @@ namespace Microsoft.ZenvoVel.Seadragon {
             // "this" is passed as the user state when the caller gives none, matching how
             // Collection turns it back into null.
             GetPixels(level, pixelRegion, reqPixelFormat, ref pixelFormat, true, this);
+        }
+
+        /// <summary>
+        /// The synchronous form returns the pixels and sets pixelFormat to the format delivered.
+        /// The async form returns null; the state is listed as pending and handed to the native
+        /// call as an IUnknown, and GetPixelsCompleted brings the pixels.
+        /// </summary>
+        unsafe byte[] GetPixels(uint level, IRect2D pixelRegion, PixelFormat reqPixelFormat, ref PixelFormat pixelFormat, bool async, object state) {
+            IRect region;
+            region.x0 = pixelRegion.X0;
+            region.y0 = pixelRegion.Y0;
+            region.x1 = pixelRegion.X1;
+            region.y1 = pixelRegion.Y1;
+            int r;
+            if (async) {
+                m_PendingAsyncOperations.Add(state);
+                IUnknown * pState = (IUnknown *)Marshal.GetIUnknownForObject(state);
+                r = m_InterfacePS.op_MemberSelection()->GetPixels(level, &region, (ImagePixelFormat)reqPixelFormat,
+                    new GetPixelsCompletedFromUnmanaged(GetPixelsCompletedCallbackFromUnmanaged), pState, null);
+                if (r < 0) {
+                    m_PendingAsyncOperations.Remove(state);
+                    Marshal.Release((IntPtr)pState);
+                    ThrowException("IPixelSource::GetPixels failed", r);
+                }
+                return null;
+            }
+
+            IPixelArray * pPixels = null;
+            r = m_InterfacePS.op_MemberSelection()->GetPixels(level, &region, (ImagePixelFormat)reqPixelFormat, null, null, &pPixels);
+            if (r < 0) {
+                ThrowException("IPixelSource::GetPixels failed", r);
+            }
+            ImagePixelFormat format;
+            byte[] pixels = pPixels->ToArray(out format);
+            ((ISdUnknown *)pPixels)->Release();
+            pixelFormat = (PixelFormat)format;
+            return pixels;
+        }
+
+        /// <summary>
+        /// Called from native code when an async GetPixels finishes; the pixel array stays the
+        /// native side's. "this" as state stands for no user state.
+        /// </summary>
+        unsafe void GetPixelsCompletedCallbackFromUnmanaged(int r, IPixelArray * pPixels, IUnknown * pState) {
+            Object so = Marshal.GetObjectForIUnknown(new IntPtr(pState));
+            byte[] pixels = null;
+            ImagePixelFormat format = ImagePixelFormat.Interpret;
+            if (pPixels != null) {
+                pixels = pPixels->ToArray(out format);
+            }
+            GetPixelsCompletedEventArgs evArgs = new GetPixelsCompletedEventArgs(
+                (ISdUnknown *)m_InterfacePS.op_Implicit(), r, pixels, format, false, so == this ? null : so);
+            m_PendingAsyncOperations.Remove(so);
+            raise_GetPixelsCompleted(this, evArgs);
         }
 
         /// <summary>

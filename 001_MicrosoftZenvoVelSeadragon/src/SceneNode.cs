@@ -59,6 +59,61 @@ namespace Microsoft.ZenvoVel.Seadragon
             }
         }
         
+        /// <summary>
+        /// Wraps an existing native node without subscribing to its events. This is the form the
+        /// LOD callbacks hand to event handlers.
+        /// </summary>
+        public SceneNode(System.IntPtr native) : 
+                base(native)
+        {
+            this.subscribed_ = false;
+        }
+        
+        /// <summary>
+        /// Queries ISceneNode, then subscribes the two LOD callbacks to the node's event publisher
+        /// through a native proxy. The delegates are kept in fields for as long as the proxy can
+        /// call them.
+        /// </summary>
+        private unsafe void Init()
+        {
+            this.m_Interface.op_Assign(Module1.QueryInterface<global::Seadragon.ISceneNode>(this.m_pUnk));
+            if ((this.m_Interface.op_Equality(null) != false))
+            {
+                throw new System.Runtime.InteropServices.COMException("QueryInterface for ISceneNode failed on the Scene Node component", -2147467262);
+            }
+            global::Seadragon.IEventPublisher* publisher = null;
+            int r = this.m_Interface.op_MemberSelection()->GetEventPublisher(&publisher);
+            if ((r < 0))
+            {
+                this.ThrowException("ISceneNode::GetEventPublisher failed", r);
+            }
+            this.eventSubscriberProxy_ = UMEventSubscriberProxy.Create(publisher);
+            ((ISdUnknown*)(publisher))->Release();
+            this.HighestLodNeededChangedDelegate = new SceneNode.ReceiveEventFromProxy(this.HighestLodNeededChangedCallback);
+            this.HighestLodPresentChangedDelegate = new SceneNode.ReceiveEventFromProxy(this.HighestLodPresentChangedCallback);
+            this.eventSubscriberProxy_->Subscribe("HighestLodNeeded", System.Runtime.InteropServices.Marshal.GetFunctionPointerForDelegate(this.HighestLodNeededChangedDelegate));
+            this.eventSubscriberProxy_->Subscribe("HighestLodPresent", System.Runtime.InteropServices.Marshal.GetFunctionPointerForDelegate(this.HighestLodPresentChangedDelegate));
+            this.subscribed_ = true;
+        }
+        
+        /// <summary>
+        /// Tears down the LOD-event subscription: unsubscribes once and frees the proxy. A node
+        /// that never subscribed has nothing to tear down.
+        /// </summary>
+        private unsafe void bjh()
+        {
+            if (this.subscribed_)
+            {
+                this.eventSubscriberProxy_->Unsubscribe();
+                this.subscribed_ = false;
+            }
+            if ((this.eventSubscriberProxy_ != null))
+            {
+                UMEventSubscriberProxy.Delete(this.eventSubscriberProxy_);
+                this.eventSubscriberProxy_ = null;
+            }
+        }
+        
         private void DisposeManaged()
         {
             this.bjh();
@@ -362,7 +417,6 @@ namespace Microsoft.ZenvoVel.Seadragon
             this.m_ExternallyCreated = true;
             this.m_pUnk = ((ISdUnknown*)(native));
             this.m_pUnk->AddRef();
-            this.NativeInterface = native;
             bool flag = false;
             try
             {
@@ -392,7 +446,6 @@ namespace Microsoft.ZenvoVel.Seadragon
             this.m_CreatingThread = System.Threading.Thread.CurrentThread.ManagedThreadId;
             this.m_ExternallyCreated = false;
             this.m_pUnk = Module1.CreateComponent(Module1.FactoryLoader, componentName);
-            this.NativeInterface = ((System.IntPtr)(this.m_pUnk));
         }
 
         protected unsafe void Release(ISdUnknown* pUnk)
@@ -620,7 +673,6 @@ namespace Microsoft.ZenvoVel.Seadragon
             this.m_ExternallyCreated = true;
             this.m_pUnk = ((ISdUnknown*)(native));
             this.m_pUnk->AddRef();
-            this.NativeInterface = native;
             bool flag = false;
             try
             {
@@ -650,7 +702,6 @@ namespace Microsoft.ZenvoVel.Seadragon
             this.m_CreatingThread = System.Threading.Thread.CurrentThread.ManagedThreadId;
             this.m_ExternallyCreated = false;
             this.m_pUnk = Module1.CreateComponent(Module1.FactoryLoader, componentName);
-            this.NativeInterface = ((System.IntPtr)(this.m_pUnk));
         }
 
         protected unsafe void Release(ISdUnknown* pUnk)
@@ -746,6 +797,20 @@ namespace Microsoft.ZenvoVel.Seadragon
                     base.Dispose(true);
                 }
             }
+        }
+        
+        /// <summary>
+        /// The graph's value for name, or null where the graph holds none.
+        /// </summary>
+        public unsafe object GetProperty(string name)
+        {
+            object value = null;
+            int r = this.m_Interface.op_MemberSelection()->GetProperty(name, out value);
+            if ((r < 0))
+            {
+                this.ThrowException("ISceneGraph::GetProperty failed", r);
+            }
+            return value;
         }
         
         /// <summary>
@@ -875,7 +940,6 @@ namespace Microsoft.ZenvoVel.Seadragon
             this.m_ExternallyCreated = true;
             this.m_pUnk = ((ISdUnknown*)(native));
             this.m_pUnk->AddRef();
-            this.NativeInterface = native;
             bool flag = false;
             try
             {
@@ -905,7 +969,6 @@ namespace Microsoft.ZenvoVel.Seadragon
             this.m_CreatingThread = System.Threading.Thread.CurrentThread.ManagedThreadId;
             this.m_ExternallyCreated = false;
             this.m_pUnk = Module1.CreateComponent(Module1.FactoryLoader, componentName);
-            this.NativeInterface = ((System.IntPtr)(this.m_pUnk));
         }
 
         protected unsafe void Release(ISdUnknown* pUnk)
@@ -1003,6 +1066,60 @@ namespace Microsoft.ZenvoVel.Seadragon
                 if ((flag == false))
                 {
                     base.Dispose(true);
+                }
+            }
+        }
+        
+        /// <summary>
+        /// Queries IDrawer and hands it the device's IDrawDevice; the native drawer keeps its own
+        /// reference to the device.
+        /// </summary>
+        private unsafe void Init(DrawDevice device)
+        {
+            this.m_Interface.op_Assign(Module1.QueryInterface<global::Seadragon.IDrawer>(this.m_pUnk));
+            if ((this.m_Interface.op_Equality(null) != false))
+            {
+                throw new System.Runtime.InteropServices.COMException("QueryInterface for IDrawer failed on the Drawer component", -2147467262);
+            }
+            global::Seadragon.IDrawDevice* pDevice = Module1.GetDrawDeviceFromUnknown(((ISdUnknown*)(device.NativeInterface)));
+            if ((pDevice == null))
+            {
+                throw new System.Runtime.InteropServices.COMException("QueryInterface for IDrawDevice failed on the draw device", -2147467262);
+            }
+            int r = this.m_Interface.op_MemberSelection()->SetDrawDevice(pDevice);
+            ((ISdUnknown*)(pDevice))->Release();
+            if ((r < 0))
+            {
+                this.ThrowException("IDrawer::SetDrawDevice failed", r);
+            }
+        }
+        
+        public bool Enable
+        {
+            [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+            get
+            {
+                bool enabled = false;
+                unsafe
+                {
+                    int r = this.m_Interface.op_MemberSelection()->GetHeadsUpDisplay(&enabled);
+                    if ((r < 0))
+                    {
+                        this.ThrowException("IDrawer::GetHeadsUpDisplay failed", r);
+                    }
+                }
+                return enabled;
+            }
+            [param: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
+            set
+            {
+                unsafe
+                {
+                    int r = this.m_Interface.op_MemberSelection()->SetHeadsUpDisplay(value);
+                    if ((r < 0))
+                    {
+                        this.ThrowException("IDrawer::SetHeadsUpDisplay failed", r);
+                    }
                 }
             }
         }
@@ -1121,7 +1238,6 @@ namespace Microsoft.ZenvoVel.Seadragon
             this.m_ExternallyCreated = true;
             this.m_pUnk = ((ISdUnknown*)(native));
             this.m_pUnk->AddRef();
-            this.NativeInterface = native;
             bool flag = false;
             try
             {
@@ -1294,6 +1410,33 @@ namespace Microsoft.ZenvoVel.Seadragon
     {
         
         private readonly BitmapDrawableHandle m_InterfaceBD;
+        
+        /// <summary>
+        /// Wraps an existing native bitmap drawable. If it lacks IBitmapDrawable, the base is
+        /// disposed before the exception leaves.
+        /// </summary>
+        public unsafe BitmapDrawable(System.IntPtr native) : 
+                base(native)
+        {
+            this.m_InterfaceBD = new BitmapDrawableHandle();
+            bool flag = false;
+            try
+            {
+                this.m_InterfaceBD.op_Assign(Module1.QueryInterface<global::Seadragon.IBitmapDrawable>(this.m_pUnk));
+                if ((this.m_InterfaceBD.op_Equality(null) != false))
+                {
+                    throw new System.Runtime.InteropServices.COMException("QueryInterface for IBitmapDrawable failed on the Bitmap Drawable component", -2147467262);
+                }
+                flag = true;
+            }
+            finally
+            {
+                if ((flag == false))
+                {
+                    base.Dispose(true);
+                }
+            }
+        }
         
         [System.Runtime.InteropServices.DllImport("gdi32.dll")]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.ForwardRef)]
@@ -1474,7 +1617,6 @@ namespace Microsoft.ZenvoVel.Seadragon
             this.m_ExternallyCreated = true;
             this.m_pUnk = ((ISdUnknown*)(native));
             this.m_pUnk->AddRef();
-            this.NativeInterface = native;
             bool flag = false;
             try
             {
@@ -1504,7 +1646,6 @@ namespace Microsoft.ZenvoVel.Seadragon
             this.m_CreatingThread = System.Threading.Thread.CurrentThread.ManagedThreadId;
             this.m_ExternallyCreated = false;
             this.m_pUnk = Module1.CreateComponent(Module1.FactoryLoader, componentName);
-            this.NativeInterface = ((System.IntPtr)(this.m_pUnk));
         }
 
         protected unsafe void Release(ISdUnknown* pUnk)
@@ -1662,6 +1803,27 @@ namespace Microsoft.ZenvoVel.Seadragon
         }
         
         /// <summary>
+        /// The synchronous form throws when the file cannot be opened; the async form reports
+        /// through OpenCompleted.
+        /// </summary>
+        private unsafe void Open(string path, bool async)
+        {
+            int r;
+            if (async)
+            {
+                r = this.m_Interface.op_MemberSelection()->Open(path, new OpenCompletedFromUnmanaged(this.OpenCompletedCallbackFromUnmanaged));
+            }
+            else
+            {
+                r = this.m_Interface.op_MemberSelection()->Open(path, null);
+            }
+            if ((r < 0))
+            {
+                this.ThrowException("IGenericSource::Open failed", r);
+            }
+        }
+        
+        /// <summary>
         /// Native completion callback. r is the result HRESULT passed on to the event args. The
         /// event is raised with this source as sender on whatever thread the native side calls back
         /// from, so handlers that touch UI must marshal to the UI thread.
@@ -1674,12 +1836,31 @@ namespace Microsoft.ZenvoVel.Seadragon
         }
     }
     
+    /// <summary>
+    /// Error is built from r when it is a failure HRESULT.
+    /// </summary>
+    public class OpenCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs
+    {
+        
+        public unsafe OpenCompletedEventArgs(ISdUnknown* pUnk, int r, bool cancelled, object state) : 
+                base(((r < 0) ? Module1.CreateExceptionFromHResult(pUnk, "IGenericSource::Open failed", r) : null), cancelled, state)
+        {
+        }
+    }
+    
     public partial class GetPixelsCompletedEventArgs : System.ComponentModel.AsyncCompletedEventArgs
     {
         
         private byte[] m_Pixels;
         
         private global::Seadragon.ImagePixelFormat m_pixelFormat;
+        
+        public unsafe GetPixelsCompletedEventArgs(ISdUnknown* pUnk, int r, byte[] pixels, global::Seadragon.ImagePixelFormat pixelFormat, bool cancelled, object state) : 
+                base(((r < 0) ? Module1.CreateExceptionFromHResult(pUnk, "IPixelSource::GetPixels failed", r) : null), cancelled, state)
+        {
+            this.m_Pixels = pixels;
+            this.m_pixelFormat = pixelFormat;
+        }
         
         public virtual byte[] Pixels
         {

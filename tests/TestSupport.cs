@@ -1,0 +1,54 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Threading;
+using Seadragon;
+using Xunit;
+
+// The factory's counts are shared by every component, so the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    internal static class TestSupport
+    {
+        internal static int FactoryRefCount
+        {
+            get { return Module1.FactoryLoader.RefCount; }
+        }
+
+        internal static int LiveObjects
+        {
+            get { return Module1.FactoryLoader.LiveObjects; }
+        }
+
+        /// <summary>
+        /// A PNG of the given size, filled with fill, with corner at (0, 0).
+        /// </summary>
+        internal static string Image(int width, int height, Color fill, Color corner)
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".png");
+            using (Bitmap bitmap = new Bitmap(width, height))
+            {
+                using (Graphics graphics = Graphics.FromImage(bitmap))
+                {
+                    graphics.Clear(fill);
+                }
+                bitmap.SetPixel(0, 0, corner);
+                bitmap.Save(path, System.Drawing.Imaging.ImageFormat.Png);
+            }
+            return path;
+        }
+
+        internal static T Wait<T>(Action<Action<T>> start) where T : class
+        {
+            T result = null;
+            using (ManualResetEventSlim done = new ManualResetEventSlim())
+            {
+                start(value => { result = value; done.Set(); });
+                Assert.True(done.Wait(TimeSpan.FromSeconds(20)), "the completion event was not raised");
+            }
+            return result;
+        }
+    }
+}

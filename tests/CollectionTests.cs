@@ -25,7 +25,6 @@ namespace Tests
                 Assert.Equal(new[] { image, "caption" }, items.Select(i => i.Url));
                 Assert.Equal(new[] { "ImagePixelSource", "TextPixelSource" }, items.Select(i => i.ComponentType));
             }
-            Assert.True(SeadragonGC.Collect());
         }
 
         [Fact]

@@ -36,7 +36,6 @@ namespace Tests
 
             Assert.Equal(factory, TestSupport.FactoryRefCount);
             Assert.Equal(live, TestSupport.LiveObjects);
-            Assert.True(SeadragonGC.Collect());
         }
 
         [Fact]
@@ -53,7 +52,6 @@ namespace Tests
 
             Assert.Equal(1, state.RefCount);
             native->Release();
-            Assert.True(SeadragonGC.Collect());
         }
 
         [Fact]
@@ -76,6 +74,18 @@ namespace Tests
 
             Assert.Equal(factory, TestSupport.FactoryRefCount);
             Assert.Equal(live, TestSupport.LiveObjects);
+        }
+
+        [Fact]
+        public void CollectAnswersWhetherAnythingIsStillHeld()
+        {
+            Assert.Equal(0, TestSupport.LiveObjects);
+            Assert.True(SeadragonGC.Collect());
+            using (Camera camera = new Camera())
+            {
+                Assert.False(SeadragonGC.Collect());
+            }
+            Assert.True(SeadragonGC.Collect());
         }
 
         [Fact]

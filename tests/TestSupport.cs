@@ -14,12 +14,29 @@ namespace Tests
     {
         internal static int FactoryRefCount
         {
-            get { return Module1.FactoryLoader.RefCount; }
+            get { return Settled(() => Module1.FactoryLoader.RefCount); }
         }
 
         internal static int LiveObjects
         {
-            get { return Module1.FactoryLoader.LiveObjects; }
+            get { return Settled(() => Module1.FactoryLoader.LiveObjects); }
+        }
+
+        /// <summary>
+        /// Reads a count once no async worker still holds a reference.
+        /// </summary>
+        private static int Settled(Func<int> count)
+        {
+            Assert.True(SpinWait.SpinUntil(() => Module1.FactoryLoader.PendingCalls == 0, TimeSpan.FromSeconds(20)));
+            return count();
+        }
+
+        /// <summary>
+        /// The stand-in's object behind a native interface pointer.
+        /// </summary>
+        internal static unsafe T Native<T>(IntPtr pointer) where T : NativeObject
+        {
+            return (T)NativeObject.Of(((ISdUnknown*)pointer)->handle);
         }
 
         /// <summary>

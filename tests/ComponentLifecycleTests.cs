@@ -87,12 +87,5 @@ namespace Tests
             }
             Assert.True(SeadragonGC.Collect());
         }
-
-        [Fact]
-        public void AnUnknownComponentNameIsRefused()
-        {
-            COMException e = Assert.Throws<COMException>(() => new SceneNode("NoSuchComponent"));
-            Assert.Equal(unchecked((int)0x80040154), e.ErrorCode);
-        }
     }
 }

@@ -15,8 +15,8 @@ namespace Microsoft.ZenvoVel.Seadragon {
 		protected bool m_ExternallyCreated;
 
 		/// <summary>
-		/// Wraps an existing native object: takes a reference on it and queries ICollectionProperties, giving the
-		/// reference back if the query fails.
+		/// Wraps an existing native object: takes a reference on it and queries ICollectionProperties,
+		/// giving the reference back if the query fails.
 		/// </summary>
 		unsafe protected CollectionPropertiesBase(IntPtr native) {
 			m_Interface = new CollectionPropertiesHandle();

@@ -15,8 +15,8 @@ namespace Microsoft.ZenvoVel.Seadragon
 		protected Boolean m_ExternallyCreated;
 
 		/// <summary>
-		/// Wraps an existing native object: takes a reference on it and queries IDrawDevice, giving the
-		/// reference back if the query fails.
+		/// Wraps an existing native object: takes a reference on it and queries IDrawDevice,
+		/// giving the reference back if the query fails.
 		/// </summary>
 		protected DrawDeviceComponent(IntPtr native)
 		{

@@ -25,8 +25,8 @@ namespace Microsoft.ZenvoVel.Seadragon
 		}
 
 		/// <summary>
-		/// Queries IDxDrawDeviceWithOffscreenRendering. On any failure, the base is disposed so that the references it holds
-		/// are not leaked.
+		/// Queries IDxDrawDeviceWithOffscreenRendering. On any failure, the base is disposed
+		/// so that the references it holds are not leaked.
 		/// </summary>
 		void QueryOffscreenInterface()
 		{

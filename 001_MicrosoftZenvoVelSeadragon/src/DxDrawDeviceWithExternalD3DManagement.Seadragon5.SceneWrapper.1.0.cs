@@ -24,8 +24,8 @@ namespace Microsoft.ZenvoVel.Seadragon
 		}
 
 		/// <summary>
-		/// Queries IDxDrawDeviceWithExternalD3DManagement. On any failure, the base is disposed so that the references it holds
-		/// are not leaked.
+		/// Queries IDxDrawDeviceWithExternalD3DManagement. On any failure, the base is disposed
+		/// so that the references it holds are not leaked.
 		/// </summary>
 		void QueryDxInterface()
 		{

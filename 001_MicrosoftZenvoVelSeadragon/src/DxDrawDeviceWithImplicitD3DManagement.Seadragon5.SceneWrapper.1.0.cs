@@ -26,8 +26,8 @@ namespace Microsoft.ZenvoVel.Seadragon
 		}
 
 		/// <summary>
-		/// Queries IDxDrawDeviceWithImplicitD3DManagement. On any failure, the base is disposed so that the references it holds
-		/// are not leaked.
+		/// Queries IDxDrawDeviceWithImplicitD3DManagement. On any failure, the base is disposed
+		/// so that the references it holds are not leaked.
 		/// </summary>
 		void QueryDxInterface()
 		{

@@ -148,8 +148,8 @@ namespace Microsoft.ZenvoVel.Seadragon
         protected bool m_ExternallyCreated;
 
         /// <summary>
-        /// Wraps an existing native object: takes a reference on it and queries IImageConverter, giving the
-        /// reference back if the query fails.
+        /// Wraps an existing native object: takes a reference on it and queries IImageConverter,
+        /// giving the reference back if the query fails.
         /// </summary>
         protected unsafe ComObjectBase(IntPtr native)
         {

@@ -407,8 +407,8 @@ namespace Microsoft.ZenvoVel.Seadragon
         protected bool m_ExternallyCreated;
 
         /// <summary>
-        /// Wraps an existing native object: takes a reference on it and queries IDrawing, giving the
-        /// reference back if the query fails.
+        /// Wraps an existing native object: takes a reference on it and queries IDrawing,
+        /// giving the reference back if the query fails.
         /// </summary>
         protected unsafe DrawingBase(System.IntPtr native)
         {
@@ -663,8 +663,8 @@ namespace Microsoft.ZenvoVel.Seadragon
         protected bool m_ExternallyCreated;
 
         /// <summary>
-        /// Wraps an existing native object: takes a reference on it and queries ISceneGraph, giving the
-        /// reference back if the query fails.
+        /// Wraps an existing native object: takes a reference on it and queries ISceneGraph,
+        /// giving the reference back if the query fails.
         /// </summary>
         protected unsafe SceneGraphBase(System.IntPtr native)
         {
@@ -930,8 +930,8 @@ namespace Microsoft.ZenvoVel.Seadragon
         protected bool m_ExternallyCreated;
 
         /// <summary>
-        /// Wraps an existing native object: takes a reference on it and queries IDrawer, giving the
-        /// reference back if the query fails.
+        /// Wraps an existing native object: takes a reference on it and queries IDrawer,
+        /// giving the reference back if the query fails.
         /// </summary>
         protected unsafe DrawerBase(System.IntPtr native)
         {
@@ -1228,8 +1228,8 @@ namespace Microsoft.ZenvoVel.Seadragon
         protected bool m_ExternallyCreated;
 
         /// <summary>
-        /// Wraps an existing native object: takes a reference on it and queries IWidget, giving the
-        /// reference back if the query fails.
+        /// Wraps an existing native object: takes a reference on it and queries IWidget,
+        /// giving the reference back if the query fails.
         /// </summary>
         protected unsafe WidgetBase(System.IntPtr native)
         {
@@ -1607,8 +1607,8 @@ namespace Microsoft.ZenvoVel.Seadragon
         protected bool m_ExternallyCreated;
 
         /// <summary>
-        /// Wraps an existing native object: takes a reference on it and queries IGenericSource, giving the
-        /// reference back if the query fails.
+        /// Wraps an existing native object: takes a reference on it and queries IGenericSource,
+        /// giving the reference back if the query fails.
         /// </summary>
         protected unsafe GenericSourceBase(System.IntPtr native)
         {

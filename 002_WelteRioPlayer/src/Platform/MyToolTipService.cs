@@ -154,8 +154,7 @@ namespace WelteRio.Player.Platform
                 _lastEnterSource = sender;
             }
 
-            // Within 100 ms of the last open the tooltip is shown at once. _lastToolTipOpenedTime
-            // is never updated here, so this path relies on it being set elsewhere.
+            // Within 100 ms of the last open the tooltip is shown at once.
             var delta = (DateTime.Now - _lastToolTipOpenedTime);
             if (TimeSpan.Compare(delta, _betweenShowDelay) <= 0)
             {
@@ -251,6 +250,7 @@ namespace WelteRio.Player.Platform
                     if (IsTooltipStyleLoaded() && _currentToolTip.Style != _overrideTooltipStyle)
                         _currentToolTip.Style = _overrideTooltipStyle;
                     _currentToolTip.IsOpen = true;
+                    _lastToolTipOpenedTime = DateTime.Now;
                 }
 
                 if (_closeTimer == null)

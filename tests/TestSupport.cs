@@ -57,14 +57,16 @@ namespace Tests
             return path;
         }
 
+        /// <summary>
+        /// Starts an async call and waits for the first completion it reports. The event is not
+        /// disposed, since a handler left subscribed may still set it later.
+        /// </summary>
         internal static T Wait<T>(Action<Action<T>> start) where T : class
         {
             T result = null;
-            using (ManualResetEventSlim done = new ManualResetEventSlim())
-            {
-                start(value => { result = value; done.Set(); });
-                Assert.True(done.Wait(TimeSpan.FromSeconds(20)), "the completion event was not raised");
-            }
+            ManualResetEventSlim done = new ManualResetEventSlim();
+            start(value => { result = result ?? value; done.Set(); });
+            Assert.True(done.Wait(TimeSpan.FromSeconds(20)), "the completion event was not raised");
             return result;
         }
     }

@@ -44,6 +44,10 @@ namespace Microsoft.ZenvoVel.Seadragon {
             };
         }
 
+        /// <summary>
+        /// If reading the levels fails after the query, the pixel source is released too before the
+        /// base is disposed.
+        /// </summary>
         void Init() {
             bool succeeded = false;
             try {
@@ -52,6 +56,7 @@ namespace Microsoft.ZenvoVel.Seadragon {
             }
             finally {
                 if (!succeeded) {
+                    ReleaseUnmanagedResources();
                     base.Dispose(true);
                 }
             }

@@ -82,6 +82,32 @@ namespace Tests
         }
 
         [Fact]
+        public void WritingAFileStreamWritesTheWholeFile()
+        {
+            string path = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllBytes(path, new byte[] { 1, 2, 3, 4, 5 });
+            using (RecordingCollection collection = new RecordingCollection())
+            using (System.IO.FileStream file = System.IO.File.OpenRead(path))
+            {
+                file.Read(new byte[2], 0, 2);
+                collection.Write("blob", Compression.NoCompression, file, false);
+
+                Assert.Equal(new byte[] { 1, 2, 3, 4, 5 }, collection.Written);
+            }
+        }
+
+        private sealed class RecordingCollection : Collection
+        {
+            internal byte[] Written;
+
+            public override void Write(string path, Compression compression, byte[] data, bool overwrite)
+            {
+                Written = data;
+                base.Write(path, compression, data, overwrite);
+            }
+        }
+
+        [Fact]
         public void SaveAsyncReportsItsState()
         {
             using (Collection collection = new Collection())

@@ -217,14 +217,20 @@ namespace Microsoft.ZenvoVel.Seadragon
         }
 
         /// <summary>
-        /// Reads the whole stream into memory and then writes it as a byte array. The (int) casts
-        /// limit files to int.MaxValue bytes.
+        /// Reads the whole stream, from its start, into memory and then writes it as a byte array.
+        /// The (int) casts limit files to int.MaxValue bytes.
         /// </summary>
         public virtual void Write(string path, Compression compression, System.IO.FileStream file, bool overwrite)
         {
             byte[] data = null;
             System.Array.Resize(ref data, (int)file.Length);
-            file.Read(data, 0, (int)file.Length);
+            file.Position = 0;
+            int read = 0;
+            int count;
+            while (read < data.Length && (count = file.Read(data, read, data.Length - read)) > 0)
+            {
+                read += count;
+            }
             Write(path, compression, data, overwrite);
         }
 

@@ -50,9 +50,13 @@ namespace WelteRio.Player.Model.Configuration
 				var bindingAttr = BindingFlags.Instance | BindingFlags.Public | BindingFlags.SetProperty;
 				var prop = target.GetType()
 								 .GetProperty(Property, bindingAttr);
+				if (null == prop)
+				{
+					return;
+				}
 				// A value of a different type is converted through IConvertible, which throws when
-				// no conversion exists.
-				if (!prop.PropertyType.IsAssignableFrom(value.GetType()))
+				// no conversion exists; a null value is set as it is.
+				if (null != value && !prop.PropertyType.IsAssignableFrom(value.GetType()))
 				{
 					value = System.Convert.ChangeType(value, prop.PropertyType, null);
 				}

@@ -24,7 +24,11 @@ namespace WelteRio.Player.Model.Configuration
 					};
 				var parent = Platform.Ref.Resolve<Panel>();
 				if (parent != null)
+				{
 					parent.Children.Add(image);
+					// The image only carries the request, so it leaves the panel once loaded.
+					image.Loaded += (sender, e) => parent.Children.Remove(image);
+				}
 			}
 		}
 	}

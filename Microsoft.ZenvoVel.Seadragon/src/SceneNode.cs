@@ -100,7 +100,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         /// Tears down the LOD-event subscription: unsubscribes once and frees the proxy. A node
         /// that never subscribed has nothing to tear down.
         /// </summary>
-        private unsafe void bjh()
+        private unsafe void UnsubscribeLodEvents()
         {
             if (this.subscribed_)
             {
@@ -116,7 +116,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         
         private void DisposeManaged()
         {
-            this.bjh();
+            this.UnsubscribeLodEvents();
         }
         
         /// <summary>
@@ -194,9 +194,9 @@ namespace Microsoft.ZenvoVel.Seadragon
         }
         
         /// <summary>
-        /// Both paths run bjh and then let the base dispose, so the native subscription is torn
-        /// down before the component it refers to goes away. The finally block makes sure the base
-        /// still releases its references if that teardown throws.
+        /// Both paths run UnsubscribeLodEvents and then let the base dispose, so the native
+        /// subscription is torn down before the component it refers to goes away. The finally block
+        /// makes sure the base still releases its references if that teardown throws.
         /// </summary>
         protected override void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
         {
@@ -215,7 +215,7 @@ namespace Microsoft.ZenvoVel.Seadragon
             {
                 try
                 {
-                    this.bjh();
+                    this.UnsubscribeLodEvents();
                 }
                 finally
                 {

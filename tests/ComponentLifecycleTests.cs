@@ -41,7 +41,7 @@ namespace Tests
         [Fact]
         public unsafe void WrappingANativeObjectAddsAReferenceThatDisposeReturns()
         {
-            ISdUnknown* native = Module1.CreateComponent(Module1.FactoryLoader, "Camera");
+            ISdUnknown* native = NativeMethods.CreateComponent(NativeMethods.FactoryLoader, "Camera");
             NativeObject state = NativeObject.Of(native->handle);
 
             using (Camera camera = new Camera((IntPtr)native))

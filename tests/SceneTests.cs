@@ -43,7 +43,7 @@ namespace Tests
         [Fact]
         public unsafe void AfterDisposeNoEventArrivesAndEveryReferenceIsBack()
         {
-            ISdUnknown* keep = Module1.CreateComponent(Module1.FactoryLoader, "SceneNode");
+            ISdUnknown* keep = NativeMethods.CreateComponent(NativeMethods.FactoryLoader, "SceneNode");
             NativeSceneNode native = (NativeSceneNode)NativeObject.Of(keep->handle);
             int raised = 0;
             using (SceneNode wrapper = new SceneNode((IntPtr)keep))
@@ -70,7 +70,7 @@ namespace Tests
         [Fact]
         public unsafe void GetPropertyReturnsTheGraphsValueOrNull()
         {
-            IntPtr native = (IntPtr)Module1.CreateComponent(Module1.FactoryLoader, "SceneGraph");
+            IntPtr native = (IntPtr)NativeMethods.CreateComponent(NativeMethods.FactoryLoader, "SceneGraph");
             TestSupport.Native<NativeSceneGraph>(native).SetProperty("Zoom", 2.5);
             using (SceneGraph graph = new SceneGraph(native))
             {

@@ -14,12 +14,12 @@ namespace Tests
     {
         internal static int FactoryRefCount
         {
-            get { return Settled(() => Module1.FactoryLoader.RefCount); }
+            get { return Settled(() => NativeMethods.FactoryLoader.RefCount); }
         }
 
         internal static int LiveObjects
         {
-            get { return Settled(() => Module1.FactoryLoader.LiveObjects); }
+            get { return Settled(() => NativeMethods.FactoryLoader.LiveObjects); }
         }
 
         /// <summary>
@@ -27,7 +27,7 @@ namespace Tests
         /// </summary>
         private static int Settled(Func<int> count)
         {
-            Assert.True(SpinWait.SpinUntil(() => Module1.FactoryLoader.PendingCalls == 0, TimeSpan.FromSeconds(20)));
+            Assert.True(SpinWait.SpinUntil(() => NativeMethods.FactoryLoader.PendingCalls == 0, TimeSpan.FromSeconds(20)));
             return count();
         }
 

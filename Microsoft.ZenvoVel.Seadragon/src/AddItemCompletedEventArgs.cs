@@ -13,7 +13,7 @@ namespace Microsoft.ZenvoVel.Seadragon {
         int m_ItemId;
 
         unsafe public AddItemCompletedEventArgs(ISdUnknown * pUnk, int r, int itemid, bool cancelled, object state)
-            : base((r < 0) ? Module1.CreateExceptionFromHResult(pUnk, "ICollection::AddItem failed", r) : null, cancelled, state)
+            : base((r < 0) ? NativeMethods.CreateExceptionFromHResult(pUnk, "ICollection::AddItem failed", r) : null, cancelled, state)
         {
             m_ItemId = itemid;
         }

@@ -66,7 +66,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         /// </summary>
         protected unsafe void CreateUnmanagedResources()
         {
-            m_Interface.op_Assign(Module1.GetContainerReader(m_pUnk));
+            m_Interface.op_Assign(NativeMethods.GetContainerReader(m_pUnk));
             if (m_Interface.op_Equality(null))
             {
                 throw new COMException(
@@ -74,7 +74,7 @@ namespace Microsoft.ZenvoVel.Seadragon
                     unchecked((int)0x80004002));
             }
 
-            m_InterfaceDBC.op_Assign(Module1.GetContainerWriterFromUnknown(m_pUnk));
+            m_InterfaceDBC.op_Assign(NativeMethods.GetContainerWriterFromUnknown(m_pUnk));
             if (m_InterfaceDBC.op_Equality(null))
             {
                 throw new COMException(
@@ -195,7 +195,7 @@ namespace Microsoft.ZenvoVel.Seadragon
             // success.
             if(r < 0)
             {
-                error = Module1.CreateExceptionFromHResult(
+                error = NativeMethods.CreateExceptionFromHResult(
                     (ISdUnknown*)m_InterfaceDBC.op_Implicit(),
                     "IContainerWriter::Save failed",
                     r);

@@ -20,7 +20,7 @@ namespace Microsoft.ZenvoVel.Seadragon
 			Boolean success = false;
 			try
 			{
-				m_Interface.op_Assign(Module1.GetCameraFromUnknown(m_pUnk));
+				m_Interface.op_Assign(NativeMethods.GetCameraFromUnknown(m_pUnk));
 				if (! m_Interface.op_Equality(null))
 				{
 					success = true;

@@ -48,7 +48,7 @@ namespace Microsoft.ZenvoVel.Seadragon {
         unsafe void CreateUnmanagedResources() {
             // A null result means the component lacks ICollection. The same failed-QueryInterface
             // HRESULT is thrown as in PixelSource.
-            m_InterfaceC.op_Assign(Module1.GetCollectionFromUnknown(m_pUnk));
+            m_InterfaceC.op_Assign(NativeMethods.GetCollectionFromUnknown(m_pUnk));
 
             if (m_InterfaceC.op_Equality(null)) {
                 throw new COMException(

@@ -21,7 +21,7 @@ namespace Microsoft.ZenvoVel.Seadragon {
             global::Seadragon.ICollectionItemIterator * iterator = null;
             int r = collection->GetIterator(&iterator);
             if (r < 0) {
-                throw Module1.CreateExceptionFromHResult((ISdUnknown *)collection, "ICollection::GetIterator failed", r);
+                throw NativeMethods.CreateExceptionFromHResult((ISdUnknown *)collection, "ICollection::GetIterator failed", r);
             }
             m_Iterator = iterator;
             m_Valid = true;

@@ -21,7 +21,7 @@ namespace Microsoft.ZenvoVel.Seadragon {
 		}
 
 		unsafe void Release() {
-			Module1.ReleaseInterface((ISdUnknown*)m_Interface, m_CreatedByUs);
+			NativeMethods.ReleaseInterface((ISdUnknown*)m_Interface, m_CreatedByUs);
 		}
 
 		unsafe void ReleaseInterface() {
@@ -52,7 +52,7 @@ namespace Microsoft.ZenvoVel.Seadragon {
 			m_Interface = rhs;
 			// The factory refcount is bumped only for non-null pointers this handle created.
 			if ((m_Interface != null) && (m_CreatedByUs)) {
-				Module1.IncrementFactoryRefCount(Module1.FactoryLoader);
+				NativeMethods.IncrementFactoryRefCount(NativeMethods.FactoryLoader);
 			}
 		}
 

@@ -14,7 +14,7 @@ namespace Microsoft.ZenvoVel.Seadragon {
             m_InterfaceCID = new CollectionItemDrawableHandle();
             bool succeeded = false;
             try {
-                m_InterfaceCID.op_Assign(Module1.QueryInterface<global::Seadragon.ICollectionItemDrawable>(m_pUnk));
+                m_InterfaceCID.op_Assign(NativeMethods.QueryInterface<global::Seadragon.ICollectionItemDrawable>(m_pUnk));
                 if (m_InterfaceCID.op_Equality(null)) {
                     throw new COMException("QueryInterface for ICollectionItemDrawable failed on the CollectionItemDrawable component", -2147467262);
                 }

@@ -16,7 +16,7 @@ namespace Microsoft.ZenvoVel.Seadragon {
 			bool succeeded = false;
 			try
 			{
-				m_Interface.op_Assign(Module1.GetCollectionPropertiesFromUnknown(m_pUnk));
+				m_Interface.op_Assign(NativeMethods.GetCollectionPropertiesFromUnknown(m_pUnk));
                 // A null result means the component lacks ICollectionProperties.
                 if(m_Interface.op_Equality(null)) {
                     throw new COMException(

@@ -27,7 +27,7 @@ namespace Microsoft.ZenvoVel.Seadragon {
 			NativeInterface = native;
 			bool succeeded = false;
 			try {
-				m_Interface.op_Assign(Module1.GetCollectionPropertiesFromUnknown(m_pUnk));
+				m_Interface.op_Assign(NativeMethods.GetCollectionPropertiesFromUnknown(m_pUnk));
 				if (m_Interface.op_Equality(null)) {
 					throw new COMException("QueryInterface for ICollectionProperties failed.", -2147467262);
 				}
@@ -48,7 +48,7 @@ namespace Microsoft.ZenvoVel.Seadragon {
 			m_Interface = new CollectionPropertiesHandle();
 			m_CreatingThread = System.Threading.Thread.CurrentThread.ManagedThreadId;
 			m_ExternallyCreated = false;
-			m_pUnk = Module1.CreateComponent(Module1.FactoryLoader, componentName);
+			m_pUnk = NativeMethods.CreateComponent(NativeMethods.FactoryLoader, componentName);
 			NativeInterface = (IntPtr)m_pUnk;
 		}
 

@@ -26,7 +26,7 @@ namespace Microsoft.ZenvoVel.Seadragon
 
         unsafe void Release()
         {
-            Module1.ReleaseInterface((ISdUnknown*)m_Interface, m_CreatedByUs);
+            NativeMethods.ReleaseInterface((ISdUnknown*)m_Interface, m_CreatedByUs);
         }
 
         private unsafe void IDisposable_Dispose()
@@ -59,7 +59,7 @@ namespace Microsoft.ZenvoVel.Seadragon
             if ((m_Interface != null) && m_CreatedByUs)
             {
                 // Each non-null assignment adds a factory reference that Release must balance.
-                Module1.IncrementFactoryRefCount(Module1.FactoryLoader);
+                NativeMethods.IncrementFactoryRefCount(NativeMethods.FactoryLoader);
             }
         }
 
@@ -134,7 +134,7 @@ namespace Microsoft.ZenvoVel.Seadragon
             m_Interface = new ContainerReaderWrapper();
             m_CreatingThread = Thread.CurrentThread.ManagedThreadId;
             m_ExternallyCreated = false;
-            m_pUnk = Module1.CreateComponent(Module1.FactoryLoader, componentName);
+            m_pUnk = NativeMethods.CreateComponent(NativeMethods.FactoryLoader, componentName);
             NativeInterface = (IntPtr)m_pUnk;
         }
 
@@ -148,7 +148,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         /// </summary>
         protected unsafe void ThrowException(string sMsg, int r)
         {
-            throw Module1.CreateExceptionFromHResult(((ISdUnknown*)m_Interface.op_Implicit()), sMsg, r);
+            throw NativeMethods.CreateExceptionFromHResult(((ISdUnknown*)m_Interface.op_Implicit()), sMsg, r);
         }
 
         private void DisposeManaged()
@@ -216,7 +216,7 @@ namespace std
         [SpecialName]
         public static unsafe void Move(NativeMoveHelper* a, NativeMoveHelper* b)
         {
-            Module1.MoveAssign(a, b);
+            NativeMethods.MoveAssign(a, b);
         }
     }
 }
@@ -242,7 +242,7 @@ namespace Microsoft.ZenvoVel.Seadragon
 
         unsafe void Release()
         {
-            Module1.ReleaseInterface((ISdUnknown*)m_Interface, m_CreatedByUs);
+            NativeMethods.ReleaseInterface((ISdUnknown*)m_Interface, m_CreatedByUs);
         }
 
         private unsafe void IDisposable_Dispose()
@@ -274,7 +274,7 @@ namespace Microsoft.ZenvoVel.Seadragon
             if ((m_Interface != null) && m_CreatedByUs)
             {
                 // Each non-null assignment adds a factory reference that Release must balance.
-                Module1.IncrementFactoryRefCount(Module1.FactoryLoader);
+                NativeMethods.IncrementFactoryRefCount(NativeMethods.FactoryLoader);
             }
         }
 

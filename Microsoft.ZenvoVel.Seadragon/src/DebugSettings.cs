@@ -11,7 +11,7 @@ namespace Microsoft.ZenvoVel.Seadragon {
 			bool succeeded = false;
 			try
 			{
-				m_Interface.op_Assign(Module1.GetDebugSettingsFromUnknown(m_pUnk));
+				m_Interface.op_Assign(NativeMethods.GetDebugSettingsFromUnknown(m_pUnk));
                 // A null result means IDebugSettings is not available.
                 if(m_Interface.op_Equality(null)) {
                     throw new COMException(

@@ -22,7 +22,7 @@ namespace Microsoft.ZenvoVel.Seadragon {
 			m_Interface = new DebugSettingsHandle();
 			m_CreatingThread = System.Threading.Thread.CurrentThread.ManagedThreadId;
 			m_ExternallyCreated = false;
-			m_pUnk = Module1.CreateComponent(Module1.FactoryLoader, componentName);
+			m_pUnk = NativeMethods.CreateComponent(NativeMethods.FactoryLoader, componentName);
 			NativeInterface = (IntPtr)m_pUnk;
 		}
 

@@ -25,7 +25,7 @@ namespace Microsoft.ZenvoVel.Seadragon
 					success = true;
 					return ;
 				}
-				m_Interface.op_Assign(Module1.GetDrawDeviceFromUnknown(m_pUnk));
+				m_Interface.op_Assign(NativeMethods.GetDrawDeviceFromUnknown(m_pUnk));
 				if (! m_Interface.op_Equality(null))
 				{
 					success = true;

@@ -22,7 +22,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         
 		void Release()
 		{
-			Module1.ReleaseInterface((ISdUnknown*)m_Interface, m_CreatedByUs);
+			NativeMethods.ReleaseInterface((ISdUnknown*)m_Interface, m_CreatedByUs);
 		}
 
 		void DisposeUnmanagedResources()
@@ -53,7 +53,7 @@ namespace Microsoft.ZenvoVel.Seadragon
 			m_Interface = rhs;
 			if ((((m_Interface != null) && m_CreatedByUs)))
 			{
-				Module1.IncrementFactoryRefCount(Module1.FactoryLoader);
+				NativeMethods.IncrementFactoryRefCount(NativeMethods.FactoryLoader);
 			}
 		}
 

@@ -29,7 +29,7 @@ namespace Microsoft.ZenvoVel.Seadragon
 			Boolean success = false;
 			try
 			{
-				m_Interface.op_Assign(Module1.QueryInterface<global::Seadragon.IDrawable>(m_pUnk));
+				m_Interface.op_Assign(NativeMethods.QueryInterface<global::Seadragon.IDrawable>(m_pUnk));
 				if (m_Interface.op_Equality(null))
 				{
 					throw new System.Runtime.InteropServices.COMException("QueryInterface for IDrawable failed.", unchecked((int)0x80004002));
@@ -52,7 +52,7 @@ namespace Microsoft.ZenvoVel.Seadragon
 
 		protected void ThrowException(String sMsg, Int32 r)
 		{
-			throw Module1.CreateExceptionFromHResult((ISdUnknown*)m_Interface.op_Implicit(), sMsg, r);
+			throw NativeMethods.CreateExceptionFromHResult((ISdUnknown*)m_Interface.op_Implicit(), sMsg, r);
 		}
 
 		void DisposeManagedResources()

@@ -33,7 +33,7 @@ namespace Microsoft.ZenvoVel.Seadragon
 			Boolean success = false;
 			try
 			{
-				m_InterfaceDDWOR.op_Assign(Module1.QueryInterface<global::Seadragon.IDxDrawDeviceWithOffscreenRendering>(m_pUnk));
+				m_InterfaceDDWOR.op_Assign(NativeMethods.QueryInterface<global::Seadragon.IDxDrawDeviceWithOffscreenRendering>(m_pUnk));
 				if (! m_InterfaceDDWOR.op_Equality(null))
 				{
 					success = true;

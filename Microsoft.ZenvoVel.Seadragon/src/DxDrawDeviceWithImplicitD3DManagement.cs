@@ -34,7 +34,7 @@ namespace Microsoft.ZenvoVel.Seadragon
 			Boolean success = false;
 			try
 			{
-				m_InterfaceI.op_Assign(Module1.QueryInterface<global::Seadragon.IDxDrawDeviceWithImplicitD3DManagement>(m_pUnk));
+				m_InterfaceI.op_Assign(NativeMethods.QueryInterface<global::Seadragon.IDxDrawDeviceWithImplicitD3DManagement>(m_pUnk));
 				if (! m_InterfaceI.op_Equality(null))
 				{
 					success = true;

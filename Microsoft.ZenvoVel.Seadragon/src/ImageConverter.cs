@@ -11,7 +11,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         private String NewPath;
 
         public unsafe ConvertFileCompletedEventArgs(ISdUnknown* pUnk, int r, string path, bool cancelled, object state)
-            : base((r < 0) ? Module1.CreateExceptionFromHResult(pUnk, "IImageConverter::ConvertFile failed", r) : null, cancelled, state)
+            : base((r < 0) ? NativeMethods.CreateExceptionFromHResult(pUnk, "IImageConverter::ConvertFile failed", r) : null, cancelled, state)
         {
             NewPath = path;
         }
@@ -35,7 +35,7 @@ namespace Microsoft.ZenvoVel.Seadragon
     public class ConvertMemoryCompletedEventArgs : AsyncCompletedEventArgs
     {
         public unsafe ConvertMemoryCompletedEventArgs(ISdUnknown* pUnk, int r, bool cancelled, object state)
-            : base((r < 0) ? Module1.CreateExceptionFromHResult(pUnk, "IImageConverter::ConvertMemory failed", r) : null, cancelled, state)
+            : base((r < 0) ? NativeMethods.CreateExceptionFromHResult(pUnk, "IImageConverter::ConvertMemory failed", r) : null, cancelled, state)
         {
         }
     }
@@ -59,7 +59,7 @@ namespace Microsoft.ZenvoVel.Seadragon
 
         unsafe void Release()
         {
-            Module1.ReleaseInterface((ISdUnknown*)m_Interface, m_CreatedByUs);
+            NativeMethods.ReleaseInterface((ISdUnknown*)m_Interface, m_CreatedByUs);
         }
 
         private unsafe void IDisposable_Dispose()
@@ -92,7 +92,7 @@ namespace Microsoft.ZenvoVel.Seadragon
             {
                 // Each non-null assignment adds a factory reference, which the matching release
                 // must undo.
-                Module1.IncrementFactoryRefCount(Module1.FactoryLoader);
+                NativeMethods.IncrementFactoryRefCount(NativeMethods.FactoryLoader);
             }
         }
 
@@ -162,7 +162,7 @@ namespace Microsoft.ZenvoVel.Seadragon
             bool success = false;
             try
             {
-                m_Interface.op_Assign(Module1.GetImageConverterFromUnknown(m_pUnk));
+                m_Interface.op_Assign(NativeMethods.GetImageConverterFromUnknown(m_pUnk));
                 if (m_Interface.op_Equality(null))
                 {
                     throw new COMException("QueryInterface for IImageConverter failed.", unchecked((int)0x80004002));
@@ -187,7 +187,7 @@ namespace Microsoft.ZenvoVel.Seadragon
             m_Interface = new ImageConverterWrapper();
             m_CreatingThread = Thread.CurrentThread.ManagedThreadId;
             m_ExternallyCreated = false;
-            m_pUnk = Module1.CreateComponent(Module1.FactoryLoader, componentName);
+            m_pUnk = NativeMethods.CreateComponent(NativeMethods.FactoryLoader, componentName);
             NativeInterface = (IntPtr)m_pUnk;
         }
 
@@ -201,7 +201,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         /// </summary>
         protected unsafe void ThrowException(string sMsg, int r)
         {
-            throw Module1.CreateExceptionFromHResult(((ISdUnknown*)m_Interface.op_Implicit()), sMsg, r);
+            throw NativeMethods.CreateExceptionFromHResult(((ISdUnknown*)m_Interface.op_Implicit()), sMsg, r);
         }
 
         private void DisposeManaged()
@@ -272,7 +272,7 @@ namespace Microsoft.ZenvoVel.Seadragon
             bool suppressReleaseOnCreationException = false;
             try
             {
-                m_Interface.op_Assign(Module1.GetImageConverterFromUnknown(m_pUnk));
+                m_Interface.op_Assign(NativeMethods.GetImageConverterFromUnknown(m_pUnk));
                 if (!m_Interface.op_Equality(null))
                 {
                     suppressReleaseOnCreationException = true;
@@ -410,7 +410,7 @@ namespace Microsoft.ZenvoVel.Seadragon
             {
                 ThrowException("IImageConverter::ConvertFile failed", r);
             }
-            return Marshal.PtrToStringUni(((IntPtr)((void*)Module1.op_CWideStrPtr(&result))));
+            return Marshal.PtrToStringUni(((IntPtr)((void*)NativeMethods.op_CWideStrPtr(&result))));
         }
 
         /// <summary>
@@ -453,7 +453,7 @@ namespace Microsoft.ZenvoVel.Seadragon
             evt = null;
             if (r == 0)
             {
-                NewPath = Marshal.PtrToStringUni(((IntPtr)((void*)Module1.op_CWideStrPtr(sNewFilePath))));
+                NewPath = Marshal.PtrToStringUni(((IntPtr)((void*)NativeMethods.op_CWideStrPtr(sNewFilePath))));
             }
 
             IntPtr statePtr = new IntPtr(((void*)state));

@@ -13,7 +13,7 @@ namespace Microsoft.ZenvoVel.Seadragon {
             m_InterfaceID = new ImageDrawableHandle();
             bool succeeded = false;
             try {
-                m_InterfaceID.op_Assign(Module1.QueryInterface<global::Seadragon.IImageDrawable>(m_pUnk));
+                m_InterfaceID.op_Assign(NativeMethods.QueryInterface<global::Seadragon.IImageDrawable>(m_pUnk));
                 if (m_InterfaceID.op_Equality(null)) {
                     throw new COMException("QueryInterface for IImageDrawable failed on the ImageDrawable component", -2147467262);
                 }

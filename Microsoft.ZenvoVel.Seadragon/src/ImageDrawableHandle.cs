@@ -20,7 +20,7 @@ namespace Microsoft.ZenvoVel.Seadragon {
 		}
 
 		unsafe void Release() {
-			Module1.ReleaseInterface((ISdUnknown*)m_Interface, m_CreatedByUs);
+			NativeMethods.ReleaseInterface((ISdUnknown*)m_Interface, m_CreatedByUs);
 		}
 
 		unsafe void ReleaseInterface() {
@@ -45,7 +45,7 @@ namespace Microsoft.ZenvoVel.Seadragon {
 			// The factory refcount is bumped only for a non-null pointer and only when this handle
 			// created it.
 			if ((m_Interface != null) && (m_CreatedByUs)) {
-				Module1.IncrementFactoryRefCount(Module1.FactoryLoader);
+				NativeMethods.IncrementFactoryRefCount(NativeMethods.FactoryLoader);
 			}
 		}
 

@@ -99,7 +99,7 @@ namespace Microsoft.ZenvoVel.Seadragon {
             string errorString = null;
 
             // The handle releases any interface it already holds before storing the new one.
-            m_InterfacePS.op_Assign(Module1.GetPixelSourceFromUnknown(m_pUnk));
+            m_InterfacePS.op_Assign(NativeMethods.GetPixelSourceFromUnknown(m_pUnk));
 
             // A null result means the component does not expose IPixelSource. The HRESULT thrown
             // is the one used for a failed QueryInterface elsewhere in this library.

@@ -76,7 +76,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         /// </summary>
         private unsafe void Init()
         {
-            this.m_Interface.op_Assign(Module1.QueryInterface<global::Seadragon.ISceneNode>(this.m_pUnk));
+            this.m_Interface.op_Assign(NativeMethods.QueryInterface<global::Seadragon.ISceneNode>(this.m_pUnk));
             if ((this.m_Interface.op_Equality(null) != false))
             {
                 throw new System.Runtime.InteropServices.COMException("QueryInterface for ISceneNode failed on the Scene Node component", -2147467262);
@@ -243,7 +243,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         
         unsafe void Release()
         {
-            Module1.ReleaseInterface((ISdUnknown*)m_Interface, m_CreatedByUs);
+            NativeMethods.ReleaseInterface((ISdUnknown*)m_Interface, m_CreatedByUs);
         }
 
         /// <summary>
@@ -304,7 +304,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         
         unsafe void Release()
         {
-            Module1.ReleaseInterface((ISdUnknown*)m_Interface, m_CreatedByUs);
+            NativeMethods.ReleaseInterface((ISdUnknown*)m_Interface, m_CreatedByUs);
         }
 
         /// <summary>
@@ -345,7 +345,7 @@ namespace Microsoft.ZenvoVel.Seadragon
             if (((this.m_Interface != null) 
                         && this.m_CreatedByUs))
             {
-                Module1.IncrementFactoryRefCount(Module1.FactoryLoader);
+                NativeMethods.IncrementFactoryRefCount(NativeMethods.FactoryLoader);
             }
         }
         
@@ -420,7 +420,7 @@ namespace Microsoft.ZenvoVel.Seadragon
             bool flag = false;
             try
             {
-                this.m_Interface.op_Assign(Module1.GetDrawingFromUnknown(this.m_pUnk));
+                this.m_Interface.op_Assign(NativeMethods.GetDrawingFromUnknown(this.m_pUnk));
                 if ((this.m_Interface.op_Equality(null) != false))
                 {
                     throw new System.Runtime.InteropServices.COMException("QueryInterface for IDrawing failed.", -2147467262);
@@ -445,7 +445,7 @@ namespace Microsoft.ZenvoVel.Seadragon
             this.m_Interface = new DrawingHandle();
             this.m_CreatingThread = System.Threading.Thread.CurrentThread.ManagedThreadId;
             this.m_ExternallyCreated = false;
-            this.m_pUnk = Module1.CreateComponent(Module1.FactoryLoader, componentName);
+            this.m_pUnk = NativeMethods.CreateComponent(NativeMethods.FactoryLoader, componentName);
         }
 
         protected unsafe void Release(ISdUnknown* pUnk)
@@ -460,7 +460,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         /// </summary>
         protected unsafe void ThrowException(string sMsg, int r)
         {
-            throw Module1.CreateExceptionFromHResult(((ISdUnknown*)(this.m_Interface.op_Implicit())), sMsg, r);
+            throw NativeMethods.CreateExceptionFromHResult(((ISdUnknown*)(this.m_Interface.op_Implicit())), sMsg, r);
         }
         
         private void DisposeManaged()
@@ -540,7 +540,7 @@ namespace Microsoft.ZenvoVel.Seadragon
             bool flag = false;
             try
             {
-                this.m_Interface.op_Assign(Module1.GetDrawingFromUnknown(this.m_pUnk));
+                this.m_Interface.op_Assign(NativeMethods.GetDrawingFromUnknown(this.m_pUnk));
                 if ((this.m_Interface.op_Equality(null) == false))
                 {
                     flag = true;
@@ -578,7 +578,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         
         unsafe void Release()
         {
-            Module1.ReleaseInterface((ISdUnknown*)m_Interface, m_CreatedByUs);
+            NativeMethods.ReleaseInterface((ISdUnknown*)m_Interface, m_CreatedByUs);
         }
 
         private unsafe void ReleaseInterface()
@@ -609,7 +609,7 @@ namespace Microsoft.ZenvoVel.Seadragon
             if (((this.m_Interface != null) 
                         && this.m_CreatedByUs))
             {
-                Module1.IncrementFactoryRefCount(Module1.FactoryLoader);
+                NativeMethods.IncrementFactoryRefCount(NativeMethods.FactoryLoader);
             }
         }
         
@@ -676,7 +676,7 @@ namespace Microsoft.ZenvoVel.Seadragon
             bool flag = false;
             try
             {
-                this.m_Interface.op_Assign(Module1.GetSceneGraphFromUnknown(this.m_pUnk));
+                this.m_Interface.op_Assign(NativeMethods.GetSceneGraphFromUnknown(this.m_pUnk));
                 if ((this.m_Interface.op_Equality(null) != false))
                 {
                     throw new System.Runtime.InteropServices.COMException("QueryInterface for ISceneGraph failed.", -2147467262);
@@ -701,7 +701,7 @@ namespace Microsoft.ZenvoVel.Seadragon
             this.m_Interface = new SceneGraphHandle();
             this.m_CreatingThread = System.Threading.Thread.CurrentThread.ManagedThreadId;
             this.m_ExternallyCreated = false;
-            this.m_pUnk = Module1.CreateComponent(Module1.FactoryLoader, componentName);
+            this.m_pUnk = NativeMethods.CreateComponent(NativeMethods.FactoryLoader, componentName);
         }
 
         protected unsafe void Release(ISdUnknown* pUnk)
@@ -711,7 +711,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         
         protected unsafe void ThrowException(string sMsg, int r)
         {
-            throw Module1.CreateExceptionFromHResult(((ISdUnknown*)(this.m_Interface.op_Implicit())), sMsg, r);
+            throw NativeMethods.CreateExceptionFromHResult(((ISdUnknown*)(this.m_Interface.op_Implicit())), sMsg, r);
         }
         
         private void DisposeManaged()
@@ -819,7 +819,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         /// </summary>
         private unsafe void Init()
         {
-            this.m_Interface.op_Assign(Module1.GetSceneGraphFromUnknown(this.m_pUnk));
+            this.m_Interface.op_Assign(NativeMethods.GetSceneGraphFromUnknown(this.m_pUnk));
             if ((this.m_Interface.op_Equality(null) != false))
             {
                 throw new System.Runtime.InteropServices.COMException("QueryInterface for ISceneGraph failed on the Scene Graph component", -2147467262);
@@ -845,7 +845,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         
         unsafe void Release()
         {
-            Module1.ReleaseInterface((ISdUnknown*)m_Interface, m_CreatedByUs);
+            NativeMethods.ReleaseInterface((ISdUnknown*)m_Interface, m_CreatedByUs);
         }
 
         private unsafe void ReleaseInterface()
@@ -876,7 +876,7 @@ namespace Microsoft.ZenvoVel.Seadragon
             if (((this.m_Interface != null) 
                         && this.m_CreatedByUs))
             {
-                Module1.IncrementFactoryRefCount(Module1.FactoryLoader);
+                NativeMethods.IncrementFactoryRefCount(NativeMethods.FactoryLoader);
             }
         }
         
@@ -943,7 +943,7 @@ namespace Microsoft.ZenvoVel.Seadragon
             bool flag = false;
             try
             {
-                this.m_Interface.op_Assign(Module1.QueryInterface<global::Seadragon.IDrawer>(this.m_pUnk));
+                this.m_Interface.op_Assign(NativeMethods.QueryInterface<global::Seadragon.IDrawer>(this.m_pUnk));
                 if ((this.m_Interface.op_Equality(null) != false))
                 {
                     throw new System.Runtime.InteropServices.COMException("QueryInterface for IDrawer failed.", -2147467262);
@@ -968,7 +968,7 @@ namespace Microsoft.ZenvoVel.Seadragon
             this.m_Interface = new DrawerHandle();
             this.m_CreatingThread = System.Threading.Thread.CurrentThread.ManagedThreadId;
             this.m_ExternallyCreated = false;
-            this.m_pUnk = Module1.CreateComponent(Module1.FactoryLoader, componentName);
+            this.m_pUnk = NativeMethods.CreateComponent(NativeMethods.FactoryLoader, componentName);
         }
 
         protected unsafe void Release(ISdUnknown* pUnk)
@@ -978,7 +978,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         
         protected unsafe void ThrowException(string sMsg, int r)
         {
-            throw Module1.CreateExceptionFromHResult(((ISdUnknown*)(this.m_Interface.op_Implicit())), sMsg, r);
+            throw NativeMethods.CreateExceptionFromHResult(((ISdUnknown*)(this.m_Interface.op_Implicit())), sMsg, r);
         }
         
         private void DisposeManaged()
@@ -1076,12 +1076,12 @@ namespace Microsoft.ZenvoVel.Seadragon
         /// </summary>
         private unsafe void Init(DrawDevice device)
         {
-            this.m_Interface.op_Assign(Module1.QueryInterface<global::Seadragon.IDrawer>(this.m_pUnk));
+            this.m_Interface.op_Assign(NativeMethods.QueryInterface<global::Seadragon.IDrawer>(this.m_pUnk));
             if ((this.m_Interface.op_Equality(null) != false))
             {
                 throw new System.Runtime.InteropServices.COMException("QueryInterface for IDrawer failed on the Drawer component", -2147467262);
             }
-            global::Seadragon.IDrawDevice* pDevice = Module1.GetDrawDeviceFromUnknown(((ISdUnknown*)(device.NativeInterface)));
+            global::Seadragon.IDrawDevice* pDevice = NativeMethods.GetDrawDeviceFromUnknown(((ISdUnknown*)(device.NativeInterface)));
             if ((pDevice == null))
             {
                 throw new System.Runtime.InteropServices.COMException("QueryInterface for IDrawDevice failed on the draw device", -2147467262);
@@ -1143,7 +1143,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         
         unsafe void Release()
         {
-            Module1.ReleaseInterface((ISdUnknown*)m_Interface, m_CreatedByUs);
+            NativeMethods.ReleaseInterface((ISdUnknown*)m_Interface, m_CreatedByUs);
         }
 
         private unsafe void ReleaseInterface()
@@ -1174,7 +1174,7 @@ namespace Microsoft.ZenvoVel.Seadragon
             if (((this.m_Interface != null) 
                         && this.m_CreatedByUs))
             {
-                Module1.IncrementFactoryRefCount(Module1.FactoryLoader);
+                NativeMethods.IncrementFactoryRefCount(NativeMethods.FactoryLoader);
             }
         }
         
@@ -1241,7 +1241,7 @@ namespace Microsoft.ZenvoVel.Seadragon
             bool flag = false;
             try
             {
-                this.m_Interface.op_Assign(Module1.QueryInterface<global::Seadragon.IWidget>(this.m_pUnk));
+                this.m_Interface.op_Assign(NativeMethods.QueryInterface<global::Seadragon.IWidget>(this.m_pUnk));
                 if ((this.m_Interface.op_Equality(null) != false))
                 {
                     throw new System.Runtime.InteropServices.COMException("QueryInterface for IWidget failed.", -2147467262);
@@ -1264,7 +1264,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         
         protected unsafe void ThrowException(string sMsg, int r)
         {
-            throw Module1.CreateExceptionFromHResult(((ISdUnknown*)(this.m_Interface.op_Implicit())), sMsg, r);
+            throw NativeMethods.CreateExceptionFromHResult(((ISdUnknown*)(this.m_Interface.op_Implicit())), sMsg, r);
         }
         
         private void DisposeManaged()
@@ -1335,7 +1335,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         
         unsafe void Release()
         {
-            Module1.ReleaseInterface((ISdUnknown*)m_Interface, m_CreatedByUs);
+            NativeMethods.ReleaseInterface((ISdUnknown*)m_Interface, m_CreatedByUs);
         }
 
         private unsafe void ReleaseInterface()
@@ -1359,7 +1359,7 @@ namespace Microsoft.ZenvoVel.Seadragon
             if (((this.m_Interface != null) 
                         && this.m_CreatedByUs))
             {
-                Module1.IncrementFactoryRefCount(Module1.FactoryLoader);
+                NativeMethods.IncrementFactoryRefCount(NativeMethods.FactoryLoader);
             }
         }
         
@@ -1422,7 +1422,7 @@ namespace Microsoft.ZenvoVel.Seadragon
             bool flag = false;
             try
             {
-                this.m_InterfaceBD.op_Assign(Module1.QueryInterface<global::Seadragon.IBitmapDrawable>(this.m_pUnk));
+                this.m_InterfaceBD.op_Assign(NativeMethods.QueryInterface<global::Seadragon.IBitmapDrawable>(this.m_pUnk));
                 if ((this.m_InterfaceBD.op_Equality(null) != false))
                 {
                     throw new System.Runtime.InteropServices.COMException("QueryInterface for IBitmapDrawable failed on the Bitmap Drawable component", -2147467262);
@@ -1522,7 +1522,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         
         unsafe void Release()
         {
-            Module1.ReleaseInterface((ISdUnknown*)m_Interface, m_CreatedByUs);
+            NativeMethods.ReleaseInterface((ISdUnknown*)m_Interface, m_CreatedByUs);
         }
 
         private unsafe void ReleaseInterface()
@@ -1553,7 +1553,7 @@ namespace Microsoft.ZenvoVel.Seadragon
             if (((this.m_Interface != null) 
                         && this.m_CreatedByUs))
             {
-                Module1.IncrementFactoryRefCount(Module1.FactoryLoader);
+                NativeMethods.IncrementFactoryRefCount(NativeMethods.FactoryLoader);
             }
         }
         
@@ -1620,7 +1620,7 @@ namespace Microsoft.ZenvoVel.Seadragon
             bool flag = false;
             try
             {
-                this.m_Interface.op_Assign(Module1.GetGenericSourceFromUnknown(this.m_pUnk));
+                this.m_Interface.op_Assign(NativeMethods.GetGenericSourceFromUnknown(this.m_pUnk));
                 if ((this.m_Interface.op_Equality(null) != false))
                 {
                     throw new System.Runtime.InteropServices.COMException("QueryInterface for IGenericSource failed.", -2147467262);
@@ -1645,7 +1645,7 @@ namespace Microsoft.ZenvoVel.Seadragon
             this.m_Interface = new GenericSourceHandle();
             this.m_CreatingThread = System.Threading.Thread.CurrentThread.ManagedThreadId;
             this.m_ExternallyCreated = false;
-            this.m_pUnk = Module1.CreateComponent(Module1.FactoryLoader, componentName);
+            this.m_pUnk = NativeMethods.CreateComponent(NativeMethods.FactoryLoader, componentName);
         }
 
         protected unsafe void Release(ISdUnknown* pUnk)
@@ -1655,7 +1655,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         
         protected unsafe void ThrowException(string sMsg, int r)
         {
-            throw Module1.CreateExceptionFromHResult(((ISdUnknown*)(this.m_Interface.op_Implicit())), sMsg, r);
+            throw NativeMethods.CreateExceptionFromHResult(((ISdUnknown*)(this.m_Interface.op_Implicit())), sMsg, r);
         }
         
         private void DisposeManaged()
@@ -1720,7 +1720,7 @@ namespace Microsoft.ZenvoVel.Seadragon
             bool flag = false;
             try
             {
-                this.m_Interface.op_Assign(Module1.GetGenericSourceFromUnknown(this.m_pUnk));
+                this.m_Interface.op_Assign(NativeMethods.GetGenericSourceFromUnknown(this.m_pUnk));
                 if ((this.m_Interface.op_Equality(null) != false))
                 {
                     // The component name is put into the message, because one constructor serves
@@ -1753,7 +1753,7 @@ namespace Microsoft.ZenvoVel.Seadragon
             bool flag = false;
             try
             {
-                this.m_Interface.op_Assign(Module1.GetGenericSourceFromUnknown(this.m_pUnk));
+                this.m_Interface.op_Assign(NativeMethods.GetGenericSourceFromUnknown(this.m_pUnk));
                 if ((this.m_Interface.op_Equality(null) != false))
                 {
                     msg = (("QueryInterface for IGenericSource failed on the " + ComponentName) 
@@ -1843,7 +1843,7 @@ namespace Microsoft.ZenvoVel.Seadragon
     {
         
         public unsafe OpenCompletedEventArgs(ISdUnknown* pUnk, int r, bool cancelled, object state) : 
-                base(((r < 0) ? Module1.CreateExceptionFromHResult(pUnk, "IGenericSource::Open failed", r) : null), cancelled, state)
+                base(((r < 0) ? NativeMethods.CreateExceptionFromHResult(pUnk, "IGenericSource::Open failed", r) : null), cancelled, state)
         {
         }
     }
@@ -1856,7 +1856,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         private global::Seadragon.ImagePixelFormat m_pixelFormat;
         
         public unsafe GetPixelsCompletedEventArgs(ISdUnknown* pUnk, int r, byte[] pixels, global::Seadragon.ImagePixelFormat pixelFormat, bool cancelled, object state) : 
-                base(((r < 0) ? Module1.CreateExceptionFromHResult(pUnk, "IPixelSource::GetPixels failed", r) : null), cancelled, state)
+                base(((r < 0) ? NativeMethods.CreateExceptionFromHResult(pUnk, "IPixelSource::GetPixels failed", r) : null), cancelled, state)
         {
             this.m_Pixels = pixels;
             this.m_pixelFormat = pixelFormat;
@@ -1901,7 +1901,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         
         unsafe void Release()
         {
-            Module1.ReleaseInterface((ISdUnknown*)m_Interface, m_CreatedByUs);
+            NativeMethods.ReleaseInterface((ISdUnknown*)m_Interface, m_CreatedByUs);
         }
 
         private unsafe void ReleaseInterface()
@@ -1936,7 +1936,7 @@ namespace Microsoft.ZenvoVel.Seadragon
             if (((this.m_Interface != null) 
                         && this.m_CreatedByUs))
             {
-                Module1.IncrementFactoryRefCount(Module1.FactoryLoader);
+                NativeMethods.IncrementFactoryRefCount(NativeMethods.FactoryLoader);
             }
         }
         

@@ -29,7 +29,7 @@ namespace Microsoft.ZenvoVel.Seadragon
 			Boolean success = false;
 			try
 			{
-				m_Interface.op_Assign(Module1.QueryInterface<global::Seadragon.ISceneNode>(m_pUnk));
+				m_Interface.op_Assign(NativeMethods.QueryInterface<global::Seadragon.ISceneNode>(m_pUnk));
 				if (m_Interface.op_Equality(null))
 				{
 					throw new System.Runtime.InteropServices.COMException("QueryInterface for ISceneNode failed.", unchecked((int)0x80004002));
@@ -54,7 +54,7 @@ namespace Microsoft.ZenvoVel.Seadragon
 			m_Interface = new SceneNodeHandle();
 			m_CreatingThread = System.Threading.Thread.CurrentThread.ManagedThreadId;
 			m_ExternallyCreated = false;
-			m_pUnk = Module1.CreateComponent(Module1.FactoryLoader, componentName);
+			m_pUnk = NativeMethods.CreateComponent(NativeMethods.FactoryLoader, componentName);
 			NativeInterface = (IntPtr)m_pUnk;
 		}
 
@@ -65,7 +65,7 @@ namespace Microsoft.ZenvoVel.Seadragon
 
 		protected void ThrowException(String sMsg, Int32 r)
 		{
-			throw Module1.CreateExceptionFromHResult((ISdUnknown*)m_Interface.op_Implicit(), sMsg, r);
+			throw NativeMethods.CreateExceptionFromHResult((ISdUnknown*)m_Interface.op_Implicit(), sMsg, r);
 		}
 
 		void DisposeManagedResources()

@@ -54,7 +54,7 @@ namespace Microsoft.ZenvoVel.Seadragon {
         /// Hands one setting to the native text source, queried for the call and released after it.
         /// </summary>
         unsafe void SetText(TextSetting setting, string name) {
-            ITextPixelSource * text = Module1.QueryInterface<ITextPixelSource>(m_pUnk);
+            ITextPixelSource * text = NativeMethods.QueryInterface<ITextPixelSource>(m_pUnk);
             if (text == null) {
                 throw new COMException("QueryInterface for ITextPixelSource failed on the TextPixelSource component", -2147467262);
             }

@@ -13,12 +13,12 @@ namespace Seadragon {
 	{
 		[SpecialName]
 		unsafe public static void CopyNative(NativeValueHelpers * a, NativeValueHelpers * b) {
-		    Module1.CopyPropertyWrap(a, b);
+		    NativeMethods.CopyPropertyWrap(a, b);
 		}
 
 		[SpecialName]
 		unsafe public static void ReleaseNative(NativeValueHelpers * a) {
-		    Module1.ReleasePropertyWrap(a);
+		    NativeMethods.ReleasePropertyWrap(a);
 		}
 	}
 }

@@ -15,7 +15,7 @@ namespace std
         [SpecialName]
         public static unsafe void Copy(NativeCopyHelper* a, NativeCopyHelper* b)
         {
-            Module1.CopyAssign(a, b);
+            NativeMethods.CopyAssign(a, b);
         }
     }
 }

@@ -15,7 +15,7 @@ namespace std
         [SpecialName]
         public static unsafe void Swap(NativeSwapHelper* a, NativeSwapHelper* b)
         {
-            Module1.BmCopy(a, b);
+            NativeMethods.BmCopy(a, b);
         }
     }
 }

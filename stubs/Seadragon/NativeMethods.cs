@@ -80,7 +80,7 @@ namespace std
 /// The module functions: the component factory and its reference count, interface queries, error
 /// mapping and the copy helpers of the native value types.
 /// </summary>
-internal static unsafe class Module1
+internal static unsafe class NativeMethods
 {
     internal static readonly NativeFactory FactoryLoader = new NativeFactory();
 

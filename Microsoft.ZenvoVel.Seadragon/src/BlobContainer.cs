@@ -254,9 +254,9 @@ namespace Microsoft.ZenvoVel.Seadragon
         /// Disposal runs in this order: release the writer, then let the base release the reader,
         /// and dispose the writer handle last. Each step runs even if an earlier one throws.
         /// </summary>
-        protected override void Dispose(System.Boolean a)
+        protected override void Dispose(System.Boolean disposing)
         {
-            if(a)
+            if(disposing)
             {
                 try
                 {

@@ -197,8 +197,8 @@ namespace Microsoft.ZenvoVel.Seadragon {
         /// The release order is the interface, then the BlobContainer base, then the handle, each
         /// guarded by finally.
         /// </summary>
-        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool a) {	
-	        if(a) {		
+        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing) {	
+	        if(disposing) {		
 		        try {
                     ReleaseManagedResources();
         	    }

@@ -80,8 +80,8 @@ namespace Microsoft.ZenvoVel.Seadragon {
         /// Both paths end up releasing the native iterator. The explicit path goes through
         /// ReleaseManagedResources.
         /// </summary>
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool a) {	
-	        if(a) {		
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing) {	
+	        if(disposing) {		
                 ReleaseManagedResources();
 	        }
 	        else {

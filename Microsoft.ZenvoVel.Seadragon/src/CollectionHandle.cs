@@ -73,8 +73,8 @@ namespace Microsoft.ZenvoVel.Seadragon {
 		/// <summary>
 		/// The pointer is released on explicit dispose only.
 		/// </summary>
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool a) {	
-			if(a) {
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing) {	
+			if(disposing) {
 				ReleaseInterface();
 			}
 		}

@@ -79,8 +79,8 @@ namespace Microsoft.ZenvoVel.Seadragon {
 		/// <summary>
 		/// The handle is disposed only on the explicit path, after the pointers are released.
 		/// </summary>
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool a) {	
-			if (a) {
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing) {	
+			if (disposing) {
 				try {
 					ReleaseManagedResources();
 				}

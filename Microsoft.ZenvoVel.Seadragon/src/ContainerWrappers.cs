@@ -89,9 +89,9 @@ namespace Microsoft.ZenvoVel.Seadragon
             return ret;
         }
 
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool a)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            if (a)
+            if (disposing)
             {
                 this.IDisposable_Dispose();
             }
@@ -174,9 +174,9 @@ namespace Microsoft.ZenvoVel.Seadragon
             get;
         }
 
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool a)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            if (a)
+            if (disposing)
             {
                 // The finally disposes the wrapper even if releasing native objects throws.
                 try
@@ -297,9 +297,9 @@ namespace Microsoft.ZenvoVel.Seadragon
             return ret2;
         }
 
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool a)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            if (a)
+            if (disposing)
             {
                 this.IDisposable_Dispose();
             }

@@ -97,9 +97,9 @@ namespace Microsoft.ZenvoVel.Seadragon
 		/// Disposes the handle object itself only on the explicit path, even if releasing the
 		/// native pointers throws.
 		/// </summary>
-		protected virtual void Dispose(Boolean a)
+		protected virtual void Dispose(Boolean disposing)
 		{
-			if ((a != false))
+			if (disposing)
 			{
 				try
 				{

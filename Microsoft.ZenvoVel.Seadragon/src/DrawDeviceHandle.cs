@@ -77,9 +77,9 @@ namespace Microsoft.ZenvoVel.Seadragon
 		/// Releases only on explicit Dispose. On the finalizer path, the owning component drops the
 		/// pointer instead.
 		/// </summary>
-		protected virtual void Dispose(Boolean a) 
+		protected virtual void Dispose(Boolean disposing) 
 		{
-			if ((a != false))
+			if (disposing)
 			{
 				DisposeUnmanagedResources();
 			}

@@ -84,9 +84,9 @@ namespace Microsoft.ZenvoVel.Seadragon
 		/// Disposes the handle object only on the explicit path, even if releasing the native
 		/// pointers throws.
 		/// </summary>
-		protected virtual void Dispose(Boolean a)
+		protected virtual void Dispose(Boolean disposing)
 		{
-			if ((a != false))
+			if (disposing)
 			{
 				try
 				{

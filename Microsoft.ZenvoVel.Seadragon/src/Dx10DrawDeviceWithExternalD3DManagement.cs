@@ -26,9 +26,9 @@ namespace Microsoft.ZenvoVel.Seadragon
 		/// This class holds nothing of its own. It keeps the override so the base chain still runs
 		/// on both the explicit and finalizer paths.
 		/// </summary>
-		protected override void Dispose(Boolean a)
+		protected override void Dispose(Boolean disposing)
 		{
-			if ((a != false))
+			if (disposing)
 			{
 				try
 				{

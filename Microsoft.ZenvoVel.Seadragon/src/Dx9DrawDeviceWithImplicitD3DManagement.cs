@@ -64,9 +64,9 @@ namespace Microsoft.ZenvoVel.Seadragon
 		/// Drops the offscreen interface before the base chain releases its own interfaces, and
 		/// disposes the handle last. Each step runs even if an earlier one throws.
 		/// </summary>
-		protected override void Dispose(Boolean a)
+		protected override void Dispose(Boolean disposing)
 		{
-			if ((a != false))
+			if (disposing)
 			{
 				try
 				{

@@ -63,9 +63,9 @@ namespace Microsoft.ZenvoVel.Seadragon
 		/// Drops this interface before the base releases its own, and disposes the handle last.
 		/// Each step runs even if an earlier one throws.
 		/// </summary>
-		protected override void Dispose(Boolean a)
+		protected override void Dispose(Boolean disposing)
 		{
-			if ((a != false))
+			if (disposing)
 			{
 				try
 				{

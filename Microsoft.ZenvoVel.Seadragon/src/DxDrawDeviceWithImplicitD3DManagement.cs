@@ -65,9 +65,9 @@ namespace Microsoft.ZenvoVel.Seadragon
 		/// Drops this interface before the base releases IDrawDevice and the IUnknown, and disposes
 		/// the handle object last. Each step runs even if an earlier one throws.
 		/// </summary>
-		protected override void Dispose(Boolean a)
+		protected override void Dispose(Boolean disposing)
 		{
-			if ((a != false))
+			if (disposing)
 			{
 				try
 				{

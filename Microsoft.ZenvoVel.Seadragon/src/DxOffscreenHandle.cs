@@ -65,9 +65,9 @@ namespace Microsoft.ZenvoVel.Seadragon
 		/// The pointer is released only on explicit disposal, and the finalizer path leaves it to
 		/// the owning device. After release the field is null, so a second Dispose is harmless.
 		/// </summary>
-		protected virtual void Dispose(Boolean a) 
+		protected virtual void Dispose(Boolean disposing) 
 		{
-			if ((a != false))
+			if (disposing)
 			{
 				DisposeUnmanagedResources();
 			}

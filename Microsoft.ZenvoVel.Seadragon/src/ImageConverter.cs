@@ -122,9 +122,9 @@ namespace Microsoft.ZenvoVel.Seadragon
             return ret;
         }
 
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool a)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            if (a)
+            if (disposing)
             {
                 this.IDisposable_Dispose();
             }
@@ -226,9 +226,9 @@ namespace Microsoft.ZenvoVel.Seadragon
             get;
         }
 
-        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool a)
+        protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
         {
-            if (a)
+            if (disposing)
             {
                 // The finally disposes the wrapper even if releasing the native objects throws.
                 try

@@ -38,8 +38,8 @@ namespace Microsoft.ZenvoVel.Seadragon {
         /// The handle is disposed last, after the base drawable, even if either earlier step
         /// throws.
         /// </summary>
-        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool a) {	
-	        if(a) {		
+        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing) {	
+	        if(disposing) {		
 		        try {
                     ReleaseManagedResources();
         	    }

@@ -75,8 +75,8 @@ namespace Microsoft.ZenvoVel.Seadragon {
 		/// The pointer is released only on explicit dispose. The finalizer path leaves it
 		/// untouched.
 		/// </summary>
-		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool a) {	
-			if(a) {
+		protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing) {	
+			if(disposing) {
 				ReleaseInterface();
 			}
 		}

@@ -31,8 +31,8 @@ namespace Microsoft.ZenvoVel.Seadragon {
         /// <summary>
         /// There is nothing of its own to release, so disposal goes straight to PixelSource.
         /// </summary>
-        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool a) {	
-	        if(a) {		
+        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing) {	
+	        if(disposing) {		
 		        try {
                     ReleaseManagedResources();
         	    }

@@ -247,8 +247,8 @@ namespace Microsoft.ZenvoVel.Seadragon {
         /// disposed last. The nested finally blocks make each later step run even if an earlier one
         /// throws.
         /// </summary>
-        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool a) {
-	        if(a) {		
+        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing) {
+	        if(disposing) {		
 		        try {
                     ReleaseManagedResources();
         	    }

@@ -81,9 +81,9 @@ namespace Microsoft.ZenvoVel.Seadragon
 		/// The pointer is released only on explicit disposal. After release the field is null, so a
 		/// second Dispose is harmless.
 		/// </summary>
-		protected virtual void Dispose(Boolean a) 
+		protected virtual void Dispose(Boolean disposing) 
 		{
-			if ((a != false))
+			if (disposing)
 			{
 				DisposeUnmanagedResources();
 			}

@@ -71,8 +71,8 @@ namespace Microsoft.ZenvoVel.Seadragon {
         /// <summary>
         /// There is nothing of its own to release, so disposal forwards to PixelSource.
         /// </summary>
-        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool a) {	
-	        if(a) {		
+        protected override void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing) {	
+	        if(disposing) {		
 		        try {
                     ReleaseManagedResources();
         	    }

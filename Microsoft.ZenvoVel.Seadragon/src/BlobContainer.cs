@@ -138,8 +138,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         /// </summary>
         protected void raise_SaveCompleted(object value0, AsyncCompletedEventArgs value1)
         {
-            SaveCompletedEventHandler tmpHandler = null;
-            tmpHandler = this.SaveCompleted;
+            SaveCompletedEventHandler tmpHandler = this.SaveCompleted;
             if ((tmpHandler != null))
             {
                 tmpHandler(value0, value1);

@@ -37,14 +37,12 @@ namespace Microsoft.ZenvoVel.Seadragon
 
         public  ICamera* op_MemberSelection() 
 		{
-			ICamera* returnValue = this.m_Interface;
-			return returnValue;
+			return this.m_Interface;
 		}
 
         public  ICamera* op_Implicit() 
 		{
-			ICamera* returnValue = this.m_Interface;
-			return returnValue;
+			return this.m_Interface;
 		}
 
         /// <summary>
@@ -63,8 +61,7 @@ namespace Microsoft.ZenvoVel.Seadragon
 
         public  Boolean op_Equality(ICamera* rhs) 
 		{
-			Boolean returnValue = this.m_Interface == rhs;
-			return returnValue;
+			return this.m_Interface == rhs;
 		}
 
         /// <summary>
@@ -73,8 +70,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         /// </summary>
         public static implicit operator System.IntPtr(CameraHandle handle)
         {
-            System.IntPtr returnValue = (IntPtr)handle.m_Interface;
-            return returnValue;
+            return (IntPtr)handle.m_Interface;
         }
 
 		/// <summary>

@@ -31,18 +31,12 @@ namespace Microsoft.ZenvoVel.Seadragon {
 
 		[SpecialName]
 		unsafe public global::Seadragon.ICollection * op_MemberSelection() {
-		    global::Seadragon.ICollection * local;
-
-			local = m_Interface;
-			return local;
+			return m_Interface;
 		}
 
 		[SpecialName]
 		unsafe public global::Seadragon.ICollection * op_Implicit() {
-		    global::Seadragon.ICollection * local;
-
-			local = m_Interface;
-			return local;
+			return m_Interface;
 		}
 
 		[SpecialName]
@@ -59,15 +53,7 @@ namespace Microsoft.ZenvoVel.Seadragon {
 		[SpecialName]
 		[return: MarshalAs(UnmanagedType.U1)]
 		unsafe public bool op_Equality(global::Seadragon.ICollection * rhs) {
-		    bool local;
-
-			if (m_Interface == rhs) {
-				local = true;
-			}
-			else {
-				local = false;
-			}
-			return local;
+			return m_Interface == rhs;
 		}
 
 		/// <summary>

@@ -31,10 +31,7 @@ namespace Microsoft.ZenvoVel.Seadragon {
 
 		[SpecialName]
 		unsafe public global::Seadragon.ICollectionProperties * op_MemberSelection() {
-		    global::Seadragon.ICollectionProperties * local;
-
-			local = m_Interface;
-			return local;
+			return m_Interface;
 		}
 
 		[SpecialName]
@@ -50,23 +47,12 @@ namespace Microsoft.ZenvoVel.Seadragon {
 		[SpecialName]
 		[return: MarshalAs(UnmanagedType.U1)]
 		unsafe public bool op_Equality(global::Seadragon.ICollectionProperties * rhs) {
-		    bool local;
-
-			if (m_Interface == rhs) {
-				local = true;
-			}
-			else {
-				local = false;
-			}
-			return local;
+			return m_Interface == rhs;
 		}
 
 		[SpecialName]
 		unsafe public IntPtr op_Implicit() {
-		    IntPtr local;
-
-			local = (IntPtr)m_Interface;
-			return local;
+			return (IntPtr)m_Interface;
 		}
 
 		/// <summary>

@@ -38,15 +38,13 @@ namespace Microsoft.ZenvoVel.Seadragon
         [SpecialName]
         public unsafe global::Seadragon.IContainerReader* op_MemberSelection()
         {
-            global::Seadragon.IContainerReader* ret = m_Interface;
-            return ret;
+            return m_Interface;
         }
 
         [SpecialName]
         public unsafe global::Seadragon.IContainerReader* op_Implicit()
         {
-            global::Seadragon.IContainerReader* ret = m_Interface;
-            return ret;
+            return m_Interface;
         }
 
         [SpecialName]
@@ -68,25 +66,13 @@ namespace Microsoft.ZenvoVel.Seadragon
         public unsafe bool op_Equality(global::Seadragon.IContainerReader* rhs)
         {
             // Identity test on the pointer only.
-            int ret;
-            if (m_Interface == rhs)
-            {
-                ret = 1;
-            }
-            else
-            {
-                ret = 0;
-            }
-
-            bool ret2 = ((bool)(ret != 0));
-            return ret2;
+            return m_Interface == rhs;
         }
 
         [SpecialName]
         unsafe public IntPtr ToIntPtr()
         {
-            IntPtr ret = ((IntPtr)((void*)m_Interface));
-            return ret;
+            return ((IntPtr)((void*)m_Interface));
         }
 
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
@@ -254,15 +240,13 @@ namespace Microsoft.ZenvoVel.Seadragon
         [SpecialName]
         public unsafe global::Seadragon.IContainerWriter* op_MemberSelection()
         {
-            global::Seadragon.IContainerWriter* ret = m_Interface;
-            return ret;
+            return m_Interface;
         }
 
         [SpecialName]
         public unsafe global::Seadragon.IContainerWriter* op_Implicit()
         {
-            global::Seadragon.IContainerWriter* ret = m_Interface;
-            return ret;
+            return m_Interface;
         }
 
         [SpecialName]
@@ -283,18 +267,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         public unsafe bool op_Equality(global::Seadragon.IContainerWriter* rhs)
         {
             // Identity test on the pointer only.
-            int ret;
-            if (m_Interface == rhs)
-            {
-                ret = 1;
-            }
-            else
-            {
-                ret = 0;
-            }
-
-            bool ret2 = ((bool)(ret != 0));
-            return ret2;
+            return m_Interface == rhs;
         }
 
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)

@@ -40,8 +40,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         public double Len()
         {
             // Euclidean length, e.g. (3, 4) gives 5.
-            double ret = Math.Sqrt(((double)(((double)(X * X)) + ((double)(Y * Y)))));
-            return ret;
+            return Math.Sqrt(((double)(((double)(X * X)) + ((double)(Y * Y)))));
         }
 
         public void Set(double x, double y)
@@ -77,8 +76,7 @@ namespace Microsoft.ZenvoVel.Seadragon
 
         public DRect2D ToRectFromTopLeft(double width, double height)
         {
-            DRect2D ret = new DRect2D(X, Y, ((double)(X + width)), ((double)(Y + height)));
-            return ret;
+            return new DRect2D(X, Y, ((double)(X + width)), ((double)(Y + height)));
         }
 
         /// <summary>
@@ -87,8 +85,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         /// </summary>
         public DRect2D ToRectFromTopRight(double width, double height)
         {
-            DRect2D ret = new DRect2D(((double)(X - width)), Y, X, ((double)(Y + height)));
-            return ret;
+            return new DRect2D(((double)(X - width)), Y, X, ((double)(Y + height)));
         }
 
         /// <summary>
@@ -96,8 +93,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         /// </summary>
         public DRect2D ToRectFromCenter(double width, double height)
         {
-            DRect2D ret = new DRect2D(((double)(X - width / 2)), ((double)(Y - height / 2)), ((double)(X + width / 2)), ((double)(Y + height / 2)));
-            return ret;
+            return new DRect2D(((double)(X - width / 2)), ((double)(Y - height / 2)), ((double)(X + width / 2)), ((double)(Y + height / 2)));
         }
     }
 }

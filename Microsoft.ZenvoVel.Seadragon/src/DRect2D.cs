@@ -27,20 +27,17 @@ namespace Microsoft.ZenvoVel.Seadragon
         [return: MarshalAs(UnmanagedType.U1)]
         public bool IsPositive()
         {
-            bool ret = ((X1 > X0) && (Y1 > Y0));
-            return ret;
+            return ((X1 > X0) && (Y1 > Y0));
         }
 
         public double Width()
         {
-            double ret = X1 - X0;
-            return ret;
+            return X1 - X0;
         }
 
         public double Height()
         {
-            double ret = Y1 - Y0;
-            return ret;
+            return Y1 - Y0;
         }
     }
 
@@ -65,8 +62,7 @@ namespace Microsoft.ZenvoVel.Seadragon
             [return: MarshalAs(UnmanagedType.U1)]
             get
             {
-                bool ret = ((bool)(base.IsPositive()));
-                return ret;
+                return ((bool)(base.IsPositive()));
             }
         }
 
@@ -74,8 +70,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         {
             get
             {
-                double ret = ((double)(base.Width()));
-                return ret;
+                return ((double)(base.Width()));
             }
         }
 
@@ -83,8 +78,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         {
             get
             {
-                double ret = ((double)(base.Height()));
-                return ret;
+                return ((double)(base.Height()));
             }
         }
 
@@ -94,8 +88,7 @@ namespace Microsoft.ZenvoVel.Seadragon
             {
                 // Same values as Width and Height, packed as a point; negative for inverted
                 // rectangles.
-                DPoint2D ret = new DPoint2D(X1 - X0, Y1 - Y0);
-                return ret;
+                return new DPoint2D(X1 - X0, Y1 - Y0);
             }
         }
 
@@ -106,8 +99,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         {
             get
             {
-                DPoint2D ret = new DPoint2D(X0, Y0);
-                return ret;
+                return new DPoint2D(X0, Y0);
             }
         }
 
@@ -115,8 +107,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         {
             get
             {
-                DPoint2D ret = new DPoint2D(X0, Y1);
-                return ret;
+                return new DPoint2D(X0, Y1);
             }
         }
 
@@ -124,8 +115,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         {
             get
             {
-                DPoint2D ret = new DPoint2D(X1, Y0);
-                return ret;
+                return new DPoint2D(X1, Y0);
             }
         }
 
@@ -133,8 +123,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         {
             get
             {
-                DPoint2D ret = new DPoint2D(X1, Y1);
-                return ret;
+                return new DPoint2D(X1, Y1);
             }
         }
 
@@ -143,9 +132,8 @@ namespace Microsoft.ZenvoVel.Seadragon
             get
             {
                 // Computed as start plus half the extent, e.g. 2 to 10 gives 6.
-                DPoint2D ret = new DPoint2D(((double)(((double)(X0 + (X1 - X0) / 2))))
+                return new DPoint2D(((double)(((double)(X0 + (X1 - X0) / 2))))
                             , ((double)(((double)(Y0 + (Y1 - Y0) / 2)))));
-                return ret;
             }
         }
 
@@ -153,18 +141,15 @@ namespace Microsoft.ZenvoVel.Seadragon
         {
             get
             {
-                double ret;
                 // On a tie Height is returned, which equals Width then anyway.
                 if (Width >= Height)
                 {
-                    ret = Height;
+                    return Height;
                 }
                 else
                 {
-                    ret = Width;
+                    return Width;
                 }
-
-                return ret;
             }
         }
 
@@ -173,21 +158,19 @@ namespace Microsoft.ZenvoVel.Seadragon
         {
             // Half-open test: the low edges count as inside, the high edges do not, so adjacent
             // rectangles never both contain a point.
-            bool ret = ((((bool)((((X0 <= p.X) 
+            return ((((bool)((((X0 <= p.X) 
                         && (((double)p.X) < X1)) 
                         && (Y0 <= p.Y))))
                         && (((double)p.Y) < Y1)));
-            return ret;
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
         public bool Contains(Point p)
         {
-            bool ret = ((((bool)((((X0 <= p.X) 
+            return ((((bool)((((X0 <= p.X) 
                         && (((double)p.X) < X1)) 
                         && (Y0 <= p.Y))))
                         && (((double)p.Y) < Y1)));
-            return ret;
         }
 
         /// <summary>
@@ -196,20 +179,18 @@ namespace Microsoft.ZenvoVel.Seadragon
         /// </summary>
         public DRect2D SubRectFromMargin(double xmargin, double ymargin)
         {
-            DRect2D ret = new DRect2D(((double)(((double)(X0 + xmargin))))
+            return new DRect2D(((double)(((double)(X0 + xmargin))))
                         , ((double)(((double)(Y0 + ymargin))))
                         , ((double)(((double)(X1 - xmargin))))
                         , ((double)(((double)(Y1 - ymargin)))));
-            return ret;
         }
 
         public DRect2D SubRectFromMargin(double margin)
         {
-            DRect2D ret = new DRect2D(((double)(((double)(X0 + margin))))
+            return new DRect2D(((double)(((double)(X0 + margin))))
                         , ((double)(((double)(Y0 + margin))))
                         , ((double)(((double)(X1 - margin))))
                         , ((double)(((double)(Y1 - margin)))));
-            return ret;
         }
 
         public DRect2D SubRectFromMarginPercent(double xmarginPercent, double ymarginPercent)
@@ -218,22 +199,20 @@ namespace Microsoft.ZenvoVel.Seadragon
             // from left and 10 from right, leaving 80.
             double xmargin = ((double)(Width * xmarginPercent / 100));
             double ymargin = ((double)(Height * ymarginPercent / 100));
-            DRect2D ret = new DRect2D(((double)(((double)(X0 + xmargin))))
+            return new DRect2D(((double)(((double)(X0 + xmargin))))
                         , ((double)(((double)(Y0 + ymargin))))
                         , ((double)(((double)(X1 - xmargin))))
                         , ((double)(((double)(Y1 - ymargin)))));
-            return ret;
         }
 
         public DRect2D SubRectFromMarginPercent(double marginPercent)
         {
             var xmargin = ((double)(Width * marginPercent / 100));
             var ymargin = ((double)(Height * marginPercent / 100));
-            DRect2D ret = new DRect2D(((double)(((double)(X0 + xmargin))))
+            return new DRect2D(((double)(((double)(X0 + xmargin))))
                         , ((double)(((double)(Y0 + ymargin))))
                         , ((double)(((double)(X1 - xmargin))))
                         , ((double)(((double)(Y1 - ymargin)))));
-            return ret;
         }
 
         /// <summary>
@@ -242,31 +221,29 @@ namespace Microsoft.ZenvoVel.Seadragon
         /// </summary>
         public DRect2D QuadrantSubRect(int i)
         {
-            DPoint2D p = null;
-            p = new DPoint2D(((double)(((double)(X0 + (X1 - X0) / 2))))
+            DPoint2D p = new DPoint2D(((double)(((double)(X0 + (X1 - X0) / 2))))
                         , ((double)(((double)(Y0 + (Y1 - Y0) / 2)))));
-            DRect2D ret;
             if (i == 0)
             {
-                ret = new DRect2D(X0, Y0, p.X, p.Y);
+                return new DRect2D(X0, Y0, p.X, p.Y);
             }
             else
             {
                 if (i == 1)
                 {
-                    ret = new DRect2D(p.X, Y0, X1, p.Y);
+                    return new DRect2D(p.X, Y0, X1, p.Y);
                 }
                 else
                 {
                     if (i == 2)
                     {
-                        ret = new DRect2D(X0, p.Y, p.X, Y1);
+                        return new DRect2D(X0, p.Y, p.X, Y1);
                     }
                     else
                     {
                         if (i == 3)
                         {
-                            ret = new DRect2D(p.X, p.Y, X1, Y1);
+                            return new DRect2D(p.X, p.Y, X1, Y1);
                         }
                         else
                         {
@@ -275,8 +252,6 @@ namespace Microsoft.ZenvoVel.Seadragon
                     }
                 }
             }
-
-            return ret;
         }
 
         /// <summary>
@@ -284,14 +259,12 @@ namespace Microsoft.ZenvoVel.Seadragon
         /// </summary>
         public DRect2D SubRectFromTopRight(double width, double height)
         {
-            DRect2D ret = new DRect2D(((double)(X1 - width)), Y0, X1, ((double)(Y0 + height)));
-            return ret;
+            return new DRect2D(((double)(X1 - width)), Y0, X1, ((double)(Y0 + height)));
         }
 
         public DRect2D SubRectFromTopRightPercent(double pct)
         {
-            DRect2D ret = this.SubRectFromTopRightPercent(pct, pct);
-            return ret;
+            return this.SubRectFromTopRightPercent(pct, pct);
         }
 
         /// <summary>
@@ -300,13 +273,10 @@ namespace Microsoft.ZenvoVel.Seadragon
         /// </summary>
         public DRect2D SubRectFromTopRightPercent(double widthPct, double heightPct)
         {
-            DPoint2D p = null;
-            DRect2D ret;
             var width = ((double)(Width * widthPct / 100));
             var height = ((double)(Height * heightPct / 100));
-            p = new DPoint2D(X1, Y0);
-            ret = p.ToRectFromTopRight(width, height);
-            return ret;
+            DPoint2D p = new DPoint2D(X1, Y0);
+            return p.ToRectFromTopRight(width, height);
         }
     }
 }

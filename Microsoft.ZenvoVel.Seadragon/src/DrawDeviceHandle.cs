@@ -33,14 +33,12 @@ namespace Microsoft.ZenvoVel.Seadragon
 
         public  IDrawDevice* op_MemberSelection() 
 		{
-			IDrawDevice* returnValue = this.m_Interface;
-			return returnValue;
+			return this.m_Interface;
 		}
 
         public  IDrawDevice* op_Implicit() 
 		{
-			IDrawDevice* returnValue = this.m_Interface;
-			return returnValue;
+			return this.m_Interface;
 		}
 
         /// <summary>
@@ -59,8 +57,7 @@ namespace Microsoft.ZenvoVel.Seadragon
 
         public  Boolean op_Equality(IDrawDevice* rhs) 
 		{
-			Boolean returnValue = this.m_Interface == rhs;
-			return returnValue;
+			return this.m_Interface == rhs;
 		}
 
         /// <summary>
@@ -69,8 +66,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         /// </summary>
         public static implicit operator System.IntPtr(DrawDeviceHandle handle)
         {
-            System.IntPtr returnValue = (IntPtr)handle.m_Interface;
-            return returnValue;
+            return (IntPtr)handle.m_Interface;
         }
 
 		/// <summary>

@@ -37,14 +37,12 @@ namespace Microsoft.ZenvoVel.Seadragon
 
         public  IDrawable* op_MemberSelection() 
 		{
-			IDrawable* returnValue = this.m_Interface;
-			return returnValue;
+			return this.m_Interface;
 		}
 
         public  IDrawable* op_Implicit() 
 		{
-			IDrawable* returnValue = this.m_Interface;
-			return returnValue;
+			return this.m_Interface;
 		}
 
         /// <summary>
@@ -63,8 +61,7 @@ namespace Microsoft.ZenvoVel.Seadragon
 
         public  Boolean op_Equality(IDrawable* rhs) 
 		{
-			Boolean returnValue = this.m_Interface == rhs;
-			return returnValue;
+			return this.m_Interface == rhs;
 		}
 
         /// <summary>
@@ -73,8 +70,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         /// </summary>
         public static implicit operator System.IntPtr(DrawableHandle handle)
         {
-            System.IntPtr returnValue = (IntPtr)handle.m_Interface;
-            return returnValue;
+            return (IntPtr)handle.m_Interface;
         }
 
 		/// <summary>

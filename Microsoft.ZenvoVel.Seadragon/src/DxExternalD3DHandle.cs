@@ -37,8 +37,7 @@ namespace Microsoft.ZenvoVel.Seadragon
 
         public IDxDrawDeviceWithExternalD3DManagement* op_MemberSelection() 
 		{
-			IDxDrawDeviceWithExternalD3DManagement* returnValue = this.m_Interface;
-			return returnValue;
+			return this.m_Interface;
 		}
 
         /// <summary>
@@ -57,8 +56,7 @@ namespace Microsoft.ZenvoVel.Seadragon
 
         public  Boolean op_Equality(IDxDrawDeviceWithExternalD3DManagement* rhs) 
 		{
-			Boolean returnValue = this.m_Interface == rhs;
-			return returnValue;
+			return this.m_Interface == rhs;
 		}
 
 		/// <summary>

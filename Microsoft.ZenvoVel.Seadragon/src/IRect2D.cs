@@ -27,21 +27,18 @@ namespace Microsoft.ZenvoVel.Seadragon
         {
             // Both extents must be strictly positive, so an empty or inverted rectangle gives
             // false.
-            bool ret = ((X1 > X0) && (Y1 > Y0));
-            return ret;
+            return ((X1 > X0) && (Y1 > Y0));
         }
 
         public int Width()
         {
             // Negative when the corners are inverted; int overflow wraps for extreme corners.
-            int ret = X1 - X0;
-            return ret;
+            return X1 - X0;
         }
 
         public int Height()
         {
-            int ret = Y1 - Y0;
-            return ret;
+            return Y1 - Y0;
         }
     }
 

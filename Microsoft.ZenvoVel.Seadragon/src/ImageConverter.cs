@@ -23,8 +23,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         {
             get
             {
-                string ret = NewPath;
-                return ret;
+                return NewPath;
             }
         }
     }
@@ -71,15 +70,13 @@ namespace Microsoft.ZenvoVel.Seadragon
         [SpecialName]
         public unsafe global::Seadragon.IImageConverter* op_MemberSelection()
         {
-            global::Seadragon.IImageConverter* ret = m_Interface;
-            return ret;
+            return m_Interface;
         }
 
         [SpecialName]
         public unsafe global::Seadragon.IImageConverter* op_Implicit()
         {
-            global::Seadragon.IImageConverter* ret = m_Interface;
-            return ret;
+            return m_Interface;
         }
 
         [SpecialName]
@@ -100,26 +97,14 @@ namespace Microsoft.ZenvoVel.Seadragon
         [return: MarshalAs(UnmanagedType.U1)]
         public unsafe bool op_Equality(global::Seadragon.IImageConverter* rhs)
         {
-            int ret;
             // Compares pointer identity only, not the objects behind them.
-            if (m_Interface == rhs)
-            {
-                ret = 1;
-            }
-            else
-            {
-                ret = 0;
-            }
-
-            bool ret2 = ((bool)(ret != 0));
-            return ret2;
+            return m_Interface == rhs;
         }
 
         [SpecialName]
         public unsafe IntPtr ToIntPtr()
         {
-            IntPtr ret = ((IntPtr)((void*)m_Interface));
-            return ret;
+            return ((IntPtr)((void*)m_Interface));
         }
 
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)
@@ -297,8 +282,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         public virtual string ConvertFile(string path, string basename)
         {
             // Synchronous form with no user state.
-            string ret = this.ConvertFile(path, basename, false, null);
-            return ret;
+            return this.ConvertFile(path, basename, false, null);
         }
 
         public event ConvertFileCompletedEventHandler ConvertFileCompleted
@@ -347,8 +331,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         [SpecialName]
         protected void raise_ConvertMemoryCompleted(object value0, ConvertMemoryCompletedEventArgs value1)
         {
-            ConvertMemoryCompletedEventHandler evtHandler = null;
-            evtHandler = m_ConvertMemoryCompleted;
+            ConvertMemoryCompletedEventHandler evtHandler = m_ConvertMemoryCompleted;
             if (evtHandler != null)
             {
                 evtHandler(value0, value1);
@@ -481,7 +464,6 @@ namespace Microsoft.ZenvoVel.Seadragon
         private unsafe void ConvertMemoryCompletedCallbackFromUnmanaged(int r, IUnknown* state)
         {
             object unmanagedState = null;
-            unmanagedState = null;
             object convertState2 = null;
             ConvertMemoryCompletedEventArgs evt = null;
             IntPtr statePtr = new IntPtr(((void*)state));

@@ -30,10 +30,7 @@ namespace Microsoft.ZenvoVel.Seadragon {
 
 		[SpecialName]
 		unsafe public global::Seadragon.IImageDrawable * op_MemberSelection() {
-		    global::Seadragon.IImageDrawable * local;
-
-			local = m_Interface;
-			return local;
+			return m_Interface;
 		}
 
 		[SpecialName]
@@ -52,23 +49,12 @@ namespace Microsoft.ZenvoVel.Seadragon {
 		[SpecialName]
 		[return: MarshalAs(UnmanagedType.U1)]
 		unsafe public bool op_Equality(global::Seadragon.IImageDrawable * rhs) {
-		    bool local;
-
-			if (m_Interface == rhs) {
-				local = true;
-			}
-			else {
-				local = false;
-			}
-			return local;
+			return m_Interface == rhs;
 		}
 
 		[SpecialName]
 		unsafe public IntPtr op_Implicit() {
-		    IntPtr local;
-
-			local = (IntPtr)m_Interface;
-			return local;
+			return (IntPtr)m_Interface;
 		}
 
 		/// <summary>

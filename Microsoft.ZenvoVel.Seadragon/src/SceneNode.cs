@@ -142,8 +142,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         {
             // The delegate is copied to a local before the null check, so a handler removed on
             // another thread in between cannot cause a null invoke.
-            SceneNode.SceneNodePropertyChangedDelegate handler = null;
-            handler = this.highestLodNeededChanged;
+            SceneNode.SceneNodePropertyChangedDelegate handler = this.highestLodNeededChanged;
             if ((handler != null))
             {
                 handler.Invoke(value0);
@@ -167,8 +166,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         [System.Runtime.CompilerServices.SpecialName]
         protected void raise_HighestLodPresentChanged(SceneNode value0)
         {
-            SceneNode.SceneNodePropertyChangedDelegate handler = null;
-            handler = this.highestLodPresentChanged;
+            SceneNode.SceneNodePropertyChangedDelegate handler = this.highestLodPresentChanged;
             if ((handler != null))
             {
                 handler.Invoke(value0);
@@ -259,8 +257,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         [System.Runtime.CompilerServices.SpecialName]
         public unsafe global::Seadragon.IEventPublisher* op_MemberSelection()
         {
-            global::Seadragon.IEventPublisher* tmpRet = this.m_Interface;
-            return tmpRet;
+            return this.m_Interface;
         }
         
         protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
@@ -320,15 +317,13 @@ namespace Microsoft.ZenvoVel.Seadragon
         [System.Runtime.CompilerServices.SpecialName]
         public unsafe global::Seadragon.IDrawing* op_MemberSelection()
         {
-            global::Seadragon.IDrawing* tmpRet = this.m_Interface;
-            return tmpRet;
+            return this.m_Interface;
         }
         
         [System.Runtime.CompilerServices.SpecialName]
         public unsafe global::Seadragon.IDrawing* op_Implicit()
         {
-            global::Seadragon.IDrawing* tmpRet = this.m_Interface;
-            return tmpRet;
+            return this.m_Interface;
         }
         
         /// <summary>
@@ -357,17 +352,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
         public unsafe bool op_Equality(global::Seadragon.IDrawing* rhs)
         {
-            int tmpRet ;
-            if ((this.m_Interface == rhs))
-            {
-                tmpRet = 1;
-            }
-            else
-            {
-                tmpRet = 0;
-            }
-            bool retVal = (tmpRet != 0);
-            return retVal;
+            return this.m_Interface == rhs;
         }
         
         /// <summary>
@@ -376,8 +361,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         /// </summary>
         public static unsafe implicit operator System.IntPtr(DrawingHandle handle)
         {
-            System.IntPtr tmpRet = ((System.IntPtr)(((void*)handle.m_Interface)));
-            return tmpRet;
+            return ((System.IntPtr)(((void*)handle.m_Interface)));
         }
         
         protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
@@ -590,15 +574,13 @@ namespace Microsoft.ZenvoVel.Seadragon
         [System.Runtime.CompilerServices.SpecialName]
         public unsafe global::Seadragon.ISceneGraph* op_MemberSelection()
         {
-            global::Seadragon.ISceneGraph* tmpRet = this.m_Interface;
-            return tmpRet;
+            return this.m_Interface;
         }
         
         [System.Runtime.CompilerServices.SpecialName]
         public unsafe global::Seadragon.ISceneGraph* op_Implicit()
         {
-            global::Seadragon.ISceneGraph* tmpRet = this.m_Interface;
-            return tmpRet;
+            return this.m_Interface;
         }
         
         [System.Runtime.CompilerServices.SpecialName]
@@ -617,23 +599,12 @@ namespace Microsoft.ZenvoVel.Seadragon
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
         public unsafe bool op_Equality(global::Seadragon.ISceneGraph* rhs)
         {
-            int tmpRet ;
-            if ((this.m_Interface == rhs))
-            {
-                tmpRet = 1;
-            }
-            else
-            {
-                tmpRet = 0;
-            }
-            bool retVal = (tmpRet != 0);
-            return retVal;
+            return this.m_Interface == rhs;
         }
         
         public static unsafe implicit operator System.IntPtr(SceneGraphHandle handle)
         {
-            System.IntPtr tmpRet = ((System.IntPtr)(((void*)handle.m_Interface)));
-            return tmpRet;
+            return ((System.IntPtr)(((void*)handle.m_Interface)));
         }
         
         protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
@@ -857,15 +828,13 @@ namespace Microsoft.ZenvoVel.Seadragon
         [System.Runtime.CompilerServices.SpecialName]
         public unsafe global::Seadragon.IDrawer* op_MemberSelection()
         {
-            global::Seadragon.IDrawer* tmpRet = this.m_Interface;
-            return tmpRet;
+            return this.m_Interface;
         }
         
         [System.Runtime.CompilerServices.SpecialName]
         public unsafe global::Seadragon.IDrawer* op_Implicit()
         {
-            global::Seadragon.IDrawer* tmpRet = this.m_Interface;
-            return tmpRet;
+            return this.m_Interface;
         }
         
         [System.Runtime.CompilerServices.SpecialName]
@@ -884,23 +853,12 @@ namespace Microsoft.ZenvoVel.Seadragon
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
         public unsafe bool op_Equality(global::Seadragon.IDrawer* rhs)
         {
-            int tmpRet ;
-            if ((this.m_Interface == rhs))
-            {
-                tmpRet = 1;
-            }
-            else
-            {
-                tmpRet = 0;
-            }
-            bool retVal = (tmpRet != 0);
-            return retVal;
+            return this.m_Interface == rhs;
         }
         
         public static unsafe implicit operator System.IntPtr(DrawerHandle handle)
         {
-            System.IntPtr tmpRet = ((System.IntPtr)(((void*)handle.m_Interface)));
-            return tmpRet;
+            return ((System.IntPtr)(((void*)handle.m_Interface)));
         }
         
         protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
@@ -1155,15 +1113,13 @@ namespace Microsoft.ZenvoVel.Seadragon
         [System.Runtime.CompilerServices.SpecialName]
         public unsafe global::Seadragon.IWidget* op_MemberSelection()
         {
-            global::Seadragon.IWidget* tmpRet = this.m_Interface;
-            return tmpRet;
+            return this.m_Interface;
         }
         
         [System.Runtime.CompilerServices.SpecialName]
         public unsafe global::Seadragon.IWidget* op_Implicit()
         {
-            global::Seadragon.IWidget* tmpRet = this.m_Interface;
-            return tmpRet;
+            return this.m_Interface;
         }
         
         [System.Runtime.CompilerServices.SpecialName]
@@ -1182,23 +1138,12 @@ namespace Microsoft.ZenvoVel.Seadragon
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
         public unsafe bool op_Equality(global::Seadragon.IWidget* rhs)
         {
-            int tmpRet ;
-            if ((this.m_Interface == rhs))
-            {
-                tmpRet = 1;
-            }
-            else
-            {
-                tmpRet = 0;
-            }
-            bool retVal = (tmpRet != 0);
-            return retVal;
+            return this.m_Interface == rhs;
         }
         
         public static unsafe implicit operator System.IntPtr(WidgetHandle handle)
         {
-            System.IntPtr tmpRet = ((System.IntPtr)(((void*)handle.m_Interface)));
-            return tmpRet;
+            return ((System.IntPtr)(((void*)handle.m_Interface)));
         }
         
         protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
@@ -1347,8 +1292,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         [System.Runtime.CompilerServices.SpecialName]
         public unsafe global::Seadragon.IBitmapDrawable* op_MemberSelection()
         {
-            global::Seadragon.IBitmapDrawable* tmpRet = this.m_Interface;
-            return tmpRet;
+            return this.m_Interface;
         }
         
         [System.Runtime.CompilerServices.SpecialName]
@@ -1367,17 +1311,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
         public unsafe bool op_Equality(global::Seadragon.IBitmapDrawable* rhs)
         {
-            int tmpRet ;
-            if ((this.m_Interface == rhs))
-            {
-                tmpRet = 1;
-            }
-            else
-            {
-                tmpRet = 0;
-            }
-            bool retVal = (tmpRet != 0);
-            return retVal;
+            return this.m_Interface == rhs;
         }
         
         /// <summary>
@@ -1387,8 +1321,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         [System.Runtime.CompilerServices.SpecialName]
         public unsafe System.IntPtr op_Implicit()
         {
-            System.IntPtr tmpRet = ((System.IntPtr)(((void*)this.m_Interface)));
-            return tmpRet;
+            return ((System.IntPtr)(((void*)this.m_Interface)));
         }
         
         protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
@@ -1534,15 +1467,13 @@ namespace Microsoft.ZenvoVel.Seadragon
         [System.Runtime.CompilerServices.SpecialName]
         public unsafe global::Seadragon.IGenericSource* op_MemberSelection()
         {
-            global::Seadragon.IGenericSource* tmpRet = this.m_Interface;
-            return tmpRet;
+            return this.m_Interface;
         }
         
         [System.Runtime.CompilerServices.SpecialName]
         public unsafe global::Seadragon.IGenericSource* op_Implicit()
         {
-            global::Seadragon.IGenericSource* tmpRet = this.m_Interface;
-            return tmpRet;
+            return this.m_Interface;
         }
         
         [System.Runtime.CompilerServices.SpecialName]
@@ -1561,23 +1492,12 @@ namespace Microsoft.ZenvoVel.Seadragon
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
         public unsafe bool op_Equality(global::Seadragon.IGenericSource* rhs)
         {
-            int tmpRet ;
-            if ((this.m_Interface == rhs))
-            {
-                tmpRet = 1;
-            }
-            else
-            {
-                tmpRet = 0;
-            }
-            bool retVal = (tmpRet != 0);
-            return retVal;
+            return this.m_Interface == rhs;
         }
         
         public static unsafe implicit operator System.IntPtr(GenericSourceHandle handle)
         {
-            System.IntPtr tmpRet = ((System.IntPtr)(((void*)handle.m_Interface)));
-            return tmpRet;
+            return ((System.IntPtr)(((void*)handle.m_Interface)));
         }
         
         protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
@@ -1794,8 +1714,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         [System.Runtime.CompilerServices.SpecialName]
         protected void raise_OpenCompleted(object value0, OpenCompletedEventArgs value1)
         {
-            OpenCompletedEventHandler handler = null;
-            handler = this.openCompleted;
+            OpenCompletedEventHandler handler = this.openCompleted;
             if ((handler != null))
             {
                 handler.Invoke(value0, value1);
@@ -1830,8 +1749,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         /// </summary>
         private unsafe void OpenCompletedCallbackFromUnmanaged(int r)
         {
-            OpenCompletedEventArgs ev = null;
-            ev = new OpenCompletedEventArgs(((ISdUnknown*)(this.m_Interface.op_Implicit())), r, false, null);
+            OpenCompletedEventArgs ev = new OpenCompletedEventArgs(((ISdUnknown*)(this.m_Interface.op_Implicit())), r, false, null);
             this.raise_OpenCompleted(this, ev);
         }
     }
@@ -1866,8 +1784,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         {
             get
             {
-                byte[] tmpRet = this.m_Pixels;
-                return tmpRet;
+                return this.m_Pixels;
             }
         }
         
@@ -1877,8 +1794,7 @@ namespace Microsoft.ZenvoVel.Seadragon
             {
                 // This is a direct cast of the native enum into the managed PixelFormat, so the
                 // two enums must keep the same numeric values.
-                PixelFormat tmpRet = ((PixelFormat)(this.m_pixelFormat));
-                return tmpRet;
+                return ((PixelFormat)(this.m_pixelFormat));
             }
         }
     }
@@ -1913,15 +1829,13 @@ namespace Microsoft.ZenvoVel.Seadragon
         [System.Runtime.CompilerServices.SpecialName]
         public unsafe global::Seadragon.IPixelSource* op_MemberSelection()
         {
-            global::Seadragon.IPixelSource* tmpRet = this.m_Interface;
-            return tmpRet;
+            return this.m_Interface;
         }
         
         [System.Runtime.CompilerServices.SpecialName]
         public unsafe global::Seadragon.IPixelSource* op_Implicit()
         {
-            global::Seadragon.IPixelSource* tmpRet = this.m_Interface;
-            return tmpRet;
+            return this.m_Interface;
         }
         
         /// <summary>
@@ -1944,17 +1858,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
         public unsafe bool op_Equality(global::Seadragon.IPixelSource* rhs)
         {
-            int tmpRet ;
-            if ((this.m_Interface == rhs))
-            {
-                tmpRet = 1;
-            }
-            else
-            {
-                tmpRet = 0;
-            }
-            bool retVal = (tmpRet != 0);
-            return retVal;
+            return this.m_Interface == rhs;
         }
         
         protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)

@@ -37,14 +37,12 @@ namespace Microsoft.ZenvoVel.Seadragon
 
         public  ISceneNode* op_MemberSelection() 
 		{
-			ISceneNode* returnValue = this.m_Interface;
-			return returnValue;
+			return this.m_Interface;
 		}
 
         public  ISceneNode* op_Implicit() 
 		{
-			ISceneNode* returnValue = this.m_Interface;
-			return returnValue;
+			return this.m_Interface;
 		}
 
         /// <summary>
@@ -63,8 +61,7 @@ namespace Microsoft.ZenvoVel.Seadragon
 
         public  Boolean op_Equality(ISceneNode* rhs) 
 		{
-			Boolean returnValue = this.m_Interface == rhs;
-			return returnValue;
+			return this.m_Interface == rhs;
 		}
 
         /// <summary>
@@ -73,8 +70,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         /// </summary>
         public static implicit operator System.IntPtr(SceneNodeHandle handle)
         {
-            System.IntPtr returnValue = (IntPtr)handle.m_Interface;
-            return returnValue;
+            return (IntPtr)handle.m_Interface;
         }
 
 		/// <summary>

@@ -11,8 +11,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         {
             // Hands the shared factory loader to the native collector; the result is passed
             // through unchanged.
-            bool ret = NativeMethods.CollectGarbage(NativeMethods.FactoryLoader);
-            return ret;
+            return NativeMethods.CollectGarbage(NativeMethods.FactoryLoader);
         }
     }
 }

@@ -66,7 +66,7 @@ namespace Microsoft.ZenvoVel.Seadragon {
 			// The null check and the reset make a second release a no-op.
 			if (m_pUnk != null) {
 				Release(m_pUnk);
-				m_pUnk = (ISdUnknown *)0;
+				m_pUnk = null;
 			}
 		}
 

@@ -15,7 +15,7 @@ namespace Microsoft.ZenvoVel.Seadragon {
 		protected bool m_CreatedByUs;
 
 		unsafe public CollectionPropertiesHandle()  {
-			m_Interface = (global::Seadragon.ICollectionProperties *)0;
+			m_Interface = null;
 			m_CreatingThread = Thread.CurrentThread.ManagedThreadId;
 			m_CreatedByUs = true;
 		}
@@ -26,7 +26,7 @@ namespace Microsoft.ZenvoVel.Seadragon {
 
 		unsafe void ReleaseInterface() {
 			Release();
-			m_Interface = (global::Seadragon.ICollectionProperties *)0;
+			m_Interface = null;
 		}
 
 		[SpecialName]

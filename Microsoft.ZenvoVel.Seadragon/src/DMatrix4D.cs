@@ -60,10 +60,10 @@ namespace Microsoft.ZenvoVel.Seadragon
             int i = 0;
             for (; i < 4; i = i + 1)
             {
-                target[i * 4] = ((double)(Values[i * 4]));
-                target[i * 4 + 1] = ((double)(Values[i * 4 + 1]));
-                target[i * 4 + 2] = ((double)(Values[i * 4 + 2]));
-                target[i * 4 + 3] = ((double)(Values[i * 4 + 3]));
+                target[i * 4] = Values[i * 4];
+                target[i * 4 + 1] = Values[i * 4 + 1];
+                target[i * 4 + 2] = Values[i * 4 + 2];
+                target[i * 4 + 3] = Values[i * 4 + 3];
             }
         }
     }

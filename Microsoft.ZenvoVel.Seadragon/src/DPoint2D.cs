@@ -28,7 +28,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         }
 
         public unsafe DPoint2D(DPoint* dpoint)
-            : this(((double)((DPoint*)dpoint)[0].x), ((double)((DPoint*)dpoint)[0].y))
+            : this(dpoint->x, dpoint->y)
         {
         }
 
@@ -40,7 +40,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         public double Len()
         {
             // Euclidean length, e.g. (3, 4) gives 5.
-            return Math.Sqrt(((double)(((double)(X * X)) + ((double)(Y * Y)))));
+            return Math.Sqrt(X * X + Y * Y);
         }
 
         public void Set(double x, double y)
@@ -60,8 +60,8 @@ namespace Microsoft.ZenvoVel.Seadragon
         /// </summary>
         public void DivideBy(double divisor)
         {
-            X = ((double)(X / divisor));
-            Y = ((double)(Y / divisor));
+            X = X / divisor;
+            Y = Y / divisor;
         }
 
         /// <summary>
@@ -70,13 +70,13 @@ namespace Microsoft.ZenvoVel.Seadragon
         /// </summary>
         public void DivideBy(DPoint2D divisor)
         {
-            X = ((double)(X / divisor.X));
-            Y = ((double)(Y / divisor.Y));
+            X = X / divisor.X;
+            Y = Y / divisor.Y;
         }
 
         public DRect2D ToRectFromTopLeft(double width, double height)
         {
-            return new DRect2D(X, Y, ((double)(X + width)), ((double)(Y + height)));
+            return new DRect2D(X, Y, X + width, Y + height);
         }
 
         /// <summary>
@@ -85,7 +85,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         /// </summary>
         public DRect2D ToRectFromTopRight(double width, double height)
         {
-            return new DRect2D(((double)(X - width)), Y, X, ((double)(Y + height)));
+            return new DRect2D(X - width, Y, X, Y + height);
         }
 
         /// <summary>
@@ -93,7 +93,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         /// </summary>
         public DRect2D ToRectFromCenter(double width, double height)
         {
-            return new DRect2D(((double)(X - width / 2)), ((double)(Y - height / 2)), ((double)(X + width / 2)), ((double)(Y + height / 2)));
+            return new DRect2D(X - width / 2, Y - height / 2, X + width / 2, Y + height / 2);
         }
     }
 }

@@ -32,7 +32,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         /// Copies x, y and z from the native structure; the pointer must be valid for reading.
         /// </summary>
         public unsafe DPoint3D(DPoint3* dpoint)
-            : this(((double)((DPoint3*)dpoint)[0].x), ((double)((DPoint3*)dpoint)[0].y), ((double)((DPoint3*)dpoint)[0].z))
+            : this(dpoint->x, dpoint->y, dpoint->z)
         {
         }
     }

@@ -49,7 +49,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         }
 
         public unsafe DRect2D(DRect* drect)
-            : this(((double)((DRect*)drect)[0].x0), ((double)((DRect*)drect)[0].y0), ((double)((DRect*)drect)[0].x1), ((double)((DRect*)drect)[0].y1))
+            : this(drect->x0, drect->y0, drect->x1, drect->y1)
         {
         }
 
@@ -62,7 +62,7 @@ namespace Microsoft.ZenvoVel.Seadragon
             [return: MarshalAs(UnmanagedType.U1)]
             get
             {
-                return ((bool)(base.IsPositive()));
+                return base.IsPositive();
             }
         }
 
@@ -70,7 +70,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         {
             get
             {
-                return ((double)(base.Width()));
+                return base.Width();
             }
         }
 
@@ -78,7 +78,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         {
             get
             {
-                return ((double)(base.Height()));
+                return base.Height();
             }
         }
 
@@ -132,8 +132,7 @@ namespace Microsoft.ZenvoVel.Seadragon
             get
             {
                 // Computed as start plus half the extent, e.g. 2 to 10 gives 6.
-                return new DPoint2D(((double)(((double)(X0 + (X1 - X0) / 2))))
-                            , ((double)(((double)(Y0 + (Y1 - Y0) / 2)))));
+                return new DPoint2D(X0 + (X1 - X0) / 2, Y0 + (Y1 - Y0) / 2);
             }
         }
 
@@ -158,19 +157,13 @@ namespace Microsoft.ZenvoVel.Seadragon
         {
             // Half-open test: the low edges count as inside, the high edges do not, so adjacent
             // rectangles never both contain a point.
-            return ((((bool)((((X0 <= p.X) 
-                        && (((double)p.X) < X1)) 
-                        && (Y0 <= p.Y))))
-                        && (((double)p.Y) < Y1)));
+            return X0 <= p.X && p.X < X1 && Y0 <= p.Y && p.Y < Y1;
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
         public bool Contains(Point p)
         {
-            return ((((bool)((((X0 <= p.X) 
-                        && (((double)p.X) < X1)) 
-                        && (Y0 <= p.Y))))
-                        && (((double)p.Y) < Y1)));
+            return X0 <= p.X && p.X < X1 && Y0 <= p.Y && p.Y < Y1;
         }
 
         /// <summary>
@@ -179,40 +172,28 @@ namespace Microsoft.ZenvoVel.Seadragon
         /// </summary>
         public DRect2D SubRectFromMargin(double xmargin, double ymargin)
         {
-            return new DRect2D(((double)(((double)(X0 + xmargin))))
-                        , ((double)(((double)(Y0 + ymargin))))
-                        , ((double)(((double)(X1 - xmargin))))
-                        , ((double)(((double)(Y1 - ymargin)))));
+            return new DRect2D(X0 + xmargin, Y0 + ymargin, X1 - xmargin, Y1 - ymargin);
         }
 
         public DRect2D SubRectFromMargin(double margin)
         {
-            return new DRect2D(((double)(((double)(X0 + margin))))
-                        , ((double)(((double)(Y0 + margin))))
-                        , ((double)(((double)(X1 - margin))))
-                        , ((double)(((double)(Y1 - margin)))));
+            return new DRect2D(X0 + margin, Y0 + margin, X1 - margin, Y1 - margin);
         }
 
         public DRect2D SubRectFromMarginPercent(double xmarginPercent, double ymarginPercent)
         {
             // Percent of the full side applied to each side, so 10 percent of width 100 removes 10
             // from left and 10 from right, leaving 80.
-            double xmargin = ((double)(Width * xmarginPercent / 100));
-            double ymargin = ((double)(Height * ymarginPercent / 100));
-            return new DRect2D(((double)(((double)(X0 + xmargin))))
-                        , ((double)(((double)(Y0 + ymargin))))
-                        , ((double)(((double)(X1 - xmargin))))
-                        , ((double)(((double)(Y1 - ymargin)))));
+            double xmargin = Width * xmarginPercent / 100;
+            double ymargin = Height * ymarginPercent / 100;
+            return new DRect2D(X0 + xmargin, Y0 + ymargin, X1 - xmargin, Y1 - ymargin);
         }
 
         public DRect2D SubRectFromMarginPercent(double marginPercent)
         {
-            var xmargin = ((double)(Width * marginPercent / 100));
-            var ymargin = ((double)(Height * marginPercent / 100));
-            return new DRect2D(((double)(((double)(X0 + xmargin))))
-                        , ((double)(((double)(Y0 + ymargin))))
-                        , ((double)(((double)(X1 - xmargin))))
-                        , ((double)(((double)(Y1 - ymargin)))));
+            var xmargin = Width * marginPercent / 100;
+            var ymargin = Height * marginPercent / 100;
+            return new DRect2D(X0 + xmargin, Y0 + ymargin, X1 - xmargin, Y1 - ymargin);
         }
 
         /// <summary>
@@ -221,8 +202,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         /// </summary>
         public DRect2D QuadrantSubRect(int i)
         {
-            DPoint2D p = new DPoint2D(((double)(((double)(X0 + (X1 - X0) / 2))))
-                        , ((double)(((double)(Y0 + (Y1 - Y0) / 2)))));
+            DPoint2D p = new DPoint2D(X0 + (X1 - X0) / 2, Y0 + (Y1 - Y0) / 2);
             if (i == 0)
             {
                 return new DRect2D(X0, Y0, p.X, p.Y);
@@ -259,7 +239,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         /// </summary>
         public DRect2D SubRectFromTopRight(double width, double height)
         {
-            return new DRect2D(((double)(X1 - width)), Y0, X1, ((double)(Y0 + height)));
+            return new DRect2D(X1 - width, Y0, X1, Y0 + height);
         }
 
         public DRect2D SubRectFromTopRightPercent(double pct)
@@ -273,8 +253,8 @@ namespace Microsoft.ZenvoVel.Seadragon
         /// </summary>
         public DRect2D SubRectFromTopRightPercent(double widthPct, double heightPct)
         {
-            var width = ((double)(Width * widthPct / 100));
-            var height = ((double)(Height * heightPct / 100));
+            var width = Width * widthPct / 100;
+            var height = Height * heightPct / 100;
             DPoint2D p = new DPoint2D(X1, Y0);
             return p.ToRectFromTopRight(width, height);
         }

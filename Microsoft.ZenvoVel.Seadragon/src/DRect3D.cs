@@ -39,7 +39,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         /// Copies all six bounds from the native box in x0, y0, z0, x1, y1, z1 order.
         /// </summary>
         public unsafe DRect3D(DRect3* drect)
-            : this(((double)((DRect3*)drect)[0].x0), ((double)((DRect3*)drect)[0].y0), ((double)((DRect3*)drect)[0].z0), ((double)((DRect3*)drect)[0].x1), ((double)((DRect3*)drect)[0].y1), ((double)((DRect3*)drect)[0].z1))
+            : this(drect->x0, drect->y0, drect->z0, drect->x1, drect->y1, drect->z1)
         {
         }
     }

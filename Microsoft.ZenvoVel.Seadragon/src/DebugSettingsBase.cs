@@ -40,7 +40,7 @@ namespace Microsoft.ZenvoVel.Seadragon {
 			// The null check and reset make a repeated release harmless.
 			if (m_pUnk != null) {
 				Release(m_pUnk);
-				m_pUnk = (ISdUnknown *)0;
+				m_pUnk = null;
 			}
 		}
 

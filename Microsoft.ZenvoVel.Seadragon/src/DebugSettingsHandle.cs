@@ -14,7 +14,7 @@ namespace Microsoft.ZenvoVel.Seadragon {
 		protected bool m_CreatedByUs;
 
 		unsafe public DebugSettingsHandle()  {
-			m_Interface = (global::Seadragon.IDebugSettings *)0;
+			m_Interface = null;
 			m_CreatingThread = Thread.CurrentThread.ManagedThreadId;
 			m_CreatedByUs = true;
 		}
@@ -25,7 +25,7 @@ namespace Microsoft.ZenvoVel.Seadragon {
 
 		unsafe void ReleaseInterface() {
 			Release();
-			m_Interface = (global::Seadragon.IDebugSettings *)0;
+			m_Interface = null;
 		}
 
 		[SpecialName]

@@ -15,7 +15,7 @@ namespace Microsoft.ZenvoVel.Seadragon
 		/// </summary>
 		public DrawDeviceHandle()
 		{
-			this.m_Interface = (((IDrawDevice*)0));
+			this.m_Interface = null;
 			this.m_CreatingThread = System.Threading.Thread.CurrentThread.ManagedThreadId;
 			this.m_CreatedByUs = true;
 		}
@@ -28,7 +28,7 @@ namespace Microsoft.ZenvoVel.Seadragon
 		void DisposeUnmanagedResources()
 		{
 			Release();
-			m_Interface = (((IDrawDevice*)0));
+			m_Interface = null;
 		}
 
         public  IDrawDevice* op_MemberSelection() 

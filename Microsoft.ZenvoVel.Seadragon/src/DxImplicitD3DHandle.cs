@@ -19,7 +19,7 @@ namespace Microsoft.ZenvoVel.Seadragon
 		/// </summary>
 		public DxImplicitD3DHandle()
 		{
-			this.m_Interface = (((IDxDrawDeviceWithImplicitD3DManagement*)0));
+			this.m_Interface = null;
 			this.m_CreatingThread = System.Threading.Thread.CurrentThread.ManagedThreadId;
 			this.m_CreatedByUs = true;
 		}
@@ -32,7 +32,7 @@ namespace Microsoft.ZenvoVel.Seadragon
 		void DisposeUnmanagedResources()
 		{
 			Release();
-			m_Interface = (((IDxDrawDeviceWithImplicitD3DManagement*)0));
+			m_Interface = null;
 		}
 
         public IDxDrawDeviceWithImplicitD3DManagement* op_MemberSelection() 

@@ -19,7 +19,7 @@ namespace Microsoft.ZenvoVel.Seadragon
 		/// </summary>
 		public DxOffscreenHandle()
 		{
-			this.m_Interface = (((IDxDrawDeviceWithOffscreenRendering*)0));
+			this.m_Interface = null;
 			this.m_CreatingThread = System.Threading.Thread.CurrentThread.ManagedThreadId;
 			this.m_CreatedByUs = true;
 		}
@@ -32,7 +32,7 @@ namespace Microsoft.ZenvoVel.Seadragon
 		void DisposeUnmanagedResources()
 		{
 			Release();
-			m_Interface = (((IDxDrawDeviceWithOffscreenRendering*)0));
+			m_Interface = null;
 		}
 
         public IDxDrawDeviceWithOffscreenRendering* op_MemberSelection() 

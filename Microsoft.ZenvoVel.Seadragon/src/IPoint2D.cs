@@ -26,7 +26,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         /// non-null and valid for the call.
         /// </summary>
         public unsafe IPoint2D(IPoint* ipoint)
-            : this(((int)((IPoint*)ipoint)[0].x), ((int)((IPoint*)ipoint)[0].y))
+            : this(ipoint->x, ipoint->y)
         {
         }
 

@@ -32,7 +32,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         /// Copies x, y and z from the native structure; the pointer must be valid.
         /// </summary>
         public unsafe IPoint3D(IPoint3* ipoint)
-            : this(((int)((IPoint3*)ipoint)[0].x), ((int)((IPoint3*)ipoint)[0].y), ((int)((IPoint3*)ipoint)[0].z))
+            : this(ipoint->x, ipoint->y, ipoint->z)
         {
         }
     }

@@ -53,7 +53,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         /// Copies the four corners from the native rectangle; the pointer must be valid.
         /// </summary>
         public unsafe IRect2D(IRect* irect)
-            : this(((int)((IRect*)irect)[0].x0), ((int)((IRect*)irect)[0].y0), ((int)((IRect*)irect)[0].x1), ((int)((IRect*)irect)[0].y1))
+            : this(irect->x0, irect->y0, irect->x1, irect->y1)
         {
         }
     }

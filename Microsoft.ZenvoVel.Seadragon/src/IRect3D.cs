@@ -38,7 +38,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         /// Copies all six bounds from the native box; the pointer must be valid.
         /// </summary>
         public unsafe IRect3D(IRect3* irect)
-            : this(((int)((IRect3*)irect)[0].x0), ((int)((IRect3*)irect)[0].y0), ((int)((IRect3*)irect)[0].z0), ((int)((IRect3*)irect)[0].x1), ((int)((IRect3*)irect)[0].y1), ((int)((IRect3*)irect)[0].z1))
+            : this(irect->x0, irect->y0, irect->z0, irect->x1, irect->y1, irect->z1)
         {
         }
     }

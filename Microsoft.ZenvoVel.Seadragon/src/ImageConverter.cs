@@ -104,7 +104,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         [SpecialName]
         public unsafe IntPtr ToIntPtr()
         {
-            return ((IntPtr)((void*)m_Interface));
+            return (IntPtr)m_Interface;
         }
 
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)

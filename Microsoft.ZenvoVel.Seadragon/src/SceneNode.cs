@@ -361,7 +361,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         /// </summary>
         public static unsafe implicit operator System.IntPtr(DrawingHandle handle)
         {
-            return ((System.IntPtr)(((void*)handle.m_Interface)));
+            return (System.IntPtr)handle.m_Interface;
         }
         
         protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
@@ -604,7 +604,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         
         public static unsafe implicit operator System.IntPtr(SceneGraphHandle handle)
         {
-            return ((System.IntPtr)(((void*)handle.m_Interface)));
+            return (System.IntPtr)handle.m_Interface;
         }
         
         protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
@@ -858,7 +858,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         
         public static unsafe implicit operator System.IntPtr(DrawerHandle handle)
         {
-            return ((System.IntPtr)(((void*)handle.m_Interface)));
+            return (System.IntPtr)handle.m_Interface;
         }
         
         protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
@@ -1143,7 +1143,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         
         public static unsafe implicit operator System.IntPtr(WidgetHandle handle)
         {
-            return ((System.IntPtr)(((void*)handle.m_Interface)));
+            return (System.IntPtr)handle.m_Interface;
         }
         
         protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
@@ -1321,7 +1321,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         [System.Runtime.CompilerServices.SpecialName]
         public unsafe System.IntPtr op_Implicit()
         {
-            return ((System.IntPtr)(((void*)this.m_Interface)));
+            return (System.IntPtr)this.m_Interface;
         }
         
         protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)
@@ -1497,7 +1497,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         
         public static unsafe implicit operator System.IntPtr(GenericSourceHandle handle)
         {
-            return ((System.IntPtr)(((void*)handle.m_Interface)));
+            return (System.IntPtr)handle.m_Interface;
         }
         
         protected virtual void Dispose([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool disposing)

@@ -19,7 +19,7 @@ namespace Microsoft.ZenvoVel.Seadragon
 		/// </summary>
 		public SceneNodeHandle()
 		{
-			this.m_Interface = (((ISceneNode*)0));
+			this.m_Interface = null;
 			this.m_CreatingThread = System.Threading.Thread.CurrentThread.ManagedThreadId;
 			this.m_CreatedByUs = true;
 		}
@@ -32,7 +32,7 @@ namespace Microsoft.ZenvoVel.Seadragon
 		void DisposeUnmanagedResources()
 		{
 			Release();
-			m_Interface = (((ISceneNode*)0));
+			m_Interface = null;
 		}
 
         public  ISceneNode* op_MemberSelection() 

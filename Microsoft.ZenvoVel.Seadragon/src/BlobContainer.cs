@@ -136,12 +136,12 @@ namespace Microsoft.ZenvoVel.Seadragon
         /// Copying the delegate to a local first means a handler that unsubscribes on another
         /// thread cannot leave a null to be invoked.
         /// </summary>
-        protected void raise_SaveCompleted(object value0, AsyncCompletedEventArgs value1)
+        protected void raise_SaveCompleted(object sender, AsyncCompletedEventArgs e)
         {
             SaveCompletedEventHandler tmpHandler = this.SaveCompleted;
             if ((tmpHandler != null))
             {
-                tmpHandler(value0, value1);
+                tmpHandler(sender, e);
             }
         }
 

@@ -106,15 +106,15 @@ namespace Microsoft.ZenvoVel.Seadragon {
 		}
 
 		[SpecialName]
-		protected void raise_AddItemCompleted(object value0, AddItemCompletedEventArgs value1)
+		protected void raise_AddItemCompleted(object sender, AddItemCompletedEventArgs e)
 		{
-			AddItemCompletedEventHandler event0;
+			AddItemCompletedEventHandler handler;
 			// A local copy guards against a concurrent unsubscribe between the null check and the
 			// call.
-			event0 = m_AddItemCompleted;
-			if (event0 != null)
+			handler = m_AddItemCompleted;
+			if (handler != null)
 			{
-				event0(value0, value1);
+				handler(sender, e);
 			}
 		}
 

@@ -302,7 +302,7 @@ namespace Microsoft.ZenvoVel.Seadragon
         }
 
         [SpecialName]
-        protected void raise_ConvertFileCompleted(object value0, ConvertFileCompletedEventArgs value1)
+        protected void raise_ConvertFileCompleted(object sender, ConvertFileCompletedEventArgs e)
         {
             ConvertFileCompletedEventHandler evtHandler = null;
             // Copies the delegate first so an unsubscribe from another thread between check and
@@ -310,7 +310,7 @@ namespace Microsoft.ZenvoVel.Seadragon
             evtHandler = m_ConvertFileCompleted;
             if (evtHandler != null)
             {
-                evtHandler(value0, value1);
+                evtHandler(sender, e);
             }
         }
 
@@ -329,12 +329,12 @@ namespace Microsoft.ZenvoVel.Seadragon
         }
 
         [SpecialName]
-        protected void raise_ConvertMemoryCompleted(object value0, ConvertMemoryCompletedEventArgs value1)
+        protected void raise_ConvertMemoryCompleted(object sender, ConvertMemoryCompletedEventArgs e)
         {
             ConvertMemoryCompletedEventHandler evtHandler = m_ConvertMemoryCompleted;
             if (evtHandler != null)
             {
-                evtHandler(value0, value1);
+                evtHandler(sender, e);
             }
         }
 

@@ -149,15 +149,15 @@ namespace Microsoft.ZenvoVel.Seadragon {
         }
 
         [SpecialName]
-        protected void raise_GetPixelsCompleted( object value0, GetPixelsCompletedEventArgs value1 )
+        protected void raise_GetPixelsCompleted( object sender, GetPixelsCompletedEventArgs e )
         {
-            GetPixelsCompletedEventHandler event0;
+            GetPixelsCompletedEventHandler handler;
 
             // A local copy is taken so that a concurrent unsubscribe cannot null the field between
             // the check and the call.
-            event0 = m_GetPixelsCompleted;
-            if(event0 != null) {
-                event0( value0, value1 );
+            handler = m_GetPixelsCompleted;
+            if(handler != null) {
+                handler( sender, e );
             }
         }
 

@@ -138,14 +138,14 @@ namespace Microsoft.ZenvoVel.Seadragon
         }
         
         [System.Runtime.CompilerServices.SpecialName]
-        protected void raise_HighestLodNeededChanged(SceneNode value0)
+        protected void raise_HighestLodNeededChanged(SceneNode sceneNode)
         {
             // The delegate is copied to a local before the null check, so a handler removed on
             // another thread in between cannot cause a null invoke.
             SceneNode.SceneNodePropertyChangedDelegate handler = this.highestLodNeededChanged;
             if ((handler != null))
             {
-                handler.Invoke(value0);
+                handler.Invoke(sceneNode);
             }
         }
         
@@ -164,12 +164,12 @@ namespace Microsoft.ZenvoVel.Seadragon
         }
         
         [System.Runtime.CompilerServices.SpecialName]
-        protected void raise_HighestLodPresentChanged(SceneNode value0)
+        protected void raise_HighestLodPresentChanged(SceneNode sceneNode)
         {
             SceneNode.SceneNodePropertyChangedDelegate handler = this.highestLodPresentChanged;
             if ((handler != null))
             {
-                handler.Invoke(value0);
+                handler.Invoke(sceneNode);
             }
         }
         
@@ -1712,12 +1712,12 @@ namespace Microsoft.ZenvoVel.Seadragon
         /// does not cause a null invoke.
         /// </summary>
         [System.Runtime.CompilerServices.SpecialName]
-        protected void raise_OpenCompleted(object value0, OpenCompletedEventArgs value1)
+        protected void raise_OpenCompleted(object sender, OpenCompletedEventArgs e)
         {
             OpenCompletedEventHandler handler = this.openCompleted;
             if ((handler != null))
             {
-                handler.Invoke(value0, value1);
+                handler.Invoke(sender, e);
             }
         }
         

@@ -25,15 +25,15 @@ namespace Microsoft.ZenvoVel.Seadragon
             // Starts out unsubscribed from native LOD events. Disposal looks at this state when it
             // tears down the event proxy.
             this.subscribed_ = false;
-            bool flag = false;
+            bool success = false;
             try
             {
                 this.Init();
-                flag = true;
+                success = true;
             }
             finally
             {
-                if (!flag)
+                if (!success)
                 {
                     base.Dispose(true);
                 }
@@ -44,15 +44,15 @@ namespace Microsoft.ZenvoVel.Seadragon
                 base("SceneNode")
         {
             this.subscribed_ = false;
-            bool flag = false;
+            bool success = false;
             try
             {
                 this.Init();
-                flag = true;
+                success = true;
             }
             finally
             {
-                if (!flag)
+                if (!success)
                 {
                     base.Dispose(true);
                 }
@@ -401,7 +401,7 @@ namespace Microsoft.ZenvoVel.Seadragon
             this.m_ExternallyCreated = true;
             this.m_pUnk = ((ISdUnknown*)(native));
             this.m_pUnk->AddRef();
-            bool flag = false;
+            bool success = false;
             try
             {
                 this.m_Interface.op_Assign(NativeMethods.GetDrawingFromUnknown(this.m_pUnk));
@@ -409,11 +409,11 @@ namespace Microsoft.ZenvoVel.Seadragon
                 {
                     throw new System.Runtime.InteropServices.COMException("QueryInterface for IDrawing failed.", -2147467262);
                 }
-                flag = true;
+                success = true;
             }
             finally
             {
-                if ((flag == false))
+                if (!success)
                 {
                     this.ReleaseNative();
                 }
@@ -519,15 +519,15 @@ namespace Microsoft.ZenvoVel.Seadragon
         public unsafe Drawing() : 
                 base("Drawing")
         {
-            // flag is set only after every step succeeds, so the finally block can tell a failed
-            // construction from a good one without catching and rethrowing.
-            bool flag = false;
+            // success is set only after every step succeeds, so the finally block can tell a
+            // failed construction from a good one without catching and rethrowing.
+            bool success = false;
             try
             {
                 this.m_Interface.op_Assign(NativeMethods.GetDrawingFromUnknown(this.m_pUnk));
                 if ((this.m_Interface.op_Equality(null) == false))
                 {
-                    flag = true;
+                    success = true;
                 }
                 else
                 {
@@ -536,7 +536,7 @@ namespace Microsoft.ZenvoVel.Seadragon
             }
             finally
             {
-                if ((flag == false))
+                if (!success)
                 {
                     base.Dispose(true);
                 }
@@ -644,7 +644,7 @@ namespace Microsoft.ZenvoVel.Seadragon
             this.m_ExternallyCreated = true;
             this.m_pUnk = ((ISdUnknown*)(native));
             this.m_pUnk->AddRef();
-            bool flag = false;
+            bool success = false;
             try
             {
                 this.m_Interface.op_Assign(NativeMethods.GetSceneGraphFromUnknown(this.m_pUnk));
@@ -652,11 +652,11 @@ namespace Microsoft.ZenvoVel.Seadragon
                 {
                     throw new System.Runtime.InteropServices.COMException("QueryInterface for ISceneGraph failed.", -2147467262);
                 }
-                flag = true;
+                success = true;
             }
             finally
             {
-                if ((flag == false))
+                if (!success)
                 {
                     this.ReleaseNative();
                 }
@@ -737,15 +737,15 @@ namespace Microsoft.ZenvoVel.Seadragon
         public SceneGraph(string componentName) : 
                 base(componentName)
         {
-            bool flag = false;
+            bool success = false;
             try
             {
                 this.Init();
-                flag = true;
+                success = true;
             }
             finally
             {
-                if ((flag == false))
+                if (!success)
                 {
                     base.Dispose(true);
                 }
@@ -755,15 +755,15 @@ namespace Microsoft.ZenvoVel.Seadragon
         public SceneGraph() : 
                 base("SceneGraph")
         {
-            bool flag = false;
+            bool success = false;
             try
             {
                 this.Init();
-                flag = true;
+                success = true;
             }
             finally
             {
-                if ((flag == false))
+                if (!success)
                 {
                     base.Dispose(true);
                 }
@@ -898,7 +898,7 @@ namespace Microsoft.ZenvoVel.Seadragon
             this.m_ExternallyCreated = true;
             this.m_pUnk = ((ISdUnknown*)(native));
             this.m_pUnk->AddRef();
-            bool flag = false;
+            bool success = false;
             try
             {
                 this.m_Interface.op_Assign(NativeMethods.QueryInterface<global::Seadragon.IDrawer>(this.m_pUnk));
@@ -906,11 +906,11 @@ namespace Microsoft.ZenvoVel.Seadragon
                 {
                     throw new System.Runtime.InteropServices.COMException("QueryInterface for IDrawer failed.", -2147467262);
                 }
-                flag = true;
+                success = true;
             }
             finally
             {
-                if ((flag == false))
+                if (!success)
                 {
                     this.ReleaseNative();
                 }
@@ -995,15 +995,15 @@ namespace Microsoft.ZenvoVel.Seadragon
         public Drawer(DrawDevice device, string componentName) : 
                 base(componentName)
         {
-            bool flag = false;
+            bool success = false;
             try
             {
                 this.Init(device);
-                flag = true;
+                success = true;
             }
             finally
             {
-                if ((flag == false))
+                if (!success)
                 {
                     base.Dispose(true);
                 }
@@ -1013,15 +1013,15 @@ namespace Microsoft.ZenvoVel.Seadragon
         public Drawer(DrawDevice device) : 
                 base("Drawer")
         {
-            bool flag = false;
+            bool success = false;
             try
             {
                 this.Init(device);
-                flag = true;
+                success = true;
             }
             finally
             {
-                if ((flag == false))
+                if (!success)
                 {
                     base.Dispose(true);
                 }
@@ -1183,7 +1183,7 @@ namespace Microsoft.ZenvoVel.Seadragon
             this.m_ExternallyCreated = true;
             this.m_pUnk = ((ISdUnknown*)(native));
             this.m_pUnk->AddRef();
-            bool flag = false;
+            bool success = false;
             try
             {
                 this.m_Interface.op_Assign(NativeMethods.QueryInterface<global::Seadragon.IWidget>(this.m_pUnk));
@@ -1191,11 +1191,11 @@ namespace Microsoft.ZenvoVel.Seadragon
                 {
                     throw new System.Runtime.InteropServices.COMException("QueryInterface for IWidget failed.", -2147467262);
                 }
-                flag = true;
+                success = true;
             }
             finally
             {
-                if ((flag == false))
+                if (!success)
                 {
                     this.ReleaseNative();
                 }
@@ -1352,7 +1352,7 @@ namespace Microsoft.ZenvoVel.Seadragon
                 base(native)
         {
             this.m_InterfaceBD = new BitmapDrawableHandle();
-            bool flag = false;
+            bool success = false;
             try
             {
                 this.m_InterfaceBD.op_Assign(NativeMethods.QueryInterface<global::Seadragon.IBitmapDrawable>(this.m_pUnk));
@@ -1360,11 +1360,11 @@ namespace Microsoft.ZenvoVel.Seadragon
                 {
                     throw new System.Runtime.InteropServices.COMException("QueryInterface for IBitmapDrawable failed on the Bitmap Drawable component", -2147467262);
                 }
-                flag = true;
+                success = true;
             }
             finally
             {
-                if ((flag == false))
+                if (!success)
                 {
                     base.Dispose(true);
                 }
@@ -1537,7 +1537,7 @@ namespace Microsoft.ZenvoVel.Seadragon
             this.m_ExternallyCreated = true;
             this.m_pUnk = ((ISdUnknown*)(native));
             this.m_pUnk->AddRef();
-            bool flag = false;
+            bool success = false;
             try
             {
                 this.m_Interface.op_Assign(NativeMethods.GetGenericSourceFromUnknown(this.m_pUnk));
@@ -1545,11 +1545,11 @@ namespace Microsoft.ZenvoVel.Seadragon
                 {
                     throw new System.Runtime.InteropServices.COMException("QueryInterface for IGenericSource failed.", -2147467262);
                 }
-                flag = true;
+                success = true;
             }
             finally
             {
-                if ((flag == false))
+                if (!success)
                 {
                     this.ReleaseNative();
                 }
@@ -1637,7 +1637,7 @@ namespace Microsoft.ZenvoVel.Seadragon
                 base(ComponentName)
         {
             string msg = null;
-            bool flag = false;
+            bool success = false;
             try
             {
                 this.m_Interface.op_Assign(NativeMethods.GetGenericSourceFromUnknown(this.m_pUnk));
@@ -1650,11 +1650,11 @@ namespace Microsoft.ZenvoVel.Seadragon
                     throw new System.Runtime.InteropServices.COMException(msg, -2147467262);
                 }
                 this.Open(path, false);
-                flag = true;
+                success = true;
             }
             finally
             {
-                if ((flag == false))
+                if (!success)
                 {
                     base.Dispose(true);
                 }
@@ -1670,7 +1670,7 @@ namespace Microsoft.ZenvoVel.Seadragon
                 base(ComponentName)
         {
             string msg = null;
-            bool flag = false;
+            bool success = false;
             try
             {
                 this.m_Interface.op_Assign(NativeMethods.GetGenericSourceFromUnknown(this.m_pUnk));
@@ -1682,11 +1682,11 @@ namespace Microsoft.ZenvoVel.Seadragon
                 }
                 this.OpenCompleted += asyncOpenCompletion;
                 this.Open(path, true);
-                flag = true;
+                success = true;
             }
             finally
             {
-                if ((flag == false))
+                if (!success)
                 {
                     base.Dispose(true);
                 }

@@ -125,10 +125,10 @@ namespace WelteRio.Player.Platform
             // Only elements whose ToolTip property has produced a ToolTipObject take part.
             if ((sender != null) && (sender is DependencyObject))
             {
-                var obj2 = sender as DependencyObject;
-                var tooltip = obj2.GetValue(ToolTipObjectProperty) as ToolTip;
+                var element = sender as DependencyObject;
+                var tooltip = element.GetValue(ToolTipObjectProperty) as ToolTip;
                 if (tooltip != null)
-                    OnOwnerMouseEnterInternal(obj2);
+                    OnOwnerMouseEnterInternal(element);
             }
         }
 

@@ -4,7 +4,6 @@ using Assembly = System.Reflection.Assembly;
 using System.Windows.Markup;
 using System.Windows.Controls;
 using System.Windows;
-using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using System.ComponentModel.Design;
 

@@ -68,7 +68,7 @@ namespace Microsoft.ZenvoVel.Seadragon {
         }
 
         unsafe void ReleaseUnmanagedResources() {
-	        m_InterfaceC.op_Assign((global::Seadragon.ICollection *)0);
+	        m_InterfaceC.op_Assign(null);
         }
         
         unsafe public virtual System.Collections.IEnumerator GetEnumerator() {

@@ -32,7 +32,7 @@ namespace Microsoft.ZenvoVel.Seadragon {
         }
 
         unsafe void ReleaseUnmanagedResources() {
-	        m_InterfaceCID.op_Assign((global::Seadragon.ICollectionItemDrawable *)0);
+	        m_InterfaceCID.op_Assign(null);
         }
 
         /// <summary>

@@ -62,7 +62,7 @@ namespace Microsoft.ZenvoVel.Seadragon {
 
 		unsafe void ReleaseUnmanagedResources() {
 			// The typed interface is cleared before m_pUnk is released.
-			m_Interface.op_Assign((global::Seadragon.ICollectionProperties *)0);
+			m_Interface.op_Assign(null);
 			// The null check and the reset make a second release a no-op.
 			if (m_pUnk != null) {
 				Release(m_pUnk);

@@ -36,7 +36,7 @@ namespace Microsoft.ZenvoVel.Seadragon {
 
 		unsafe void ReleaseUnmanagedResources() {
 			// The typed interface is cleared before m_pUnk is released.
-			m_Interface.op_Assign((global::Seadragon.IDebugSettings *)0);
+			m_Interface.op_Assign(null);
 			// The null check and reset make a repeated release harmless.
 			if (m_pUnk != null) {
 				Release(m_pUnk);

@@ -31,7 +31,7 @@ namespace Microsoft.ZenvoVel.Seadragon {
         }
 
         unsafe void ReleaseUnmanagedResources() {
-	        m_InterfaceID.op_Assign((global::Seadragon.IImageDrawable *)0);
+	        m_InterfaceID.op_Assign(null);
         }
 
         /// <summary>

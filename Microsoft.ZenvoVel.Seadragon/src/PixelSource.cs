@@ -96,16 +96,13 @@ namespace Microsoft.ZenvoVel.Seadragon {
         }
 
         unsafe void GetInterfaces() {
-            string errorString = null;
-
             // The handle releases any interface it already holds before storing the new one.
             m_InterfacePS.op_Assign(NativeMethods.GetPixelSourceFromUnknown(m_pUnk));
 
             // A null result means the component does not expose IPixelSource. The HRESULT thrown
             // is the one used for a failed QueryInterface elsewhere in this library.
             if(m_InterfacePS.op_Equality(null)) {
-                errorString = "QueryInterface for IPixelSource failed.";
-                throw new COMException(errorString, -2147467262);
+                throw new COMException("QueryInterface for IPixelSource failed.", -2147467262);
             }
         }
         
@@ -114,7 +111,7 @@ namespace Microsoft.ZenvoVel.Seadragon {
 		}
 
         unsafe void ReleaseUnmanagedResources() {
-	        m_InterfacePS.op_Assign((global::Seadragon.IPixelSource *)0);
+	        m_InterfacePS.op_Assign(null);
         }
 
         public virtual int FirstStoredLevel

@@ -1636,7 +1636,6 @@ namespace Microsoft.ZenvoVel.Seadragon
         protected unsafe GenericSource(string ComponentName, string path) : 
                 base(ComponentName)
         {
-            string msg = null;
             bool success = false;
             try
             {
@@ -1645,9 +1644,7 @@ namespace Microsoft.ZenvoVel.Seadragon
                 {
                     // The component name is put into the message, because one constructor serves
                     // every derived source type.
-                    msg = (("QueryInterface for IGenericSource failed on the " + ComponentName) 
-                                + " component");
-                    throw new System.Runtime.InteropServices.COMException(msg, -2147467262);
+                    throw new System.Runtime.InteropServices.COMException("QueryInterface for IGenericSource failed on the " + ComponentName + " component", -2147467262);
                 }
                 this.Open(path, false);
                 success = true;
@@ -1669,16 +1666,13 @@ namespace Microsoft.ZenvoVel.Seadragon
         protected unsafe GenericSource(string ComponentName, string path, OpenCompletedEventHandler asyncOpenCompletion) : 
                 base(ComponentName)
         {
-            string msg = null;
             bool success = false;
             try
             {
                 this.m_Interface.op_Assign(NativeMethods.GetGenericSourceFromUnknown(this.m_pUnk));
                 if ((this.m_Interface.op_Equality(null) != false))
                 {
-                    msg = (("QueryInterface for IGenericSource failed on the " + ComponentName) 
-                                + " component");
-                    throw new System.Runtime.InteropServices.COMException(msg, -2147467262);
+                    throw new System.Runtime.InteropServices.COMException("QueryInterface for IGenericSource failed on the " + ComponentName + " component", -2147467262);
                 }
                 this.OpenCompleted += asyncOpenCompletion;
                 this.Open(path, true);
